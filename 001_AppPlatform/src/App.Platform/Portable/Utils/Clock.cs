@@ -1,0 +1,38 @@
+using System;
+using NodaTime;
+
+namespace App.Platform
+{
+	[Ioc.Provides(typeof(Clock), Singleton = true)]
+	public class Clock
+	{
+		protected Instant origin = SystemClock.Instance.Now;
+		protected Instant originSetAt = SystemClock.Instance.Now;
+
+		public Instant Now
+		{
+			get
+			{
+				return origin.PlusTicks(SystemClock.Instance.Now.Ticks - originSetAt.Ticks);
+			}
+		}
+
+		public ZonedDateTime LocalNow
+		{
+			get { return Now.InZone (TimeZone); }
+		}
+
+		public LocalDate Today
+		{
+			get { return Now.InZone (DateTimeZone.Utc).Date; }
+		}
+
+		public DateTimeZone TimeZone { get; set; } = DateTimeZone.Utc;
+
+		public void Set(Instant origin)
+		{
+			this.origin = origin;
+			originSetAt = SystemClock.Instance.Now;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace App.Platform.Utils
+{
+	public class PreviewPageLocalization
+	{
+		public string Downloading { get; set; }
+	}
+}

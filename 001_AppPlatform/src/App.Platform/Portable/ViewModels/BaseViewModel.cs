@@ -1,0 +1,11 @@
+namespace App.Platform.ViewModels
+{
+    public class BaseViewModel
+    {
+
+		public BaseViewModel ()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using System;
+using System.Linq;
+using Xamarin.Forms;
+
+namespace App.Platform.Forms.Helpers
+{
+    public static class NavigableElementHelper
+    {
+        public static void SetStyleClass(this NavigableElement element, params string[] classNames)
+        {
+            element.StyleClass = classNames;
+        }
+
+        public static void AddStyleClass(this NavigableElement element, string className)
+        {
+            var classes = element.StyleClass.ToList();
+            classes.Add(className);
+            element.StyleClass = classes;
+        }
+
+        public static void DeleteStyleClass(this NavigableElement element, string className)
+        {
+            var classes = element.StyleClass.ToList();
+            classes.RemoveAll(x => x == className);
+            element.StyleClass = classes;
+        }
+
+        public static void ReplaceStyleClass(this NavigableElement element, string removeClassName, string addClassName)
+        {
+            var classes = element.StyleClass.ToList();
+            classes.RemoveAll(x => x == removeClassName);
+            classes.Add(addClassName);
+            element.StyleClass = classes;
+        }
+
+        public static void ReloadStyleClass(this NavigableElement element)
+        {
+            element.StyleClass = element.StyleClass.ToList();
+        }
+
+        public static void SetStyle(this Span element, string styoeNames, ContentPage page = null)
+        {
+            if (page == null)
+            {
+                if (Application.Instanse.TopPage is ContentPage p)
+                {
+                    page = p;
+                }
+                else
+                {
+                    return;
+                }
+            }
+
+            page.Resources.TryGetValue(styoeNames, out var newResource);
+
+            if (newResource is Style style)
+            {
+                element.Style = style;
+            }
+            else
+            {
+                element.Style = Application.Instanse.GetResource<Style>(styoeNames);
+            }
+        }
+    }
+}

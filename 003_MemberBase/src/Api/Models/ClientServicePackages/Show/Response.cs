@@ -1,0 +1,17 @@
+using System.Runtime.Serialization;
+using App.Platform.Api;
+
+using Member.Base.Api.Models.Serialize.ClientServicePackage;
+
+namespace Member.Base.Api.Models.ClientServicePackages.Show
+{
+	[DataContract]
+    public class Response : ResponseMessage
+    {
+		[DataMember(
+			Name = "client_service_package",
+			IsRequired = false,
+			EmitDefaultValue = true)]
+		public Member.Base.Api.Models.Serialize.ClientServicePackage.Show ClientServicePackage { get; set; }
+	}
+}

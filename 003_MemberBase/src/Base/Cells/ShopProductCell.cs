@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using FFImageLoading.Forms;
+using Member.Base.Api.Controllers.Tags;
+using Member.Base.Api.Models.Serialize.ContentProviderProduct;
+using Member.Base.Pages.Shop;
+using Xamarin.Forms;
+using App.Platform.Forms.Controls;
+
+namespace Member.Base.Cells
+{
+  public class ShopProductCell : App.Platform.Forms.ViewCell
+  {
+    readonly List<ShopItemView> _sections = new List<ShopItemView>();
+
+    public ShopProductCell(int sectionCount = 2)
+    {
+      ShouldHighLight = false;
+      var mainLayout = new Grid
+      {
+        StyleClass = new[] { "ShopProductCellGridCell" },
+        ClassId = "GridCell",
+        RowDefinitions = new RowDefinitionCollection {
+          new RowDefinition()
+        },
+        ColumnDefinitions = new ColumnDefinitionCollection(),
+        ColumnSpacing = 10,
+        RowSpacing = 0
+      };
+      for (int i = 0; i < sectionCount; i++)
+      {
+        var item = new ShopItemView(i, sectionCount);
+        _sections.Add(item);
+        mainLayout.ColumnDefinitions.Add(new ColumnDefinition
+        {
+          Width = GridLength.Star
+        });
+        mainLayout.Children.Add(item);
+      }
+      mainLayout.SizeChanged += (sender, e) =>
+      {
+        _sections.ForEach(x => x.SetupLayout(mainLayout.Width - mainLayout.ColumnSpacing, mainLayout.Height, sectionCount));
+      };
+      View = mainLayout;
+    }
+
+    protected override void OnModelUpdated(object model)
+    {
+      base.OnModelUpdated(model);
+      var items = model as Index[];
+      for (int i = 0; i < _sections.Count; i++)
+      {
+        if (i < items.Length)
+        {
+          _sections[i].IsVisible = true;
+          _sections[i].BindingContext = items[i];
+          _sections[i].Title.Text = items[i].Name?.ToUpper();
+          _sections[i].BackImage.Source = items[i].LogoUrl;
+          _sections[i].Price.Text = items[i].Price.PrettyPrice;
+          _sections[i].StarButton.ClassId = items[i].Starred ? "Starred" : null;
+          _sections[i].StarButton.StyleClass = new[] { items[i].Starred ? "ShopProductCellItemButtonStarred" : "ShopProductCellItemButton" };
+        }
+        else
+        {
+          _sections[i].IsVisible = false;
+        }
+      }
+    }
+
+    public sealed class ShopItemView : AbsoluteLayout
+    {
+      readonly int _index;
+      readonly int _count;
+
+      public CachedImage BackImage { get; }
+      public Label Title { get; }
+      public Label Price { get; }
+      public Button StarButton { get; set; }
+      public LoadingStackLayout LoadingLayout { get; set; }
+
+      public ShopItemView(int index, int count)
+      {
+        BackImage = new CachedImage()
+        {
+          ClassId = "BackImage",
+          Aspect = Aspect.AspectFill
+        };
+        Title = new Label()
+        {
+          ClassId = "Title"
+        };
+        Price = new Label()
+        {
+          ClassId = "Price"
+        };
+        ClassId = $"Item Position{index % count}";
+        StarButton = new Button
+        {
+          Command = new Command(OnStarClicked),
+        };
+        SetRow(this, 0);
+        SetColumn(this, index);
+        _index = index;
+        _count = count;
+        LoadingLayout = new LoadingStackLayout
+        {
+          Children =
+          {
+            StarButton
+          }
+        };
+        Children.Add(new ContentView
+        {
+          StyleClass = new[] { "ShopProductCellItemBorder" },
+          ClassId = "Border",
+          Content = BackImage
+        });
+        Children.Add(Title);
+        Children.Add(Price);
+        Children.Add(LoadingLayout);
+        GestureRecognizers.Add(new TapGestureRecognizer
+        {
+          Command = new Command(OnItemSelected),
+        });
+      }
+
+      void OnItemSelected()
+      {
+        var current = Parent;
+        while (!(current is IGridListPage) && current != null)
+        {
+          current = current.Parent;
+        }
+
+        (current as IGridListPage)?.OnItemSelected(BindingContext);
+      }
+
+      public void SetupLayout(double width, double height, int sections)
+      {
+        if (width <= 0 || height <= 0)
+        {
+          return;
+        }
+        width = width / _count - 10 * (sections - 1);
+        height -= 10;
+        HeightRequest = height;
+        AbsoluteLayout.SetLayoutBounds(BackImage.Parent, new Rectangle(0, 0, width, height - 80));
+        AbsoluteLayout.SetLayoutBounds(Title, new Rectangle(0, height - 75, width, 55));
+        AbsoluteLayout.SetLayoutBounds(Price, new Rectangle(0, height - 20, width, 20));
+        AbsoluteLayout.SetLayoutBounds(LoadingLayout, new Rectangle(width - 43, 0, 43, 43));
+      }
+
+      async void OnStarClicked()
+      {
+        StarButton.ClassId = StarButton.ClassId == null ? "Starred" : null;
+        var item = BindingContext as Index;
+        item.Starred = !item.Starred;
+        StarButton.StyleClass = new[] { item.Starred ? "ShopProductCellItemButtonStarred" : "ShopProductCellItemButton" };
+        await new StarsController().StarContentProviderProduct(item.Id, item.Starred).ConfigureAwait(false);
+      }
+    }
+  }
+}

@@ -1,0 +1,14 @@
+using Member.Base.Resources.Styles.Controls;
+using Xamarin.Forms;
+using App.Platform.Forms.Controls;
+
+namespace Member.Base.Resources.Styles.Pages.Initial.Login
+{
+    public partial class ForgotPasswordCodePage : ResourceDictionary
+	{
+        public ForgotPasswordCodePage()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,82 @@
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace Member.Base.Api.Models.Directories.Index
+{
+	/// <summary>
+	/// Directories.Index request object
+	/// </summary>
+	[DataContract]
+	public class Request : App.Platform.Api.RequestMessage
+	{
+		/// <summary>
+		/// Filtering multiple parameters w/ custom accessors
+		/// </summary>
+		/// <returns></returns>
+		[DataContract]
+		public class UnifiedFiltersHash
+		{
+			/// <summary>&lt;value&gt;Array of region IDs&lt;/value&gt;</summary>
+			/// <returns></returns>
+			[DataMember(Name = "region_ids", EmitDefaultValue = false)]
+			public List<string> RegionIds { get; set; }
+
+			/// <summary>&lt;value&gt;Fulltext search&lt;/value&gt;</summary>
+			/// <returns></returns>
+			[DataMember(Name = "fulltext", EmitDefaultValue = false)]
+			public string Fulltext { get; set; }
+		}
+
+		/// <summary>
+		/// . Normally you will want to specify either only limit or only start and count
+		/// </summary>
+		/// <returns></returns>
+		[DataContract]
+		public class LimitHash
+		{
+			/// <summary>&lt;value&gt;&lt;/value&gt;</summary>
+			/// <returns></returns>
+			[DataMember(Name = "start")]
+			public long Start { get; set; }
+
+			/// <summary>&lt;value&gt;&lt;/value&gt;</summary>
+			/// <returns></returns>
+			[DataMember(Name = "count")]
+			public long Count { get; set; }
+		}
+
+		/// <summary>
+		/// Sorting multiple paramertes w/ custom accessors
+		/// </summary>
+		/// <returns></returns>
+		[DataContract]
+		public class UnifiedSortingHash
+		{
+			/// <summary>&lt;value&gt;Sorts groups by name&lt;/value&gt;</summary>
+			/// <returns></returns>
+			[DataMember(Name = "name", EmitDefaultValue = false)]
+			public bool? Name { get; set; }
+		}
+
+		/// <summary>
+		/// Filtering multiple parameters
+		/// </summary>
+		/// <returns></returns>
+		[DataMember(Name = "unified_filters", EmitDefaultValue = false)]
+		public UnifiedFiltersHash UnifiedFilters { get; set; }
+
+		/// <summary>
+		/// . Normally you will want to specify either only limit or only start and count
+		/// </summary>
+		/// <returns></returns>
+		[DataMember(Name = "limit", EmitDefaultValue = false)]
+		public LimitHash Limit { get; set; }
+
+		/// <summary>
+		/// Sorting multiple paramertes
+		/// </summary>
+		/// <returns></returns>
+		[DataMember(Name = "unified_sorting", EmitDefaultValue = false)]
+		public UnifiedSortingHash UnifiedSorting { get; set; }
+	}
+}

@@ -1,0 +1,12 @@
+using Member.Base.Api.Models.Serialize.Profile;
+
+// Gotcha: data contract attribute so Json.Net can reuse the model for serialization
+using System.Runtime.Serialization;
+
+namespace Member.Base.Api.Models.Profile.Show
+{
+    [DataContract]
+    public class Request : App.Platform.Api.RequestMessage
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Member.Base.Pages.Settings
+{
+	public enum EditBillingAddressIntentType
+	{
+		Billing,
+		Shipping,
+	}
+}

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace Member.Base.Resources.Styles.Pages.Menu
+{
+    public partial class ExpandableMenuPage : ResourceDictionary
+    {
+        public ExpandableMenuPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace Member.Base.Resources.Styles.Pages.ServicePackage
+{
+	public partial class TrainerServicePackagesPage : ResourceDictionary
+	{
+		public TrainerServicePackagesPage()
+		{
+			InitializeComponent();
+		}
+	}
+}

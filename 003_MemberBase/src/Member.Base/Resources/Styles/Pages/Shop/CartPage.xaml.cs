@@ -1,0 +1,13 @@
+using Xamarin.Forms;
+
+namespace Member.Base.Resources.Styles.Pages.Shop {
+    /// <summary>
+    /// Cart Page
+    /// </summary>
+    public partial class CartPage : ResourceDictionary {
+
+        public CartPage() {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using App.Platform;
+
+namespace Member.Base.Stopwatch
+{
+    /// <summary>
+    /// Represent basic stopwatch
+    /// </summary>
+    public partial class Stopwatch
+    {
+        public bool PreparationCountdownOn { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+using Xamarin.Forms;
+
+namespace Member.Base.Pages.Services {
+    internal class PageBehavior : Behavior<Page> {
+    }
+}

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Member.Base.Resources.Styles.Pages.Club
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class DirectoryClubsPage : ResourceDictionary
+    {
+        public DirectoryClubsPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+ using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Member.Base.Resources.Styles.Pages
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SelectOptionPage : ResourceDictionary
+    {
+        public SelectOptionPage() 
+        {
+            InitializeComponent();
+        }
+    }
+}

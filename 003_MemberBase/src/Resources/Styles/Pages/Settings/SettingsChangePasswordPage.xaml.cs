@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Member.Base.Resources.Styles.Pages.Settings
+{
+    public partial class SettingsChangePasswordPage : ResourceDictionary
+    {
+        public SettingsChangePasswordPage()
+        {
+            InitializeComponent();
+
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using App.Platform.Forms;
+using App.Platform.Ioc;
+using Member.Base.Api.Models.Serialize;
+using Xamarin.Forms;
+
+namespace Member.Base.Cells
+{
+    [Provides(typeof (TrainerActivityCell))]
+    public class TrainerActivityCell : ViewCell
+    {
+        protected override void SetupUI()
+        {
+            NameLabel = new Label
+            {
+                StyleClass = new[]
+                {
+                    "TrainerActivityCellStackLayoutLabel"
+                },
+            };
+
+            var stackLayout = new StackLayout()
+            {
+                StyleClass = new[]{"TrainerActivityCellStackLayout"},
+                Children =
+                {
+                    NameLabel,
+                    GetArrowImage(),
+                }
+            };
+            View = stackLayout;
+        }
+
+        protected override void OnModelUpdated(object model)
+        {
+            TrainerActivity.Index trainerActivity = model as TrainerActivity.Index;
+
+            NameLabel.Text = UIConfig.ToUpperIfConfigured(trainerActivity.Service.ServiceTitle);
+            View.StyleId = trainerActivity.Service.ServiceTitle;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Member.Base.Views.Base
+{
+	/// <summary>
+	/// LayoutView
+	/// </summary>
+	public class LayoutView
+    {
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace Member.Base.Pages.Shop
+{
+	public interface IGridListPage
+	{
+		void OnItemSelected(object item);
+	}
+}

@@ -1,0 +1,11 @@
+using Member.Base.Pages.Clubs;
+using Xamarin.Forms;
+namespace Member.TORBETOR.Resources.Styles.Empty
+{
+    /// <summary>
+    /// Directory club details.
+    /// </summary>
+    public class DirectoryClubDetails : ResourceDictionary
+    {
+    }
+}

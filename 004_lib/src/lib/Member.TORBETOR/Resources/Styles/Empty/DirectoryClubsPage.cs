@@ -1,0 +1,11 @@
+using Member.Base.Pages.Clubs;
+using Xamarin.Forms;
+namespace Member.TORBETOR.Resources.Styles.Empty
+{
+    /// <summary>
+    /// Directory clubs page.
+    /// </summary>
+    public class DirectoryClubsPage : ResourceDictionary
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Member.Base.Pages.Clubs;
+using Xamarin.Forms;
+namespace Member.TORBETOR.Resources.Styles.Empty
+{
+    public class DirectoryRegionsPage : ResourceDictionary
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Member.Base.Feedback;
+using Xamarin.Forms;
+
+namespace Member.TORBETOR.Resources.Styles.Empty
+{
+    public class FeedbackPage : ResourceDictionary
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Member.Base.Pages.Trainers;
+using Xamarin.Forms;
+namespace Member.TORBETOR.Resources.Styles.Empty
+{
+    public class ProgressiveTrainerPage : ResourceDictionary
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Member.Base.Clients.Authentication;
+using Member.Base.Pages.Commitment;
+using Xamarin.Forms;
+namespace Member.TORBETOR.Resources.Styles.Empty
+{
+    public class SelectHomeClubCommitmentPage : ResourceDictionary
+    {
+    }
+}

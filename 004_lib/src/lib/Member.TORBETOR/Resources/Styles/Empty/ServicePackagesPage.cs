@@ -1,0 +1,11 @@
+using Member.Base.Pages.Service;
+using Xamarin.Forms;
+namespace Member.TORBETOR.Resources.Styles.Empty
+{
+    /// <summary>
+    /// Service packages page.
+    /// </summary>
+    public class ServicePackagesPage : ResourceDictionary
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Member.Base.Pages.Settings;
+using Xamarin.Forms;
+namespace Member.TORBETOR.Resources.Styles.Empty
+{
+    /// <summary>
+    /// Settings change password page.
+    /// </summary>
+    public class SettingsChangePasswordPage : ResourceDictionary
+    {
+    }
+}

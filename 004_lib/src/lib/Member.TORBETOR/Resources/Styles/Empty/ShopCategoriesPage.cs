@@ -1,0 +1,8 @@
+using Member.Base.Pages.Shop;
+using Xamarin.Forms;
+namespace Member.TORBETOR.Resources.Styles.Empty
+{
+    public class ShopCategoriesPage : Base.Pages.Shop.BaseShopPage
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Member.Base.Pages.Shop;
+using Xamarin.Forms;
+namespace Member.TORBETOR.Resources.Styles.Empty
+{
+    public class ShopProductDetailPage : Base.Pages.Shop.BaseShopPage
+    {
+
+    }
+}

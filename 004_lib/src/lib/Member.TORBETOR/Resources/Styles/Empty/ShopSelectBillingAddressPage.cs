@@ -1,0 +1,9 @@
+using Member.Base.Pages.Settings;
+using Xamarin.Forms;
+namespace Member.TORBETOR.Resources.Styles.Empty
+{
+    public class ShopSelectBillingAddressPage : ResourceDictionary
+    {
+
+    }
+}

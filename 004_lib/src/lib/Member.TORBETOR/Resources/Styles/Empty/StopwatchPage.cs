@@ -1,0 +1,11 @@
+using Member.Base.Pages.Workouts;
+using Xamarin.Forms;
+namespace Member.TORBETOR.Resources.Styles.Empty
+{
+    /// <summary>
+    /// Stopwatch page.
+    /// </summary>
+    public class StopwatchPage : ResourceDictionary
+    {
+    }
+}
