@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using App.Platform.Forms.Elements;
 using App.Platform.Forms.Pages;
-using App.Platform.Forms.TableView;
 using Xamarin.Forms;
 
 namespace App.Platform.Forms.FSS

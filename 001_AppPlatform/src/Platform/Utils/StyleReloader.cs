@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
-using App.Platform.Forms.Configuration;
 using App.Platform.Forms.FSS;
 using App.Platform.Forms.FSS.Stylesheets;
 using ModernHttpClient;

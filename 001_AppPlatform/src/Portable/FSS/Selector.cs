@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using App.Platform.Ioc;
+using App.Platform.Utils;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

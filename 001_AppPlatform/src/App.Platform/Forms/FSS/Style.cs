@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 
 using App.Platform.Forms.Behaviors;
 using App.Platform.Forms.Controls;
-using App.Platform.Forms.Controls.CollectionView;
 using App.Platform.Forms.Pages;
 using App.Platform.Forms.Resources;
 using App.Platform.Ioc;
@@ -379,7 +378,7 @@ namespace App.Platform.Forms.FSS
                         tintImage.TintColor = TintColor ?? tintImage.TintColor;
                     }
 
-                    var resolver = Ioc.Resolver;
+                    var resolver = Ioc.Resolver.Resolve<Ioc.Contracts.IResolver>();
                     var domain = resolver.Resolve<AppDomain>();
                     var appAssmbly = domain.AppAssembly;
                     var baseAssmbly = domain.BaseAssembly;

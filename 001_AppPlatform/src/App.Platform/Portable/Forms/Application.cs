@@ -20,6 +20,7 @@ using NodaTime;
 using NodaTime.Text;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Style = Xamarin.Forms.Style;
 
 
 namespace App.Platform.Forms
@@ -45,7 +46,7 @@ namespace App.Platform.Forms
 
 		public virtual void BackdoorSetClock(string timeString)
 		{
-			var instant = InstantPattern.GeneralPattern.Parse(timeString).Value;
+			var instant = InstantPattern.General.Parse(timeString).Value;
 			Resolver.Resolve<Clock>().Set(instant);
 		}
 

@@ -1,5 +1,4 @@
 using App.Platform;
-using App.Platform.Extensions;
 using App.Platform.Forms;
 using App.Platform.Forms.Controls;
 using Xamarin.Forms;
@@ -19,7 +18,7 @@ namespace App.Platform.Forms
         public Label NameLabel { get; set; }
         public TintImage ArrowImage { get; set; }
 
-        internal ListView ParentListView;
+        internal Controls.ListView ParentListView;
         internal AbsoluteLayout ActionsLayout;
         internal View ActionsView;
         internal View ContentView;

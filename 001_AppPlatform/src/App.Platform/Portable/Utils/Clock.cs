@@ -6,14 +6,14 @@ namespace App.Platform
 	[Ioc.Provides(typeof(Clock), Singleton = true)]
 	public class Clock
 	{
-		protected Instant origin = SystemClock.Instance.Now;
-		protected Instant originSetAt = SystemClock.Instance.Now;
+		protected Instant origin = SystemClock.Instance.GetCurrentInstant();
+		protected Instant originSetAt = SystemClock.Instance.GetCurrentInstant();
 
 		public Instant Now
 		{
 			get
 			{
-				return origin.PlusTicks(SystemClock.Instance.Now.Ticks - originSetAt.Ticks);
+				return origin.PlusTicks(SystemClock.Instance.GetCurrentInstant().ToUnixTimeTicks() - originSetAt.ToUnixTimeTicks());
 			}
 		}
 
@@ -32,7 +32,7 @@ namespace App.Platform
 		public void Set(Instant origin)
 		{
 			this.origin = origin;
-			originSetAt = SystemClock.Instance.Now;
+			originSetAt = SystemClock.Instance.GetCurrentInstant();
 		}
 	}
 }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using App.Platform;
 
-namespace App.Platform
+namespace App.Platform.Utils
 {
 	public static class MoneyHelper
 	{

@@ -32,7 +32,7 @@ namespace App.Platform
 
 		public static double ToTicks (this Instant instant)
 		{
-			return instant.Ticks * 100d / 1000000000d;
+			return instant.ToUnixTimeTicks() * 100d / 1000000000d;
 		}
 	}
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 
-namespace App.Platform
+namespace App.Platform.Utils
 {
 	public class ObservableCollection<T> : System.Collections.ObjectModel.ObservableCollection<T>
 	{

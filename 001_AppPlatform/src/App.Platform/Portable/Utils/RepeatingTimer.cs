@@ -1,7 +1,7 @@
 using System;
 using Xamarin.Forms;
 
-namespace App.Platform{
+namespace App.Platform.Utils{
 	public class RepeatingTimer
 	{
 		internal RepeatingTimerHandle handle;

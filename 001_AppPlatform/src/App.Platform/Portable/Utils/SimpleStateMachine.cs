@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 
-namespace App.Platform
+namespace App.Platform.Utils
 {
 	public class SimpleStateMachine
 	{

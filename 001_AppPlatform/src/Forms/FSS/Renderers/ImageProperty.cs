@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
-using App.Platform.Diagnostics;
-using App.Platform.Exceptions;
-using App.Platform.Forms.Diagnostics;
 using App.Platform.Ioc;
-using App.Platform.Threading;
 using Xamarin.Forms;
 
 namespace App.Platform.Forms.FSS.Renderers

@@ -4,13 +4,9 @@ using Xamarin.Forms;
 using System.IO;
 using System.Collections.Concurrent;
 using System.Reflection;
-using App.Platform.Diagnostics;
-using App.Platform.SkiaSharp.ImageLoading;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
-using App.Platform.Forms.Diagnostics;
 using App.Platform.Ioc;
-using App.Platform.Threading;
 
 namespace App.Platform.Forms.FSS.Renderers
 {

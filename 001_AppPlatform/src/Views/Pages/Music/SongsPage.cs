@@ -1,5 +1,4 @@
 using App.Platform.Forms.Controls;
-using App.Platform.Forms.Simple;
 using App.Platform.Ioc;
 using App.Platform.Media.Audio;
 using App.Platform.Services;
