@@ -12,10 +12,8 @@ using App.Platform;
 using App.Platform.Ioc;
 using App.Platform.Forms.Pages;
 using App.Platform.Forms.Controls;
-using App.Platform.Forms.Cells;
 using App.Platform.Api;
 
-using Member.Base.Controls;
 using Member.Base.Api.Models.Appointments.Create;
 using Member.Base.Api.Controllers.Schedule;
 using Member.Base.Api.Controllers.Users;
@@ -62,13 +60,13 @@ namespace Member.Base.Pages.Trainers
         {
             base.SetupControls();
 
-            this.CoverImage = new PickImageControl(this, isImage: false, constraintX: x => Constraint.RelativeToParent((parent) => parent.Width - x - 5), constraintY: y => Constraint.RelativeToParent(parent => parent.Height - y - 5)) {
-                Placeholder = Ioc.Resolver.Resolve<IRuntimeSettingsService>().Session.CurrentClubSettings.TrainerDefaultCoverWallUrl,
+            this.CoverImage = new PickImageControl(this, circle: false, xConstraint: x => Constraint.RelativeToParent((parent) => parent.Width - x - 5), yConstraint: y => Constraint.RelativeToParent(parent => parent.Height - y - 5)) {
+                Placeholder = App.Platform.Ioc.Resolver.Resolve<IRuntimeSettingsService>().Session.CurrentClubSettings.TrainerDefaultCoverWallUrl,
                 Enabled = false,
             };
             this.CoverImage.SetBinding(PickImageControl.AttachmentProperty, "CoverPhoto");
 
-            this.ProfileImage = new PickImageControl(this, isImage: true, constraintX: x => Constraint.RelativeToParent((parent) => 0.5 * (parent.Width - x)), constraintY: y => Constraint.RelativeToParent(parent => parent.Height - y)) {
+            this.ProfileImage = new PickImageControl(this, circle: true, xConstraint: x => Constraint.RelativeToParent((parent) => 0.5 * (parent.Width - x)), yConstraint: y => Constraint.RelativeToParent(parent => parent.Height - y)) {
                 Placeholder = "trainer_profile_image_placeholder",
                 Enabled = false,
             };
@@ -229,7 +227,7 @@ namespace Member.Base.Pages.Trainers
         {
             return new Request {
                 Appointment = new Request.AppointmentHash {
-                    ClientIds = new List<long> { Ioc.Resolver.Resolve<IRuntimeSettingsService>().LinkedClients.Current.Id },
+                    ClientIds = new List<long> { App.Platform.Ioc.Resolver.Resolve<IRuntimeSettingsService>().LinkedClients.Current.Id },
                     TrainerActivityId = TimeSlot.TrainerActivity.Id,
                     ReccurrenceAttributes = new Request.AppointmentHash.ReccurrenceAttributesHash {
                         Template = Request.AppointmentHash.ReccurrenceAttributesHash.TemplateEnum.Single,
@@ -265,7 +263,7 @@ namespace Member.Base.Pages.Trainers
                     if(!await DisplayAlert(Localization.BookTimeslotPage.FailedBookingAlert.Title, errorString, Localization.BookTimeslotPage.BuyButton, Localization.BookTimeslotPage.FailedBookingAlert.ConfirmButton)) 
                     {
                         if(error.Type == Api.Models.Serialize.Error.Index.TypeEnum.NotEnoughCredits)
-                            new DetailNavigationCommand<TrainersPage>().Execute();
+                            new DetailNavigationCommand<TrainersPage>().Execute(null);
 
                         return;
                     }
@@ -278,7 +276,7 @@ namespace Member.Base.Pages.Trainers
                         page.Trainer = trainerResp.Trainer;
                         page.SearchBar.Text = this.TimeSlot.TrainerActivity.Service.ServiceTitle;
                         page.UpdateView();
-                    }).Execute();
+                    }).Execute(null);
 
                     return;
                 }
@@ -286,15 +284,15 @@ namespace Member.Base.Pages.Trainers
                     await DisplayAlert(Localization.BookTimeslotPage.FailedBookingAlert.Title, errorString, Localization.BookTimeslotPage.FailedBookingAlert.ConfirmButton);
 
                     if (error.Type == Api.Models.Serialize.Error.Index.TypeEnum.NotEnoughCredits)
-                        new DetailNavigationCommand<TrainersPage>().Execute();
+                        new DetailNavigationCommand<TrainersPage>().Execute(null);
                 }
 
                 return;
             }
 
             await DisplayAlert(Localization.BookTimeslotPage.SuccessfullBookingAlert);
-            await Ioc.Resolver.Resolve<RateMe>().EventSuccessfullBooking();
-            new DetailNavigationCommand<MySchedulePage>().Execute();
+            await App.Platform.Ioc.Resolver.Resolve<RateMe>().EventSuccessfullBooking();
+            new DetailNavigationCommand<MySchedulePage>().Execute(null);
         }
 
 

@@ -23,5 +23,22 @@ namespace Xamarin.Essentials
 	{
 		// A 1080x1920 phone screen at density 3, as the host shows it.
 		public static DisplayInfo MainDisplayInfo { get; set; } = new DisplayInfo(1080, 1920, 3, DisplayOrientation.Portrait);
+
+		static bool keepScreenOn;
+
+		// Whether the screen stays lit while the app shows; the host is told of each change.
+		public static bool KeepScreenOn
+		{
+			get => keepScreenOn;
+			set
+			{
+				if (keepScreenOn == value)
+					return;
+				keepScreenOn = value;
+				KeepScreenOnChanged?.Invoke(null, System.EventArgs.Empty);
+			}
+		}
+
+		public static event System.EventHandler KeepScreenOnChanged;
 	}
 }

@@ -23,7 +23,13 @@ namespace Xamarin.Essentials
 				Task.FromResult(statuses.AddOrUpdate(GetType(), Answer(GetType()), (t, s) => s == PermissionStatus.Granted ? s : Answer(t)));
 		}
 
+		public class CalendarRead : BasePermission { }
+		public class CalendarWrite : BasePermission { }
+		public class Camera : BasePermission { }
 		public class Media : BasePermission { }
+		public class Photos : BasePermission { }
+		public class Reminders : BasePermission { }
 		public class StorageRead : BasePermission { }
+		public class StorageWrite : BasePermission { }
 	}
 }

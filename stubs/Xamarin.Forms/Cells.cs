@@ -55,6 +55,15 @@ namespace Xamarin.Forms
         }
     }
 
+    public static class TemplateExtensions
+    {
+        public static void SetBinding(this DataTemplate self, BindableProperty targetProperty, string path)
+        {
+            if (self == null) throw new ArgumentNullException(nameof(self));
+            self.SetBinding(targetProperty, new Binding(path));
+        }
+    }
+
     public abstract class DataTemplateSelector : DataTemplate
     {
         protected abstract DataTemplate OnSelectTemplate(object item, BindableObject container);
@@ -261,7 +270,7 @@ namespace Xamarin.Forms
     }
 
     // ListView: one cell per item of ItemsSource, made from ItemTemplate (or a selector) with the item as its BindingContext.
-    public class ListView : ItemsView<Cell>
+    public class ListView : ItemsView<Cell>, IElementConfiguration<ListView>
     {
         public static readonly BindableProperty HeaderProperty = BindableProperty.Create(nameof(Header), typeof(object), typeof(ListView), null,
             propertyChanged: (b, o, n) => ((ListView)b).OnHeaderOrFooterChanged(o, n));
@@ -282,9 +291,13 @@ namespace Xamarin.Forms
         readonly List<Cell> _cells = new List<Cell>();
         readonly List<(object Group, object Item, int Index, Cell Cell)> _rows = new List<(object, object, int, Cell)>();
         BindingBase _groupDisplayBinding;
+        PlatformConfigurationRegistry<ListView> _platformConfiguration;
 
         public ListView() { }
         public ListView(ListViewCachingStrategy strategy) { CachingStrategy = strategy; }
+
+        public IPlatformElementConfiguration<T, ListView> On<T>() where T : IConfigPlatform
+            => (_platformConfiguration ?? (_platformConfiguration = new PlatformConfigurationRegistry<ListView>(this))).On<T>();
 
         public ListViewCachingStrategy CachingStrategy { get; }
         public object Header { get => GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
@@ -303,6 +316,9 @@ namespace Xamarin.Forms
             get => _groupDisplayBinding;
             set { _groupDisplayBinding = value; RebuildItems(); }
         }
+
+        // The short name of each group for the platform's index of groups.
+        public BindingBase GroupShortNameBinding { get; set; }
 
         // The cells currently built for the items (and group headers), in order.
         public IReadOnlyList<Cell> TemplatedItems => _cells;

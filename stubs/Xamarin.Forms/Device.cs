@@ -28,6 +28,15 @@ namespace Xamarin.Forms
 
         public static void SetFlags(IReadOnlyList<string> flags) => Flags = flags ?? new string[0];
 
+        // Opening a link (web page, phone number, map) is handed to whoever shows the screen.
+        public static event EventHandler<Uri> OpenUriRequested;
+
+        public static void OpenUri(Uri uri)
+        {
+            if (uri == null) throw new ArgumentNullException(nameof(uri));
+            OpenUriRequested?.Invoke(null, uri);
+        }
+
         public static void BeginInvokeOnMainThread(Action action) => action();
 
         public static Task InvokeOnMainThreadAsync(Action action)

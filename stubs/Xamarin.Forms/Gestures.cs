@@ -65,6 +65,26 @@ namespace Xamarin.Forms
         public void SendPanCanceled(Element sender, int gestureId) => PanUpdated?.Invoke(sender, new PanUpdatedEventArgs(GestureStatus.Canceled, gestureId));
     }
 
+    public class PinchGestureUpdatedEventArgs : EventArgs
+    {
+        public PinchGestureUpdatedEventArgs(GestureStatus status, double scale, Point origin) { Status = status; Scale = scale; ScaleOrigin = origin; }
+        public PinchGestureUpdatedEventArgs(GestureStatus status) : this(status, 1, default(Point)) { }
+        public double Scale { get; }
+        public Point ScaleOrigin { get; }
+        public GestureStatus Status { get; }
+    }
+
+    public sealed class PinchGestureRecognizer : GestureRecognizer
+    {
+        public event EventHandler<PinchGestureUpdatedEventArgs> PinchUpdated;
+
+        // Called by the platform as a pinch starts, scales (by the factor since the last report) and ends.
+        public void SendPinchStarted(Element sender, Point scaleOrigin) => PinchUpdated?.Invoke(sender, new PinchGestureUpdatedEventArgs(GestureStatus.Started, 1, scaleOrigin));
+        public void SendPinch(Element sender, double scale, Point scaleOrigin) => PinchUpdated?.Invoke(sender, new PinchGestureUpdatedEventArgs(GestureStatus.Running, scale, scaleOrigin));
+        public void SendPinchEnded(Element sender) => PinchUpdated?.Invoke(sender, new PinchGestureUpdatedEventArgs(GestureStatus.Completed));
+        public void SendPinchCanceled(Element sender) => PinchUpdated?.Invoke(sender, new PinchGestureUpdatedEventArgs(GestureStatus.Canceled));
+    }
+
     [Flags]
     public enum SwipeDirection { Right = 1, Left = 2, Up = 4, Down = 8 }
 

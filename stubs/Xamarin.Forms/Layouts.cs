@@ -311,16 +311,6 @@ namespace Xamarin.Forms
     public sealed class RowDefinitionCollection : DefinitionCollection<RowDefinition> { }
     public sealed class ColumnDefinitionCollection : DefinitionCollection<ColumnDefinition> { }
 
-    public interface IGridList<T> : IList<T> where T : View
-    {
-        void Add(View view, int left, int top);
-        void Add(View view, int left, int right, int top, int bottom);
-        void AddHorizontal(IEnumerable<View> views);
-        void AddHorizontal(View view);
-        void AddVertical(IEnumerable<View> views);
-        void AddVertical(View view);
-    }
-
     public class Grid : Layout<View>
     {
         public static readonly BindableProperty RowProperty = BindableProperty.CreateAttached("Row", typeof(int), typeof(Grid), 0,
@@ -355,6 +345,16 @@ namespace Xamarin.Forms
         public RowDefinitionCollection RowDefinitions { get => (RowDefinitionCollection)GetValue(RowDefinitionsProperty); set => SetValue(RowDefinitionsProperty, value); }
         public double RowSpacing { get => (double)GetValue(RowSpacingProperty); set => SetValue(RowSpacingProperty, value); }
         public double ColumnSpacing { get => (double)GetValue(ColumnSpacingProperty); set => SetValue(ColumnSpacingProperty, value); }
+
+        public interface IGridList<T> : IList<T> where T : View
+        {
+            void Add(View view, int left, int top);
+            void Add(View view, int left, int right, int top, int bottom);
+            void AddHorizontal(IEnumerable<View> views);
+            void AddHorizontal(View view);
+            void AddVertical(IEnumerable<View> views);
+            void AddVertical(View view);
+        }
 
         public new IGridList<View> Children => (IGridList<View>)ChildList;
 
@@ -487,12 +487,6 @@ namespace Xamarin.Forms
         All = ~0
     }
 
-    public interface IAbsoluteList<T> : IList<T> where T : View
-    {
-        void Add(View view, Rectangle bounds, AbsoluteLayoutFlags flags = AbsoluteLayoutFlags.None);
-        void Add(View view, Point position);
-    }
-
     public class AbsoluteLayout : Layout<View>
     {
         public const double AutoSize = -1;
@@ -508,6 +502,12 @@ namespace Xamarin.Forms
         public static void SetLayoutFlags(BindableObject bindable, AbsoluteLayoutFlags flags) => bindable.SetValue(LayoutFlagsProperty, flags);
         public static Rectangle GetLayoutBounds(BindableObject bindable) => (Rectangle)bindable.GetValue(LayoutBoundsProperty);
         public static void SetLayoutBounds(BindableObject bindable, Rectangle bounds) => bindable.SetValue(LayoutBoundsProperty, bounds);
+
+        public interface IAbsoluteList<T> : IList<T> where T : View
+        {
+            void Add(View view, Rectangle bounds, AbsoluteLayoutFlags flags = AbsoluteLayoutFlags.None);
+            void Add(View view, Point position);
+        }
 
         public new IAbsoluteList<View> Children => (IAbsoluteList<View>)ChildList;
 
@@ -592,11 +592,21 @@ namespace Xamarin.Forms
         internal double Compute(RelativeLayout parent) => _measure(parent);
     }
 
-    public interface IRelativeList<T> : IList<T> where T : View
+    public sealed class BoundsConstraint
     {
-        void Add(T view, Expression<Func<Rectangle>> bounds);
-        void Add(T view, Expression<Func<double>> x = null, Expression<Func<double>> y = null, Expression<Func<double>> width = null, Expression<Func<double>> height = null);
-        void Add(T view, Constraint xConstraint = null, Constraint yConstraint = null, Constraint widthConstraint = null, Constraint heightConstraint = null);
+        Func<Rectangle> _measure;
+
+        BoundsConstraint() { }
+
+        internal IEnumerable<View> RelativeTo { get; private set; } = Enumerable.Empty<View>();
+
+        public static BoundsConstraint FromExpression(Expression<Func<Rectangle>> expression, IEnumerable<View> parents = null)
+        {
+            if (expression == null) throw new ArgumentNullException(nameof(expression));
+            return new BoundsConstraint { _measure = expression.Compile(), RelativeTo = parents?.ToList() ?? Enumerable.Empty<View>() };
+        }
+
+        internal Rectangle Compute() => _measure();
     }
 
     public class RelativeLayout : Layout<View>
@@ -605,7 +615,7 @@ namespace Xamarin.Forms
         public static readonly BindableProperty YConstraintProperty = BindableProperty.CreateAttached("YConstraint", typeof(Constraint), typeof(RelativeLayout), null, propertyChanged: OnConstraintChanged);
         public static readonly BindableProperty WidthConstraintProperty = BindableProperty.CreateAttached("WidthConstraint", typeof(Constraint), typeof(RelativeLayout), null, propertyChanged: OnConstraintChanged);
         public static readonly BindableProperty HeightConstraintProperty = BindableProperty.CreateAttached("HeightConstraint", typeof(Constraint), typeof(RelativeLayout), null, propertyChanged: OnConstraintChanged);
-        public static readonly BindableProperty BoundsConstraintProperty = BindableProperty.CreateAttached("BoundsConstraint", typeof(Func<Rectangle>), typeof(RelativeLayout), null, propertyChanged: OnConstraintChanged);
+        public static readonly BindableProperty BoundsConstraintProperty = BindableProperty.CreateAttached("BoundsConstraint", typeof(BoundsConstraint), typeof(RelativeLayout), null, propertyChanged: OnConstraintChanged);
 
         static void OnConstraintChanged(BindableObject b, object o, object n) => ((b as Element)?.Parent as RelativeLayout)?.InvalidateLayout();
 
@@ -617,8 +627,15 @@ namespace Xamarin.Forms
         public static void SetWidthConstraint(BindableObject bindable, Constraint value) => bindable.SetValue(WidthConstraintProperty, value);
         public static Constraint GetHeightConstraint(BindableObject bindable) => (Constraint)bindable.GetValue(HeightConstraintProperty);
         public static void SetHeightConstraint(BindableObject bindable, Constraint value) => bindable.SetValue(HeightConstraintProperty, value);
-        public static Func<Rectangle> GetBoundsConstraint(BindableObject bindable) => (Func<Rectangle>)bindable.GetValue(BoundsConstraintProperty);
-        public static void SetBoundsConstraint(BindableObject bindable, Func<Rectangle> value) => bindable.SetValue(BoundsConstraintProperty, value);
+        public static BoundsConstraint GetBoundsConstraint(BindableObject bindable) => (BoundsConstraint)bindable.GetValue(BoundsConstraintProperty);
+        public static void SetBoundsConstraint(BindableObject bindable, BoundsConstraint value) => bindable.SetValue(BoundsConstraintProperty, value);
+
+        public interface IRelativeList<T> : IList<T> where T : View
+        {
+            void Add(T view, Expression<Func<Rectangle>> bounds);
+            void Add(T view, Expression<Func<double>> x = null, Expression<Func<double>> y = null, Expression<Func<double>> width = null, Expression<Func<double>> height = null);
+            void Add(T view, Constraint xConstraint = null, Constraint yConstraint = null, Constraint widthConstraint = null, Constraint heightConstraint = null);
+        }
 
         public new IRelativeList<View> Children => (IRelativeList<View>)ChildList;
 
@@ -631,7 +648,7 @@ namespace Xamarin.Forms
             public void Add(View view, Expression<Func<Rectangle>> bounds)
             {
                 if (bounds == null) throw new ArgumentNullException(nameof(bounds));
-                SetBoundsConstraint(view, bounds.Compile());
+                SetBoundsConstraint(view, BoundsConstraint.FromExpression(bounds));
                 base.Add(view);
             }
 
@@ -652,7 +669,7 @@ namespace Xamarin.Forms
         Rectangle Solve(View v)
         {
             var bounds = GetBoundsConstraint(v);
-            if (bounds != null) return bounds();
+            if (bounds != null) return bounds.Compute();
             double x = GetXConstraint(v)?.Compute(this) ?? 0, y = GetYConstraint(v)?.Compute(this) ?? 0;
             var wc = GetWidthConstraint(v);
             var hc = GetHeightConstraint(v);

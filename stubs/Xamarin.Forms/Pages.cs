@@ -9,7 +9,7 @@ using Xamarin.Forms.Internals;
 
 namespace Xamarin.Forms
 {
-    public class Page : VisualElement
+    public class Page : VisualElement, IElementConfiguration<Page>
     {
         public static readonly BindableProperty TitleProperty = BindableProperty.Create(nameof(Title), typeof(string), typeof(Page), null);
         public static readonly BindableProperty IconImageSourceProperty = BindableProperty.Create(nameof(IconImageSource), typeof(ImageSource), typeof(Page), null);
@@ -25,6 +25,7 @@ namespace Xamarin.Forms
         static readonly List<object> s_openDialogs = new List<object>();
 
         readonly ObservableCollection<ToolbarItem> _toolbarItems = new ObservableCollection<ToolbarItem>();
+        PlatformConfigurationRegistry<Page> _platformConfiguration;
         bool _hasAppeared;
 
         public Page()
@@ -35,6 +36,9 @@ namespace Xamarin.Forms
                 if (e.NewItems != null) foreach (ToolbarItem t in e.NewItems) t.Parent = this;
             };
         }
+
+        public IPlatformElementConfiguration<T, Page> On<T>() where T : IConfigPlatform
+            => (_platformConfiguration ?? (_platformConfiguration = new PlatformConfigurationRegistry<Page>(this))).On<T>();
 
         public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
         public ImageSource IconImageSource { get => (ImageSource)GetValue(IconImageSourceProperty); set => SetValue(IconImageSourceProperty, value); }

@@ -6,7 +6,7 @@ using System.Linq;
 using App.Platform.Forms;
 using App.Platform.Ioc;
 using App.Platform.Utils;
-using Member.Base.Api.Models.Serialize.Error.Index;
+using static Member.Base.Api.Models.Serialize.Error.Index;
 using Member.Base.Services;
 using Newtonsoft.Json;
 using Xamarin.Forms;

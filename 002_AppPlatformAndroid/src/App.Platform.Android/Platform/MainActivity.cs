@@ -132,7 +132,7 @@ namespace App.Platform.Android.Platform
 
         protected virtual void InitializeAppDomain( Container container )
         {
-            container.Register<App.Platform.Forms.AppDomain>( new Forms.AppDomain() );
+            container.Register<App.Platform.Forms.AppDomain>( new App.Platform.Android.Forms.AppDomain() );
         }
 
         protected virtual void InitializeForms()

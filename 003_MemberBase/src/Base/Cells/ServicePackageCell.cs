@@ -78,7 +78,7 @@ namespace Member.Base.Cells
     {
       var item = model as Api.Models.Serialize.ServicePackage.Index;
       var priceAmount = 0L;
-      if (item.Subscribable && item.SubscriptionPaymentType == Index.PaymentType.Installment)
+      if (item.Subscribable && item.SubscriptionPaymentType == Api.Models.Serialize.ServicePackage.Index.PaymentType.Installment)
       {
         priceAmount = item.ServicePackageServices.Sum(x => x.Price);
       }

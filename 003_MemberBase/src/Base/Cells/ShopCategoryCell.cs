@@ -48,7 +48,7 @@ namespace Member.Base.Cells
     protected override void OnModelUpdated(object model)
     {
       base.OnModelUpdated(model);
-      var items = model as Index[];
+      var items = model as Api.Models.Serialize.ContentProviderCategory.Index[];
       for (int i = 0; i < _sections.Count; i++)
       {
         if (i < items.Length)
@@ -94,8 +94,8 @@ namespace Member.Base.Cells
         {
           Command = new Command(OnStarClicked),
         };
-        SetRow(this, 0);
-        SetColumn(this, index);
+        Grid.SetRow(this, 0);
+        Grid.SetColumn(this, index);
         _index = index;
         _count = count;
         LoadingLayout = new LoadingStackLayout
@@ -146,7 +146,7 @@ namespace Member.Base.Cells
       async void OnStarClicked()
       {
         StarButton.ClassId = StarButton.ClassId == null ? "Starred" : null;
-        var item = BindingContext as Index;
+        var item = BindingContext as Api.Models.Serialize.ContentProviderCategory.Index;
         item.Starred = !item.Starred;
         StarButton.StyleClass = new[] { item.Starred ? "ShopCategoryCellItemButtonStarred" : "ShopCategoryCellItemButton" };
         await new StarsController().StarContentProviderCategory(item.Id, item.Starred).ConfigureAwait(false);

@@ -47,7 +47,7 @@ namespace Member.Base.Cells
     protected override void OnModelUpdated(object model)
     {
       base.OnModelUpdated(model);
-      var items = model as Index[];
+      var items = model as Api.Models.Serialize.ContentProviderProduct.Index[];
       for (int i = 0; i < _sections.Count; i++)
       {
         if (i < items.Length)
@@ -98,8 +98,8 @@ namespace Member.Base.Cells
         {
           Command = new Command(OnStarClicked),
         };
-        SetRow(this, 0);
-        SetColumn(this, index);
+        Grid.SetRow(this, 0);
+        Grid.SetColumn(this, index);
         _index = index;
         _count = count;
         LoadingLayout = new LoadingStackLayout
@@ -153,7 +153,7 @@ namespace Member.Base.Cells
       async void OnStarClicked()
       {
         StarButton.ClassId = StarButton.ClassId == null ? "Starred" : null;
-        var item = BindingContext as Index;
+        var item = BindingContext as Api.Models.Serialize.ContentProviderProduct.Index;
         item.Starred = !item.Starred;
         StarButton.StyleClass = new[] { item.Starred ? "ShopProductCellItemButtonStarred" : "ShopProductCellItemButton" };
         await new StarsController().StarContentProviderProduct(item.Id, item.Starred).ConfigureAwait(false);

@@ -91,8 +91,8 @@ namespace Member.Base.Cells
             {
                 ClassId = $"Item Position{index % count}";
             
-                SetRow(this, 0);
-                SetColumn(this, index);
+                Grid.SetRow(this, 0);
+                Grid.SetColumn(this, index);
 
                 var border = new ContentView
                 {

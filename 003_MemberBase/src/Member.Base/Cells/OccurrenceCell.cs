@@ -1,4 +1,5 @@
 using System;
+using App.Platform;
 using App.Platform.Forms;
 using App.Platform.Forms.Controls;
 using App.Platform.Forms.Helpers;
@@ -134,9 +135,9 @@ namespace Member.Base.Cells
         {
             base.OnModelUpdated(model);
 
-            model = model.GetModel();
+            model = ViewModelHelper.GetModel(model);
 
-            var data = model as Index;
+            var data = model as Api.Models.Serialize.Occurrence.Index;
 
             var when = data.OccursAt.ToLocal()
                 .ToString("HH:mm",

@@ -42,7 +42,7 @@ namespace Member.Base.Cells
         protected override void OnModelUpdated(object model)
         {
 
-            TextLabel.Text = (model as Index).Name;
+            TextLabel.Text = (model as Api.Models.Serialize.Announcement.Index).Name;
 
         }
 

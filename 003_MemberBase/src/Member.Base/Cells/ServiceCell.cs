@@ -40,7 +40,7 @@ namespace Member.Base.Cells
         protected override void OnModelUpdated(object model)
         {
 
-            var data = model as Index;
+            var data = model as Api.Models.Serialize.Service.Index;
 
             NameLabel.Text = UIConfig.ToUpperIfConfigured(data.ServiceTitle);
             this.View.StyleId = data.ServiceTitle;

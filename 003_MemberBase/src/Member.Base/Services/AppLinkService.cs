@@ -791,7 +791,7 @@ namespace Member.Base.Services.AppLinkService
                                             
                                             switch (model.Kind)
                                             {
-                                                case Api.Models.Serialize.Announcement.Index.KindEnum.Full:
+                                                case Api.Models.Serialize.Announcement.Index.KindEnum.Text:
                                                     Lambda = page =>
                                                     {
                                                         if(page is AnnouncementPage aP)
@@ -1006,17 +1006,17 @@ namespace Member.Base.Services.AppLinkService
             if (Model != null)
             {
                 var mdp      = Application.Instanse.MainPage as MasterDetailPage;
-                var navPage  = mdp?.Detail as NavigationPage;
+                var navPage  = mdp?.Detail as Xamarin.Forms.NavigationPage;
                 
                 if (navPage != null)
                 {
                     if (Model == typeof(HomePage))
                     {
-                        new DetailNavigationCommand<ContentPage>(Model, null).ExecuteWithType();
+                        new DetailNavigationCommand<ContentPage>(Model, null).ExecuteWithType(null);
                     }
                     else
                     {
-                        new PushNavigationCommand<ContentPage>(Model, navPage.Navigation, Lambda).ExecuteWithType();
+                        new PushNavigationCommand<ContentPage>(Model, navPage.Navigation, Lambda).ExecuteWithType(null);
                     }
                 }
             }

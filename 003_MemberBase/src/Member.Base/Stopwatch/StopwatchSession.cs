@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using NodaTime;
 using App.Platform;
 using App.Platform.Utils;
+using Ioc = App.Platform.Ioc;
 
 namespace Member.Base.Stopwatch
 {

@@ -3,11 +3,7 @@ using Xamarin.Forms;
 using NodaTime;
 using App.Platform;
 using App.Platform.Ioc;
-using App.Platform.Extensions;
-using App.Platform.Data;
-using App.Platform.Concurrency;
 using App.Platform.Forms.Controls;
-using App.Platform.Controls;
 
 namespace Member.Base.Views
 {

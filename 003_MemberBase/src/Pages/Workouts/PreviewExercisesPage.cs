@@ -6,11 +6,13 @@ using App.Platform.Ioc;
 using Member.Base.Api.Controllers.Media;
 using Member.Base.Api.Controllers.Stats;
 using Member.Base.Api.Models.Serialize;
-using Member.Base.Api.Models.Stats.Create.Request;
+using static Member.Base.Api.Models.Stats.Create.Request;
 using Member.Base.Cells;
 using Member.Base.Commands;
 using Xamarin.Forms;
 using Member.Base.Headers;
+using Excercise = Member.Base.Api.Models.Serialize.Excercise;
+using Workout = Member.Base.Api.Models.Serialize.Workout;
 
 namespace Member.Base.Pages.Workouts
 {

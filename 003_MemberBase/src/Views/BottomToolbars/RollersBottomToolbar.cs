@@ -13,7 +13,7 @@ using Service = Member.Base.Api.Models.Serialize.Service;
 using ActivityCategory = Member.Base.Api.Models.Serialize.ActivityCategory;
 using Client = Member.Base.Api.Models.Serialize.Client;
 using Region = Member.Base.Api.Models.Serialize.Region;
-using Member.Base.Api.Tags;
+using static Member.Base.Api.Tags;
 using Member.Base.Services;
 
 namespace Member.Base.Views.BottomToolbars

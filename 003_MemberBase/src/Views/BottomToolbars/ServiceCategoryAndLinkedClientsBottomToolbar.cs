@@ -46,7 +46,7 @@ namespace Member.Base.Views.BottomToolbars
                 };
             }).ToList();
 
-			if (section == Section.ClassList)
+			if (section == Section.Classes)
 					entries.Add(new Submenu.SubmenuItem()
 						{ 
 						Title = App.Platform.Ioc.Resolver.Resolve<Localization>().SchedulePage.MyScheduleTitle, 

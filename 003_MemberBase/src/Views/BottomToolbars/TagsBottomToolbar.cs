@@ -1,7 +1,7 @@
 using System.Linq;
 
 using Xamarin.Forms;
-using Member.Base.Api.Tags;
+using static Member.Base.Api.Tags;
 using Member.Base.Services;
 
 namespace Member.Base.Views.BottomToolbars

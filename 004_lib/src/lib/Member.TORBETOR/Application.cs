@@ -5,7 +5,6 @@ using Member.Base.Pages.Club;
 using Member.Base.Pages.Home;
 using Member.Base.Pages.Menu;
 using Member.Base.Pages.Schedule;
-using Member.Base.Pages.Service;
 using Member.Base.Pages.Settings;
 using Member.Base.Pages.Trainers;
 using Member.Base.Pages.Workouts;

@@ -148,6 +148,12 @@ namespace App.Platform.Forms.Pages
 			SetInputBlocked(false);
 		}
 
+		/// <summary>For UI tests: signs in as <paramref name="email"/> on a page that can (a login page); any other page reports that it cannot.</summary>
+		public virtual void BackdoorLoginAsUser(string email)
+		{
+			Debug.WriteLine($"{GetType().Name} cannot sign in as {email}: only a login page can.");
+		}
+
 		/// <summary>Called when the keyboard comes up; lays the content out again around it.</summary>
 		public virtual void OnKeyboardShown()
 		{

@@ -34,5 +34,13 @@ namespace App.Platform
 		{
 			return instant.ToUnixTimeTicks() * 100d / 1000000000d;
 		}
+
+		/// <summary>The first day of the week <paramref name="date"/> lies in, weeks starting on <paramref name="firstDayOfWeek"/>.</summary>
+		public static LocalDate GetStartDayOfWeek (this LocalDate date, DayOfWeek firstDayOfWeek)
+		{
+			var daysIntoWeek = ((int)NodaTime.Utility.BclConversions.ToDayOfWeek (date.DayOfWeek) - (int)firstDayOfWeek + 7) % 7;
+
+			return date.PlusDays (-daysIntoWeek);
+		}
 	}
 }

@@ -7,7 +7,6 @@ using Xamarin.Forms;
 using Member.Base.Api.Controllers;
 using Member.Base.Extensions;
 using SkiaSharp.Views.Forms;
-using Member.Base.Ioc;
 using System.Collections.Generic;
 using App.Platform.Ioc;
 using App.Platform.Commands.Navigation;
@@ -125,7 +124,7 @@ namespace Member.Base.Pages.Auth
 
         protected override void SetupLayout()
         {
-            NavigationPage.SetHasNavigationBar(this, false);
+            Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
 
             var buttonStackLayout = new StackLayout()
             {

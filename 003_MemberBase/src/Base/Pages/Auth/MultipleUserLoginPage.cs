@@ -4,7 +4,6 @@ using Member.Base.Api.Models.Sessions.SwitchAccount;
 using Member.Base.Extensions;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
-using Member.Base.Ioc;
 using Xamarin.Forms;
 using App.Platform.Ioc;
 

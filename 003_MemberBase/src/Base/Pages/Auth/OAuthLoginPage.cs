@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using SkiaSharp.Views.Forms;
-using Member.Base.Ioc;
 using Provides = App.Platform.Ioc.ProvidesAttribute;
 using App.Platform.Forms.Controls;
 using App.Platform.Ioc;
@@ -9,7 +8,7 @@ using Member.Base.Api;
 
 namespace Member.Base.Pages.Auth
 {
-    [Provides(typeof(OAuthLoginPage))]
+    [ProvidesAttribute(typeof(OAuthLoginPage))]
     public class OAuthLoginPage : BaseLoginPage
     {
         public Button LoginButton { get; set; }

@@ -3,9 +3,7 @@ using System.Threading.Tasks;
 using Member.Base.Api.Controllers.Schedule;
 using Member.Base.Api.Models.Occurrences.Index;
 using Member.Base.Api.Models.Serialize.Occurrence;
-using Member.Base.Api.Models.Serialize.Schedule;
 using Member.Base.Extensions;
-using Member.Base.Pages.Setting;
 using Member.Base.Services;
 using Member.Base.Commands;
 using App.Platform;
@@ -157,7 +155,7 @@ namespace Member.Base.Views
 
                 log += "::5";
 
-                var result = await new OccurrencesController().PerformActionAsync(occurrence, action);
+                var result = await new OccurrencesController().PerformActionAsync(occurrence, action, Resolver.Resolve<IRuntimeSettingsService>().LinkedClients.Current);
 
                 log += "::6";
 

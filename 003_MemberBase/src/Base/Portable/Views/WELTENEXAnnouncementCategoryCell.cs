@@ -40,7 +40,7 @@ namespace Member.Base.Views
 		{
 			base.OnModelUpdated(model);
 
-			TitleLabel.Text = (Model as Index).Title;
+			TitleLabel.Text = (Model as Api.Models.Serialize.AnnouncementCategory.Index).Title;
 		}
 	}
 }

@@ -13,7 +13,6 @@ using Member.Base.Api.Models.Profile.Show;
 using Member.Base.Cells;
 using Member.Base.Commands;
 using Member.Base.Payments;
-using Member.Base.Pages.Checkout;
 using Member.Base.Resources;
 using Member.Base.Views;
 using Xamarin.Forms;

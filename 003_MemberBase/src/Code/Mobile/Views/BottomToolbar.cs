@@ -1,11 +1,10 @@
 using App.Platform.Api;
 using App.Platform.Commands.Navigation;
 using App.Platform.Ioc;
-using App.Platform.Services.Tools;
 using Member.Base.Commands;
 using Member.Base.Resources;
 using Member.Base.Services;
-using Submenu;
+using static Member.Base.Views.Submenu;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -95,7 +94,7 @@ namespace Member.Base.Views
                 Command = new Xamarin.Forms.Command(() => BookingClientChanged(client))
             }).ToList();
 
-            await new Submenu.Submenu()
+            await new Submenu()
             {
                 Title = Resolver.Resolve<Localization>().SchedulePage.LinkedClientsSubmenu.Title,
                 Entries = clients
@@ -127,7 +126,7 @@ namespace Member.Base.Views
 
         protected static async void ShowBottomMenu()
         {
-            var menu = new Submenu.Submenu
+            var menu = new Submenu
             {
                 Entries =
                 {
@@ -162,7 +161,7 @@ namespace Member.Base.Views
 
         protected async void ShowBottomMenu()
         {
-            var menu = new Submenu.Submenu();
+            var menu = new Submenu();
             var clubSettings = Resolver.Resolve<IRuntimeSettingsService>().Session.CurrentClubSettings;
 
             if (!string.IsNullOrWhiteSpace(clubSettings.FacebookUrl))

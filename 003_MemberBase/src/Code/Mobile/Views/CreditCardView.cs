@@ -3,7 +3,6 @@ using Member.Base.Resources;
 using System;
 using Xamarin.Forms;
 using System.Windows.Input;
-using Member.Base.Api.Helpers;
 using System.Linq;
 
 namespace Member.Base.Views

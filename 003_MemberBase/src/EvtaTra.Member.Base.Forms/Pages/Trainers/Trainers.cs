@@ -8,7 +8,9 @@ using App.Platform.Forms.Controls;
 using App.Platform.Forms.Pages;
 using Xamarin.Forms;
 using Member.Base.Api.Controllers.Schedule;
-using Member.Base.Api.Models.Serialize;
+using TimeSlot = Member.Base.Api.Models.Serialize.TimeSlot;
+using Trainer = Member.Base.Api.Models.Serialize.Trainer;
+using Location = Member.Base.Api.Models.Serialize.Location;
 using Member.Base.Api.Models.Appointments.TimeSlots;
 using Member.Base.Commands;
 using Member.Base.Services;
@@ -36,7 +38,7 @@ namespace Member.Base.Pages.Trainers
 			base.SetupControls();
 
 			this.BottomToolbar = new LinkedClientsBottomToolbar();
-			this.ToolbarLocationsButton = GetToolbarLocationsButton();
+			this.ToolbarLocationsButton = GetToolbarLocationsButton(false);
 		}
 
 		protected override void SetupLayout()
@@ -60,7 +62,7 @@ namespace Member.Base.Pages.Trainers
 					page.TimeSlot = this.TimeSlot;
 					page.TimeSlot.TrainerActivity = this.TimeSlots.Where(x => x.TrainerActivity.Trainer.Id == (item as Trainer.Index).Id && x.TrainerActivity.Service.Id == this.TimeSlot.TrainerActivity.Service.Id).First().TrainerActivity;
 				}
-			).Execute();
+			).Execute(null);
 
 			return Task.FromResult(false);
 		}
@@ -172,7 +174,7 @@ namespace Member.Base.Pages.Trainers
 					{
 						regionsPicker.Focus();
 					});
-				}));
+				}), null);
 
 				regionsPicker.SelectedIndexChanged += (sender, e) =>
 				{

@@ -1,6 +1,7 @@
 using System.Net.Http;
 using System.Threading.Tasks;
-using Member.Base.Api.Models.ServiceWorkingTimes;
+using Lookup = Member.Base.Api.Models.ServiceWorkingTimes.Lookup;
+using Index = Member.Base.Api.Models.ServiceWorkingTimes.Index;
 
 namespace Member.Base.Api.Controllers.Schedule
 {

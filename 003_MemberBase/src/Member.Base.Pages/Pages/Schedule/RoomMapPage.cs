@@ -5,10 +5,10 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using App.Platform;
 using App.Platform.Forms.Controls;
 using App.Platform.Utils;
 using Member.Base.Api.Models.Serialize.RoomMap;
-using Member.Base.Resources.ValueConverters;
 using Member.Base.Api.Models.Serialize.Occurrence;
 using Member.Base.Api.Models.Serialize;
 using Member.Base.Api.Models.Serialize.RoomMapSpot;
@@ -172,7 +172,7 @@ namespace Member.Base.Pages.Schedule {
             Func<Row, long?> rowPredicate, 
             bool shouldReverseRows = false,
             bool shouldReverseColumns = false) {
-            IEnumerable<Index>? spots = Model!.NewRoomMap.Spots.Where(index => index.Side == sideName);
+            IEnumerable<Api.Models.Serialize.RoomMapSpot.Index>? spots = Model!.NewRoomMap.Spots.Where(index => index.Side == sideName);
 
             List<long?> rows = Model.NewRoomMap.Rows.Select(rowPredicate).ToList();
 
@@ -188,7 +188,7 @@ namespace Member.Base.Pages.Schedule {
                     Orientation = innerStackLayoutOrientation
                 };
 
-                List<Index> spotsInRow = spots.Where(i => shouldReverseRows ? i.Row == rows.Count - index : i.Row == index + 1).ToList();
+                List<Api.Models.Serialize.RoomMapSpot.Index> spotsInRow = spots.Where(i => shouldReverseRows ? i.Row == rows.Count - index : i.Row == index + 1).ToList();
 
                 if (shouldReverseColumns)
                     for (int i = (int)row!.Value - 1; i > -1; i--)

@@ -8,7 +8,6 @@ using App.Platform.Ioc;
 using App.Platform.Forms.Controls;
 using Member.Base.Cells;
 using Member.Base.Extensions;
-using Member.Base.Fonts;
 using Xamarin.Forms;
 using CarouselView = App.Platform.Forms.CarouselView;
 
@@ -46,7 +45,7 @@ namespace Member.Base.Pages.Tutorial
 
             this.Carousel = new CarouselView {
                 IndicatorStyle = CarouselView.IndicatorStyleEnum.None,
-                ItemTemplate = new DataTemplate(() => Ioc.Resolver.Resolve<TutorialCarouselPage>()),
+                ItemTemplate = new DataTemplate(() => App.Platform.Ioc.Resolver.Resolve<TutorialCarouselPage>()),
             };
 
             this.CarouselControls = new StackLayout {

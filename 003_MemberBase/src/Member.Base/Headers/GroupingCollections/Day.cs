@@ -27,11 +27,11 @@ namespace Member.Base.Headers.GroupingCollections
                 if (Device.RuntimePlatform == Device.iOS)
                 {
                     string[] sa = { "", "M", "T", "W", "T", "F", "S", "S" };
-                    return sa[Date.DayOfWeek];
+                    return sa[(int)Date.DayOfWeek];
                 }
 
                 string[] sa2 = { "", "MON", "TUE", "WED", "THU", "FRI", "SAT", "SUN" };
-                return sa2[Date.DayOfWeek];
+                return sa2[(int)Date.DayOfWeek];
             }
         }
     }

@@ -9,8 +9,6 @@ using Member.Base.Cells;
 using App.Platform.Api;
 using App.Platform.Commands.Navigation;
 using App.Platform.Ioc;
-using App.Platform.Pages;
-using App.Platform.Pages.TimeTable;
 
 using Xamarin.Forms;
 

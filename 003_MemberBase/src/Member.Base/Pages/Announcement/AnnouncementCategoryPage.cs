@@ -1,13 +1,10 @@
 using System;
 
 using App.Platform.Api;
-using App.Platform.Content;
-using App.Platform.Extensions;
 using App.Platform.Forms.Controls;
 using App.Platform.Forms.Pages.Documents;
 using App.Platform.Utils;
 using App.Platform.Commands.Navigation;
-using App.Platform.Pages;
 
 using Xamarin.Forms;
 using App.Platform.Ioc;
@@ -16,7 +13,7 @@ using Member.Base.Api.Models.Serialize.AnnouncementCategory;
 namespace Member.Base.Pages.Announcement
 {
     [Provides(typeof(AnnouncementCategoryPage))]
-    public class AnnouncementCategoryPage : AsyncContentPageWithIntent<Index>
+    public class AnnouncementCategoryPage : AsyncContentPageWithIntent<Api.Models.Serialize.AnnouncementCategory.Index>
     {
         protected override void SetupUI()
         {

@@ -1,11 +1,9 @@
 using Member.Base.Api.Models.Serialize.Announcement;
 using Member.Base.Api.Models.Serialize.AnnouncementCategory;
-using Member.Base.Api.Models.Serialize.Faculty;
 using Member.Base.Cells;
 
 using App.Platform.Api;
 using App.Platform.Commands.Navigation;
-using App.Platform.Extensions;
 using App.Platform.Forms.Pages.Documents;
 using App.Platform.Forms.Controls;
 using App.Platform.Forms.Pages;

@@ -1,11 +1,9 @@
 using Member.Base.Api.Models.Serialize.Announcement;
 using Member.Base.Api.Models.Serialize.AnnouncementCategory;
-using Member.Base.Api.Models.Serialize.Faculty;
 using Member.Base.Cells;
 
 using App.Platform.Api;
 using App.Platform.Commands.Navigation;
-using App.Platform.Extensions;
 using App.Platform.Forms.Pages.Documents;
 using App.Platform.Forms.Controls;
 using App.Platform.Forms.Pages;
@@ -24,7 +22,6 @@ using Member.Base.Api.Controllers.Media;
 using Member.Base.Api.Models.Announcements.Show;
 using App.Platform.Forms;
 using Newtonsoft.Json;
-using App.Platform.Annotations;
 using SkiaSharp;
 using Member.Base.Api.Models.Serialize.Tag;
 using System.Linq;
@@ -33,7 +30,6 @@ using Member.Base.Api.Controllers.Stats;
 using Xamarin.Essentials;
 using Member.Base.Api.Controllers.Tags;
 using App.Platform;
-using App.Platform.Pages;
 using Microsoft.AppCenter.Crashes;
 
 namespace Member.Base.Pages.Announcement
@@ -67,7 +63,7 @@ namespace Member.Base.Pages.Announcement
         {
             var model = item as Api.Models.Serialize.Announcement.Index;
             StatsController.TrackAnnouncementView(model.Id);
-            if(model.Kind==Api.Models.Serialize.Announcement.Index.KindEnum.Standard){
+            if(model.Kind==Api.Models.Serialize.Announcement.Index.KindEnum.Text){
                 new NavigationCommand<Api.Models.Serialize.Announcement.Index, AnnouncementPage>(this.Navigation).Execute(model);
             }else{
                 StatsController.TrackAnnouncementPlay(model.Id);
@@ -115,13 +111,13 @@ namespace Member.Base.Pages.Announcement
             if (response.StatusCode == StatusCode.Success)
             {
                 this.Announcements = response.Announcements;
-                await Api.Models.Serialize.Announcement.Index.SaveAll(Announcements, this.Intent?.Id, Resolver.Resolve<Services.IRuntimeSettingsService>().Tags.Current?.All.First().Id);
+                await Api.Models.Serialize.Announcement.Index.SaveAll(Announcements, this.Intent?.Id, Resolver.Resolve<Base.Services.IRuntimeSettingsService>().Tags.Current?.All.First().Id);
             }
             else
             {
                 if (Resolver.Resolve<Api.Configuration>().AllowOfflineMode)
                 {
-                    this.Announcements = await Member.Base.Api.Models.Serialize.Announcement.Index.All(this.Intent?.Id, Resolver.Resolve<Services.IRuntimeSettingsService>().Tags.Current?.All.First().Id);
+                    this.Announcements = await Member.Base.Api.Models.Serialize.Announcement.Index.All(this.Intent?.Id, Resolver.Resolve<Base.Services.IRuntimeSettingsService>().Tags.Current?.All.First().Id);
                     var ignored = this.Announcements.Count;
                 }
             }
@@ -152,7 +148,7 @@ namespace Member.Base.Pages.Announcement
                 UnifiedFilters = new Api.Models.Announcements.Index.Request.UnifiedFiltersHash
                 {
                     CategoryIds = this.Intent?.Id,
-                    TagIds = Resolver.Resolve<Services.IRuntimeSettingsService>().Tags.Current?.All.Select(x => x.Id).ToList(),
+                    TagIds = Resolver.Resolve<Base.Services.IRuntimeSettingsService>().Tags.Current?.All.Select(x => x.Id).ToList(),
                     Starred = this.ShowStarred,
                     Fulltext = this.SearchBar.Text,
                     Kind = null

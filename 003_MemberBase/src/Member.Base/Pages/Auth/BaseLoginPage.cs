@@ -1,6 +1,5 @@
 using App.Platform.Api;
 using App.Platform.Forms;
-using App.Platform.Forms.Localization;
 using App.Platform.Ioc;
 using Member.Base.Api;
 using Member.Base.Api.Controllers;
@@ -136,6 +135,23 @@ namespace Member.Base.Pages.Auth
             {
                 UnlockScreen();
             }
+        }
+
+        /// <summary>
+        /// Signs in as the given user when this device remembers their session; pages with a login entry sign in with the address itself
+        /// </summary>
+        public virtual async void BackdoorLoginAsUser(string email)
+        {
+            var rememberMe = await RememberMe.Instance();
+
+            if (rememberMe != null && string.Equals(rememberMe.Login, email, StringComparison.OrdinalIgnoreCase))
+            {
+                await TryAutoLoginAsync();
+
+                return;
+            }
+
+            OnLoginFailed();
         }
 
         public async Task CheckForNewVersion()

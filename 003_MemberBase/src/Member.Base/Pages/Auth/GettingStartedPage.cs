@@ -4,7 +4,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using App.Platform.Forms;
 using App.Platform.Forms.Controls;
-using App.Platform.Forms.Extensions;
 using System.Threading.Tasks;
 using Member.Base.Models.Settings;
 

@@ -1,5 +1,3 @@
-using App.Platform.Forms.Views;
-using App.Platform.Forms.Views.Layouts;
 using App.Platform.Ioc;
 using Member.Base.Views;
 using System;

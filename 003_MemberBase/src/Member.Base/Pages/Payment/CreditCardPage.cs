@@ -1,12 +1,8 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Member.Base.Api.Configure;
-using Member.Base.Api.Configure.Middlewares;
 using Member.Base.Api.Controllers.Shop.Payments;
 using Member.Base.Api.Controllers.Users;
-using Member.Base.Helper;
-using Member.Base.Utils;
 using Member.Base.Views;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -15,7 +11,6 @@ using Member.Base.Api.Models.Serialize.CreditCard;
 using Member.Base.Api.Models.Stripe.Checkout;
 using Member.Base.Commands;
 using Member.Base.Payments;
-using Member.Base.Settings;
 using App.Platform;
 using App.Platform.Ioc;
 using App.Platform.Api.Network;
@@ -25,7 +20,6 @@ using App.Platform.Forms.Pages;
 using App.Platform.Commands.Navigation;
 using Member.Base.Api.Models.Serialize.Error;
 using Member.Base.Api.Models.Serialize.Order;
-using Member.Base.Api.Models.Serialize.Order.Line;
 namespace Member.Base.Pages.Payment {
 	[Provides(typeof(CreditCardPage))]
 	public class CreditCardPage : PaymentPage {
@@ -75,7 +69,7 @@ namespace Member.Base.Pages.Payment {
 			};
 			CreditCardView = new CreditCardView {
 				CardInfoFilled = () => {
-					((Content as ScrollView).ScrollToAsync(StackContent, ScrollToPosition.End, true));
+					(Content as ScrollView).ScrollToAsync(StackContent, ScrollToPosition.End, true);
 				}
 			};
 		}
@@ -107,7 +101,7 @@ namespace Member.Base.Pages.Payment {
 			_isInited = true;
 
 			Api.Models.Profile.Show.Response response = await new ProfileController().ShowAsync();
-			if(response.StatusCode != Api.StatusCode.Ok) {
+			if(response.StatusCode != App.Platform.Api.StatusCode.Ok) {
 				BuyButtonLayout.IsLoading = false;
 				return;
 			}
@@ -148,7 +142,7 @@ namespace Member.Base.Pages.Payment {
 				});
 				BuyButtonLayout.IsLoading = false;
 				// if stripe presents us with an URL that we need to open in a web view
-				if(response.StatusCode != Api.StatusCode.Ok) {
+				if(response.StatusCode != App.Platform.Api.StatusCode.Ok) {
 					if(response.Errors.Any(index => index.Type == Api.Models.Serialize.Error.Index.TypeEnum.RequiresAction)) {
 						StripeErrorIndex.OptionsHash options = response.Errors.First().Options;
 						var webViewPaymentPage = new WebViewPaymentPage {
@@ -166,7 +160,7 @@ namespace Member.Base.Pages.Payment {
 										PaymentIntentToken = options.PaymentIntentToken
 									}
 								});
-								if(challengeResponse.StatusCode == Api.StatusCode.Ok) {
+								if(challengeResponse.StatusCode == App.Platform.Api.StatusCode.Ok) {
 									await DisplayAlert(Localization.CreditCardPage.CheckoutSuccessfullAlertTitle, Localization.CreditCardPage.CheckoutSuccessfullAlertText, Localization.SettingsEditBillingAddressPage.Ok);
 									OnSuccess?.Invoke(response.Order);
 								} else {

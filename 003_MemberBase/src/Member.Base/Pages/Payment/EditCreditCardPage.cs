@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Member.Base.Api.Configure.Middlewares;
 using Member.Base.Api.Controllers.Shop.Payments;
 using Member.Base.Commands;
-using Member.Base.Helper;
 using Member.Base.Payments;
 using Member.Base.Views;
 using App.Platform.Api.Configuration;
@@ -13,8 +11,6 @@ using App.Platform.Forms.FSS.Renderers;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Member.Base.Api.Models.Stripe.Checkout;
-using Member.Base.Resources.Localizations.Interfaces;
-using Member.Base.Settings;
 using App.Platform;
 using App.Platform.Ioc;
 using App.Platform.Forms.Controls;
@@ -23,7 +19,6 @@ using App.Platform.Commands.Navigation;
 using Member.Base.Api.Models;
 using Member.Base.Api.Models.Serialize.Error;
 using Member.Base.Api.Models.Serialize.Order;
-using Member.Base.Api.Models.Serialize.Order.Line;
 namespace Member.Base.Pages.Payment {
 	[Provides(typeof(EditCreditCardPage))]
 	public class EditCreditCardPage : AsyncContentPage {
@@ -53,7 +48,7 @@ namespace Member.Base.Pages.Payment {
 			};
 			CreditCardView = new CreditCardView {
 				CardInfoFilled = () => {
-					((Content as ScrollView).ScrollToAsync(UpdateButton, ScrollToPosition.Center, true));
+					(Content as ScrollView).ScrollToAsync(UpdateButton, ScrollToPosition.Center, true);
 				}
 			};
 			CreditCardView.InitBillingEntriesSubscriptions();
@@ -103,7 +98,7 @@ namespace Member.Base.Pages.Payment {
 					}
 				});
 				// if stripe presents us with an URL that we need to open in a web view
-				if(response.StatusCode != Api.StatusCode.Ok) {
+				if(response.StatusCode != App.Platform.Api.StatusCode.Ok) {
 					if(response.Errors.Any(index => index.Type == Api.Models.Serialize.Error.Index.TypeEnum.RequiresAction)) {
 						StripeErrorIndex.OptionsHash options = response.Errors.First().Options;
 						var webViewPaymentPage = new WebViewPaymentPage {
@@ -121,7 +116,7 @@ namespace Member.Base.Pages.Payment {
 										PaymentIntentToken = options.PaymentIntentToken
 									}
 								});
-								if(challengeResponse.StatusCode == Api.StatusCode.Ok) {
+								if(challengeResponse.StatusCode == App.Platform.Api.StatusCode.Ok) {
 									await DisplayAlert(Localization.CreditCardPage.CheckoutSuccessfullAlertTitle, Localization.CreditCardPage.CheckoutSuccessfullAlertText, Localization.SettingsEditBillingAddressPage.Ok);
 									await Navigation.PopAsync();
 									OnSuccess?.Invoke(response.Order);
@@ -136,7 +131,7 @@ namespace Member.Base.Pages.Payment {
 					}
 				}
 				// if all is well we notify the user
-				if(response.StatusCode == Api.StatusCode.Ok) {
+				if(response.StatusCode == App.Platform.Api.StatusCode.Ok) {
 					await DisplayAlert(Localization.EditCreditCardPage.UpdateSuccessfullAlertTitle, Localization.EditCreditCardPage.UpdateSuccessfullAlertText, Localization.EditCreditCardPage.Ok);
 					await Navigation.PopAsync();
 					OnSuccess?.Invoke(response.Order);

@@ -1,20 +1,17 @@
 using System;
 using System.Text.RegularExpressions;
-using Member.Base.Api.Configure.Middlewares;
 using Member.Base.Api.Models;
 using Member.Base.Api.Models.Serialize.Order;
 using App.Platform.Api.Network;
 using Newtonsoft.Json.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Member.Base.Api.Models.Serialize.Order.Line;
 using App.Platform;
 using App.Platform.Ioc;
 using App.Platform.Forms;
 using App.Platform.Forms.Pages;
 using App.Platform.Forms.Controls;
 using App.Platform.Forms.FSS.Renderers;
-using Member.Base.Api.Configure;
 namespace Member.Base.Pages.Payment {
 	[Provides(typeof(GoCardlessPaymentPage))]
 	public class GoCardlessPaymentPage : WebViewPaymentPage {

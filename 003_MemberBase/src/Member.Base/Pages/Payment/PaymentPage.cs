@@ -1,12 +1,9 @@
 using System;
 using Member.Base.Api.Models;
 using Member.Base.Api.Models.Serialize.Order;
-using Member.Base.Api.Models.Serialize.Order.Line;
 using App.Platform.Forms.Controls;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Member.Base.Resources.Localizations.Interfaces;
-using Member.Base.Settings;
 using App.Platform.Forms.Pages;
 using App.Platform;
 namespace Member.Base.Pages.Payment {

@@ -4,7 +4,6 @@ using App.Platform.Forms;
 using App.Platform.Forms.Controls;
 using App.Platform.Forms.FSS.Renderers;
 using App.Platform.Forms.Pages;
-using Member.Base.Helper;
 using Xamarin.Forms;
 using App.Platform.Ioc;
 namespace Member.Base.Pages.Payment {

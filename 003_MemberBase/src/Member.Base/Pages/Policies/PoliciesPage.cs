@@ -5,8 +5,6 @@ using Member.Base.Services;
 using Xamarin.Forms;
 using App.Platform.Forms.Pages;
 using App.Platform.Ioc;
-using Member.Base.Api.Controllers.Policies;
-using Member.Base.Api.Models.Serialize.Policy;
 
 namespace Member.Base.Pages.Policies
 {

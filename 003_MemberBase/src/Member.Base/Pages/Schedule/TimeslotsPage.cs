@@ -1,12 +1,11 @@
 using System;
 using Xamarin.Forms;
+using App.Platform;
 using App.Platform.Ioc;
 using System.Linq;
 using NodaTime;
 using System.Threading.Tasks;
-using App.Platform.Forms.Cells;
 using App.Platform.Forms.Pages;
-using App.Platform.Forms.Views;
 using App.Platform.Utils;
 using Member.Base.Api.Controllers.Schedule;
 using Member.Base.Api.Models.Appointments.TimeSlots;

@@ -7,8 +7,6 @@ namespace Member.Base.Pages.ServicePackage {
     using Member.Base.Api.Models;
     using Member.Base.Api.Models.ClientServicePackages.PauseInstallments;
     using Member.Base.Api.Models.Serialize.ClientServicePackage;
-    using Member.Base.Pages.ServicePackage.Css;
-    using Member.Base.Pages.ServicePackage.Css.Progressive;
     using Member.Base.Resources;
 
     using App.Platform.Forms.Controls;
@@ -37,7 +35,7 @@ namespace Member.Base.Pages.ServicePackage {
                 Children = {
                     {
                          new CachedImage{
-                             Source = Ioc.Resolver.Resolve<Base.Services.IRuntimeSettingsService>().Session.CurrentClubSettings.TrainerDefaultCoverWallUrl,
+                             Source = App.Platform.Ioc.Resolver.Resolve<Base.Services.IRuntimeSettingsService>().Session.CurrentClubSettings.TrainerDefaultCoverWallUrl,
                              Aspect = Aspect.AspectFill,
                          },
                         Constraint.Constant(0),

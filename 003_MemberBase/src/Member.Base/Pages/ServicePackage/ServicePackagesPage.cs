@@ -1,9 +1,7 @@
 using App.Platform.Ioc;
 using Member.Base.Api.Models.ServicePackages.Index;
-using Member.Base.Api.Models.Serialize;
+using MobileApplicationSection = Member.Base.Api.Models.Serialize.MobileApplicationSection;
 using Member.Base.Api.Models.Serialize.Client;
-using App.Platform.Forms.Views;
-using App.Platform.Renderers;
 using Member.Base.Api.Models.Serialize.Trainer;
 using Member.Base.Commands;
 using Member.Base.Pages.Trainers;

@@ -14,7 +14,7 @@ namespace Member.Base.Pages.Services
 
     public class ActivityCategoriesFilterPage : AsyncBaseListViewPage<ActivityCategoryCell>
     {
-        public Action<Index> Callback { get; set; }
+        public Action<Api.Models.Serialize.ActivityCategory.Index> Callback { get; set; }
 
         #region Setup
 
@@ -53,7 +53,7 @@ namespace Member.Base.Pages.Services
 
         protected override Task OnItemTapped(object item)
         {
-            Callback?.Invoke(item as Index);
+            Callback?.Invoke(item as Api.Models.Serialize.ActivityCategory.Index);
             Navigation.PopAsync();
             return Task.FromResult(false);
         }

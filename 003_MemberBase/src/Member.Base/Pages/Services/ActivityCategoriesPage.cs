@@ -30,7 +30,7 @@ namespace Member.Base.Pages.Services
             new PushNavigationCommand<ServicesPage>(Navigation, (page) =>
             {
                 page.ActivityCategory = item as Index;
-            }).Execute();
+            }).Execute(null);
             return Task.FromResult(false);
         }
 

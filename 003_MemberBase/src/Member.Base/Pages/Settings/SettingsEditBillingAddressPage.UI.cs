@@ -2,7 +2,6 @@ using System;
 using App.Platform.Forms;
 using App.Platform.Forms.Controls;
 using App.Platform.Ioc;
-using App.Platform.Support;
 using Member.Base.Api.Controllers.Lookups;
 using Member.Base.Api.Controllers.Users;
 using Member.Base.Api.Models.Profile.Update;
@@ -98,9 +97,8 @@ namespace Member.Base.Pages.Settings
             CountryCell.View.StyleId = "Country Cell";
             CountryCell.SetBinding( SelectOptionCell<Index>.SelectedOptionProperty, nameof( User.CountryId ) );
 
-            var tableRoot = new TableRoot
+            var tableRoot = new TableRoot("")
             {
-                Title = "",
                 new TableSection("")
                 {
                     titlecell,

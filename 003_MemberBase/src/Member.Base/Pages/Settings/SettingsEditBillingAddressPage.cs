@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using App.Platform.Forms;
 using App.Platform.Forms.Controls;
 using App.Platform.Ioc;
-using App.Platform.Support;
 using Member.Base.Api.Controllers.Lookups;
 using Member.Base.Api.Controllers.Users;
 using Member.Base.Api.Models.Profile.Update;
@@ -29,13 +28,13 @@ namespace Member.Base.Pages.Settings
 
         protected override async Task LoadPageAsync()
         {
-            Title = Intent.Type == EditBillingAddressIntent.AddressType.Billing ? Localization.SettingsEditBillingAddressPage.BillingTitle : Localization.SettingsEditBillingAddressPage.ShippingTitle;
+            Title = Intent.Type == EditBillingAddressIntentType.Billing ? Localization.SettingsEditBillingAddressPage.BillingTitle : Localization.SettingsEditBillingAddressPage.ShippingTitle;
             Model = ( await new ProfileController().ShowAsync( null ) ).User;
             Model.PopulateShippingAddress();
             CountriesList = ( await new CountriesController().IndexAsync( null ) ).Countries;
             CountryCell.OptionList = CountriesList;
 
-            if( Intent.Type == EditBillingAddressIntent.AddressType.Billing )
+            if( Intent.Type == EditBillingAddressIntentType.Billing )
             {
                 ( BillingAsShippingSwitch.Parent as View ).IsVisible = false;
                 TableView.BindingContext = Model;

@@ -4,7 +4,6 @@ using App.Platform.Forms;
 using App.Platform.Forms.Controls;
 using App.Platform.Forms.Pages;
 using App.Platform.Ioc;
-using App.Platform.Support;
 using Member.Base.Cells;
 using Member.Base.Commands;
 using Member.Base.Pages.Commitment;

@@ -5,7 +5,6 @@ using App.Platform.Forms.Controls;
 using App.Platform.Forms.Pages;
 using App.Platform.Ioc;
 using Member.Base.Cells;
-using Member.Base.Modes;
 using Member.Base.Pages.Commitment;
 using Member.Base.Services;
 using Xamarin.Essentials;

@@ -62,6 +62,10 @@ namespace Member.Base.Pages.Settings
 
             public string Title { get; }
 
+            public bool IsAvailable { get; set; } = true;
+
+            public string DisabledText { get; set; }
+
             public bool IsEnabled
             {
                 get => _isEnabled;

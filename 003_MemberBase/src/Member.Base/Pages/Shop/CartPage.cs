@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using App.Platform.Ioc;
 using App.Platform.Forms.Controls;
-using Member.Base.Api.Models.Serialize;
+using ContentProviderProduct = Member.Base.Api.Models.Serialize.ContentProviderProduct;
 using Xamarin.Forms;
 
 namespace Member.Base.Pages.Shop

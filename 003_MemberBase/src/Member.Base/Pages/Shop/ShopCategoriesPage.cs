@@ -1,9 +1,8 @@
 using Member.Base.Api.Controllers.Shop.Products;
 using Member.Base.Api.Models.ContentProviderCategories.Index;
-using Member.Base.Api.Models.Serialize;
+using ContentProviderCategory = Member.Base.Api.Models.Serialize.ContentProviderCategory;
 using Member.Base.Cells;
 using Member.Base.Commands;
-using Member.Base.Forms.ViewModels;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Linq;

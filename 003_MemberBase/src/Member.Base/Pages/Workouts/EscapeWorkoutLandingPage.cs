@@ -1,17 +1,13 @@
 using App.Platform.Providers;
 using Member.Base.Api.Models.Serialize.User;
-using Member.Base.Common.Extensions;
 using Member.Base.Models;
 using System.Linq;
 using System.Threading.Tasks;
-using Member.App.Pages;
 using Member.Base.Resources;
 using Member.Base.Services;
-using Member.Base.Services.Settings;
 using Member.Base.Views;
 using Xamarin.Forms;
 using Resolver = App.Platform.Ioc.Resolver;
-using Utils = App.Platform.Utils.Utils;
 
 namespace Member.Base.Pages.Workouts
 {

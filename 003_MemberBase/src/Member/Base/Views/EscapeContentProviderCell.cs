@@ -5,7 +5,6 @@ using Member.Base.Api.Models.Serialize.Club;
 using System.Windows.Input;
 
 using Xamarin.Forms;
-using App.Platform.Util;
 using App.Platform.Forms.Controls;
 
 namespace Member.Base.Views

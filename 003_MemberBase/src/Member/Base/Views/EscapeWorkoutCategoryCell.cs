@@ -5,7 +5,6 @@ using System;
 using System.Windows.Input;
 
 using Xamarin.Forms;
-using App.Platform.Util;
 using App.Platform.Forms.Controls;
 using Member.Base.Api.Controllers.Tags;
 using Member.Base.Api.Models.Stars;
@@ -27,9 +26,9 @@ namespace Member.Base.Views
 
 		protected async override void StarButtonClick()
 		{
-			if (Model is Index)
+			if (Model is Api.Models.Serialize.WorkoutCategory.Index)
 			{
-				var workoutCategory = Model as Index;
+				var workoutCategory = Model as Api.Models.Serialize.WorkoutCategory.Index;
 			
 				var response = await LoadingLayout.WaitFor(new StarsController().StarWorkoutCategory(workoutCategory.Id, !workoutCategory.Starred));
 				if (response.StatusCode == StatusCode.Success)
@@ -47,9 +46,9 @@ namespace Member.Base.Views
 			(GestureRecognizers[0] as TapGestureRecognizer).Command = Command;
 			(GestureRecognizers[0] as TapGestureRecognizer).CommandParameter = Model;
 
-			if (Model is Index)
+			if (Model is Api.Models.Serialize.WorkoutCategory.Index)
 			{
-				var workoutCategory = Model as Index;
+				var workoutCategory = Model as Api.Models.Serialize.WorkoutCategory.Index;
 
 				TitleLabel.Text = workoutCategory.Name;
 
@@ -61,7 +60,7 @@ namespace Member.Base.Views
 			}
 		}
 
-		protected void UpdateStyles(Index workoutCategory)
+		protected void UpdateStyles(Api.Models.Serialize.WorkoutCategory.Index workoutCategory)
 		{
 			ClassId = "";
 			if (workoutCategory.Starred)

@@ -1,11 +1,10 @@
 using App.Platform.Api;
 using App.Platform.Commands.Navigation;
 using App.Platform.Ioc;
-using App.Platform.Util;
 using Member.Base.Api.Controllers.Stats;
 using Member.Base.Api.Controllers.Tags;
 using Member.Base.Api.Models.Serialize.Workout;
-using Member.Base.Api.Models.Stats.Create.Request;
+using static Member.Base.Api.Models.Stats.Create.Request;
 using Member.Base.Api.Models.Stars;
 using Member.Base.Commands;
 using Member.Base.Models.Settings;
@@ -76,8 +75,8 @@ namespace Member.Base.Views
             if (ShouldShowVideoPageImmediately)
             {
                 GestureRecognizers.Add(new TapGestureRecognizer() { Command = new Command<object>((object o) => {
-                    var workout = Model as Index;
-                    if (workout != null && workout.ItemType == Index.ItemTypeEnum.Video)
+                    var workout = Model as Api.Models.Serialize.Workout.Index;
+                    if (workout != null && workout.ItemType == Api.Models.Serialize.Workout.Index.ItemTypeEnum.Video)
                     {
                         new NavigationCommand<PreviewExercisesPage.IntentType, VideoWorkoutPage>(Navigation, null, true) { }.Execute(new PreviewExercisesPage.IntentType { WorkoutId = workout.Id });
                     }
@@ -95,9 +94,9 @@ namespace Member.Base.Views
 
 		protected async override void StarButtonClick()
 		{
-			if (Model is Index)
+			if (Model is Api.Models.Serialize.Workout.Index)
 			{
-				var workout = Model as Index;
+				var workout = Model as Api.Models.Serialize.Workout.Index;
 
 				workout.Starred = !workout.Starred;
 				await LoadingLayout.WaitFor(new StarsController().StarWorkout(workout.Id, workout.Starred));
@@ -115,7 +114,7 @@ namespace Member.Base.Views
 
 		protected void DownloadWorkoutContent()
 		{
-			var workout = Model as Index;
+			var workout = Model as Api.Models.Serialize.Workout.Index;
 			WorkoutSettings.ForWorkout(workout.Id).ContinueWith(task =>
 			{
 				Xamarin.Forms.Device.BeginInvokeOnMainThread(async () =>
@@ -137,9 +136,9 @@ namespace Member.Base.Views
 		{
 			Model = model;
 
-			if (Model is Index)
+			if (Model is Api.Models.Serialize.Workout.Index)
 			{
-                var workout = Model as Index;
+                var workout = Model as Api.Models.Serialize.Workout.Index;
 
 				TitleLabel.Text = workout.Title;
                 ClockLabel.Text = (workout.TotalTime.GetValueOrDefault() / 60).ToString();
@@ -164,14 +163,14 @@ namespace Member.Base.Views
             }
 		}
 
-		protected void UpdateStyles(Index workout)
+		protected void UpdateStyles(Api.Models.Serialize.Workout.Index workout)
 		{
 			ClassId = "";
 			if (workout.Starred)
 			{
 				ClassId += " Starred";
 			}
-            if (workout.Visibility == Index.VisibilityEnum.Private)
+            if (workout.Visibility == Api.Models.Serialize.Workout.Index.VisibilityEnum.Private)
             {
                 ClassId += " Private";
             }

@@ -8,10 +8,12 @@ using App.Platform.Ioc;
 using App.Platform.Utils;
 using Member.Base.Api.Controllers.Stats;
 using Member.Base.Api.Models.Serialize;
-using Member.Base.Api.Models.Stats.Create.Request;
+using static Member.Base.Api.Models.Stats.Create.Request;
 using Member.Base.Commands;
 using NodaTime;
 using Xamarin.Forms;
+using Excercise = Member.Base.Api.Models.Serialize.Excercise;
+using Workout = Member.Base.Api.Models.Serialize.Workout;
 
 namespace Member.Base.Pages.Workouts
 {

@@ -418,18 +418,18 @@ namespace Member.Base.Pages.Commitment
                         UserId = Resolver.Resolve<IRuntimeSettingsService>().Session.CurrentUser.Id,
                         SetId = Confirmation.NormSet.Id,
                         Date = new NodaTime.LocalDate(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day),
-                        BenchmarkValues = new List<Index>(),
+                        BenchmarkValues = new List<Api.Models.Serialize.BenchmarkValue.Index>(),
                     };
 
                     for (int i = 0; i < Questions.Count; i++)
                     {
-                        BenchmarkHash.BenchmarkValues.Add(new Index()
+                        BenchmarkHash.BenchmarkValues.Add(new Api.Models.Serialize.BenchmarkValue.Index()
                         {
                             NormId = Questions[i].Id,
                             Value = 0,
                             Scored = false,
                             Score = 0,
-                            Options = new Index.OptionsHash()
+                            Options = new Api.Models.Serialize.BenchmarkValue.Index.OptionsHash()
                             {
                                 Choices = Questions[i].Options.Choices
                             }

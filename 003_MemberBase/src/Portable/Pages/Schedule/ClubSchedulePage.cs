@@ -6,7 +6,6 @@ using App.Platform.Forms.Pages;
 using App.Platform.Ioc;
 using Member.Base.Services;
 using Member.Base.Commands;
-using Member.Base.Utils;
 using Member.Base.Api;
 using Member.Base.Api.Models.Serialize.Occurrence;
 using Member.Base.Api.Models.Occurrences.Index;

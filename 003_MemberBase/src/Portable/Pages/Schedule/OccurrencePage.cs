@@ -7,6 +7,7 @@ using App.Platform.Forms.Helpers;
 using App.Platform.Ioc;
 using App.Platform.Providers;
 using App.Platform.Utils;
+using App.Platform;
 using Member.Base.Api.Models.Serialize.Occurrence;
 using Member.Base.Api.Models.Serialize.Client;
 using Member.Base.Api.Models.Occurrences.Show;
@@ -17,7 +18,6 @@ using Member.Base.Api.Controllers.Schedule;
 using Member.Base.Commands;
 using Member.Base.Pages.ServicePackage;
 using Member.Base.Services;
-using Member.Base.Utils;
 using Member.Base.Views;
 using Member.Base.Views.Schedule;
 using Xamarin.Forms;
@@ -221,7 +221,7 @@ namespace Member.Base.Pages.Schedule
                     }
                 }
 
-                    if(action == Member.Base.Api.Models.Serialize.Occurrence.Action.Reserve)
+                    if(action == Member.Base.Api.Models.Serialize.Occurrence.Action.Join)
                     {
                         if(this.Model.WithRoomMap)
                         {
@@ -333,7 +333,7 @@ namespace Member.Base.Pages.Schedule
                     {
                         await OccurrencesControllerHelpers.DisplayWarningsForOccurenceResult(this, occurrenceResponse);
                         
-                        if(action == Member.Base.Api.Models.Serialize.Occurrence.Action.Reserve || action == Member.Base.Api.Models.Serialize.Occurrence.Action.Wait)
+                        if(action == Member.Base.Api.Models.Serialize.Occurrence.Action.Join || action == Member.Base.Api.Models.Serialize.Occurrence.Action.Wait)
                         {
                             await Resolver.Resolve<RateMe>().EventSuccessfullBooking();
                         }

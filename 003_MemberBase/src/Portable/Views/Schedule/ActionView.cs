@@ -70,6 +70,29 @@ namespace Member.Base.Views.Schedule
             }
         }
 
+        public ActionView(bool isOnDetailPage)
+        {
+            IsOnDetailPage = isOnDetailPage;
+            actionTranslations = new Dictionary<Action, string>(isOnDetailPage ? FullTranslations : ShortTranslations);
+
+            ActionButton = new ExtendedButton
+            {
+                StyleClass = new[] { "ActionViewActionButton" },
+                ClassId = "ActionButton",
+                IsVisible = false
+            };
+
+            ActivityIndicator = new ActivityIndicator
+            {
+                StyleClass = new[] { "ActionViewActivityIndicator" },
+                IsRunning = true,
+                IsVisible = false
+            };
+
+            Children.Add(ActionButton);
+            Children.Add(ActivityIndicator);
+        }
+
         public event System.Action<T, Action> ActionRequested;
 
         public void UpdateTranslations(Dictionary<Action, string> translations)

@@ -1,7 +1,6 @@
 using System;
 
 using App.Platform;
-using App.Platform.Extensions;
 using App.Platform.Forms.Helpers;
 using App.Platform.Ioc;
 

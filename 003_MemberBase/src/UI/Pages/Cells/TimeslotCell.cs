@@ -3,13 +3,15 @@ using System.Globalization;
 using App.Platform.Forms;
 using App.Platform.Ioc;
 using App.Platform.Utils;
+using App.Platform;
 using Member.Base.Api.Models.Serialize;
 using Xamarin.Forms;
+using TimeSlot = Member.Base.Api.Models.Serialize.TimeSlot;
 
 namespace Member.Base.Cells
 {
     [Provides(typeof (TimeslotCell))]
-    public class TimeslotCell : ViewCell
+    public class TimeslotCell : App.Platform.Forms.ViewCell
     {
         protected override void SetupUI()
         {

@@ -3,11 +3,12 @@ using App.Platform.Forms;
 using App.Platform.Ioc;
 using Member.Base.Api.Models.Serialize;
 using Xamarin.Forms;
+using TrainerActivity = Member.Base.Api.Models.Serialize.TrainerActivity;
 
 namespace Member.Base.Cells
 {
     [Provides(typeof (TrainerActivityCell))]
-    public class TrainerActivityCell : ViewCell
+    public class TrainerActivityCell : App.Platform.Forms.ViewCell
     {
         protected override void SetupUI()
         {

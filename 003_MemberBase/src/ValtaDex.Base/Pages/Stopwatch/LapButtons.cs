@@ -2,7 +2,7 @@ using System;
 using App.Platform;
 using App.Platform.Ioc;
 using App.Platform.Media.Audio;
-using Member.Base.Stopwatch.Session;
+using static Member.Base.Stopwatch.Session;
 using Xamarin.Forms;
 
 namespace Member.Base.Pages.Stopwatch
@@ -110,7 +110,7 @@ namespace Member.Base.Pages.Stopwatch
 
             switch (state)
             {
-                case StopwatchSessionState.NotStarted:
+                case StopwatchSessionState.Stopped:
                 case StopwatchSessionState.Paused:
 
                     Setup(StartButton, ResetButton, HugeStartButton, SplitButton, StopButton);

@@ -3,7 +3,6 @@ using System.Windows.Input;
 using Xamarin.Forms;
 using Member.Base.Cells;
 using Member.Base.Commands;
-using Member.Base.Pages.Members;
 using Member.Base.Services;
 using Member.Base.Views.BottomToolbars;
 using System.Threading.Tasks;
@@ -44,7 +43,7 @@ namespace Member.Base.Pages.Trainers
                 OnServiceCategoryChanged = () => { Reload(); }
             };
             
-            ToolbarLocationsButton = GetToolbarLocationsButton();
+            ToolbarLocationsButton = GetToolbarLocationsButton(false);
         }
         
         protected override void SetupLayout()

@@ -4,7 +4,6 @@ using System.Linq;
 using Xamarin.Forms;
 using App.Platform.Media.Music;
 using Member.Base.Api.Models.Serialize.Excercise;
-using Member.Base.App;
 using Member.Base.Services;
 using NodaTime;
 using App.Platform.Forms;

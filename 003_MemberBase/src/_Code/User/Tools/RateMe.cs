@@ -1,13 +1,10 @@
 using System;
 using System.Threading.Tasks;
 using App.Platform;
-using App.Platform.Diagnostics;
 using App.Platform.Ioc;
-using App.Platform.MultiLocalization;
 using App.Platform.Utils;
 using Member.Base.Api;
 using Member.Base.Api.Models;
-using Member.Base.Api.Tools;
 using Member.Base.Models;
 using Member.Base.Models.Settings;
 using Xamarin.Forms;

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using Member.Base.Api.Controllers.Stats;
-using Member.Base.Api.Extensions;
 using Member.Base.Api.Models;
 using Member.Base.Api.Models.Serialize.Excercise;
 using Member.Base.Api.Models.Serialize.Workout;

@@ -8,11 +8,12 @@ using Member.Base.Api.Models.Serialize;
 using Xamarin.Forms;
 using System;
 using System.Collections.Generic;
+using Trainer = Member.Base.Api.Models.Serialize.Trainer;
 
 namespace Member.Base.Cells
 {
     [Provides(typeof (TrainerCell))]
-    public class TrainerCell : ViewCell
+    public class TrainerCell : App.Platform.Forms.ViewCell
     {
         public CachedImage Image { get; set; }
         public ExtendedLabel TitleLabel;

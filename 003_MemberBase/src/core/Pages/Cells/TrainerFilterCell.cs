@@ -5,11 +5,12 @@ using App.Platform.Ioc;
 using Member.Base.Api.Models.Serialize;
 using Xamarin.Forms;
 using System;
+using Trainer = Member.Base.Api.Models.Serialize.Trainer;
 
 namespace Member.Base.Cells
 {
     [Provides(typeof (TrainerFilterCell))]
-    public class TrainerFilterCell : ViewCell
+    public class TrainerFilterCell : App.Platform.Forms.ViewCell
     {
         public CircleImage Image { get; set; }
 

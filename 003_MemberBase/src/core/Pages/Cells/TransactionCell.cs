@@ -6,11 +6,12 @@ using App.Platform.Ioc;
 using Member.Base.Api.Models.Serialize;
 using Xamarin.Forms;
 using System;
+using PaymentTransaction = Member.Base.Api.Models.Serialize.PaymentTransaction;
 
 namespace Member.Base.Cells
 {
     [Provides(typeof (TransactionCell))]
-    public class TransactionCell : ViewCell
+    public class TransactionCell : App.Platform.Forms.ViewCell
     {
         private Localization _localization;
         public Localization Localization => _localization ?? (_localization = Resolver.Resolve<Localization>());

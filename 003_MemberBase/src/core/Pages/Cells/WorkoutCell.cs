@@ -6,11 +6,12 @@ using Member.Base.Api.Models.Serialize;
 using Xamarin.Forms;
 using Member.Base.Api.Controllers.Tags;
 using Member.Base.Api.Models.Stars.Touch;
+using Workout = Member.Base.Api.Models.Serialize.Workout;
 
 namespace Member.Base.Cells
 {
     [Provides(typeof (WorkoutCell))]
-    public class WorkoutCell : ViewCell
+    public class WorkoutCell : App.Platform.Forms.ViewCell
     {
         public Button StarButton { get; set; }
         public LoadingStackLayout LoadingLayout { get; set; }

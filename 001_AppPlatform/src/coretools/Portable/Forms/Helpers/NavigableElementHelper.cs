@@ -6,9 +6,10 @@ namespace App.Platform.Forms.Helpers
 {
     public static class NavigableElementHelper
     {
-        public static void SetStyleClass(this NavigableElement element, params string[] classNames)
+        public static T SetStyleClass<T>(this T element, params string[] classNames) where T : NavigableElement
         {
             element.StyleClass = classNames;
+            return element;
         }
 
         public static void AddStyleClass(this NavigableElement element, string className)

@@ -14,7 +14,7 @@ namespace Member.Base.Pages.Shop
     [Provides(typeof(ShopProductsPage))]
     public class ShopProductsPage : BaseShopPage, IGridListPage
     {
-        List<Index> _products;
+        List<Api.Models.Serialize.ContentProviderProduct.Index> _products;
 
         protected override void SetupControls()
         {
@@ -74,7 +74,7 @@ namespace Member.Base.Pages.Shop
 
         public void OnItemSelected(object item)
         {
-            ShopIntent.SelectedItem = item as Index;
+            ShopIntent.SelectedItem = item as Api.Models.Serialize.ContentProviderProduct.Index;
             var navigationCommand = new PushNavigationCommand<ShopProductDetailPage>(
                 Navigation, (p) => p.SetIntent(Intent));
 
@@ -94,7 +94,7 @@ namespace Member.Base.Pages.Shop
                 result = result.Where(x => x.Starred).ToList();
 
             var clients = result.Take(ColumnsInCell);
-            var chunkedClients = new List<Index[]>();
+            var chunkedClients = new List<Api.Models.Serialize.ContentProviderProduct.Index[]>();
 
             while (clients.Any())
             {

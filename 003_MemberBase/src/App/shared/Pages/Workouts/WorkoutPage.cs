@@ -1,6 +1,5 @@
 using App.Platform.Api;
 using App.Platform.Commands.Navigation;
-using App.Platform.Extensions;
 using App.Platform.Forms;
 using App.Platform.Forms.Pages;
 using App.Platform.Ioc;

@@ -8,7 +8,7 @@ using App.Platform.Ioc;
 
 using Expandable;
 
-using Member.Base.Api.Models.Serialize;
+using MobileApplicationSection = Member.Base.Api.Models.Serialize.MobileApplicationSection;
 using Member.Base.Commands;
 using Member.Base.Pages.Club;
 using Member.Base.Pages.Feedback;
@@ -19,7 +19,6 @@ using Member.Base.Pages.Services;
 using Member.Base.Pages.Social;
 using Member.Base.Pages.Trainers;
 using Member.Base.Services;
-using Member.Base.Views.Submenu;
 
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using Newtonsoft;
-using App.Platform.Serialize;
 using Member.Base.Api.Models;
 
 // UnifiedFiltersHash is an object wrapping root-level filters

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
 
-using App.Platform.Serialize;
 using App.Platform.Api;
 
 namespace Member.Base.Api.Models.AnnouncementCategories.Index

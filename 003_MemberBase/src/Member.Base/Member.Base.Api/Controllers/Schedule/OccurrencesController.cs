@@ -1,7 +1,15 @@
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Member.Base.Api.Models.Occurrences;
+using Index = Member.Base.Api.Models.Occurrences.Index;
+using Cancel = Member.Base.Api.Models.Occurrences.Cancel;
+using Decline = Member.Base.Api.Models.Occurrences.Decline;
+using LateCancel = Member.Base.Api.Models.Occurrences.LateCancel;
+using Leave = Member.Base.Api.Models.Occurrences.Leave;
+using Show = Member.Base.Api.Models.Occurrences.Show;
+using RoomMap = Member.Base.Api.Models.Occurrences.RoomMap;
+using Join = Member.Base.Api.Models.Occurrences.Join;
+using Wait = Member.Base.Api.Models.Occurrences.Wait;
 
 namespace Member.Base.Api.Controllers.Schedule
 {

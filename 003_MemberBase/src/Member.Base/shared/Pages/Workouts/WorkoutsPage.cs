@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using Xamarin.Forms.Extended;
 using System;
 using App.Platform.Forms;
-using App.Platform.Trackers;
 
 namespace Member.Base.Pages.Workouts
 {

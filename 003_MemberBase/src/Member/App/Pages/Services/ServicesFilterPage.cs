@@ -13,23 +13,23 @@ using Member.Base.Views;
 using App.Platform.Api;
 using App.Platform.Forms.Pages;
 using App.Platform.Ioc;
+using Ioc = App.Platform.Ioc;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
-using static Member.Base.Api.Models.Serialize.MobileApplicationSection;
+using Member.Base.Api.Models.Serialize.MobileApplicationSection;
 using App.Platform;
-using Member.Base.Api.Models.Collections.Services;
-using Member.Base.Pages.Finance;
+using Member.Base.Views.BottomToolbars;
 using FFImageLoading;
 
 namespace Member.Base.Pages.Services {
 	[Provides(typeof(ServicesFilterPage))]
 	public class ServicesFilterPage : AsyncStarredListViewPage<ServiceCell> {
-		public ActivityCategory.Index ActivityCategory { get; set; }
-		public Action<Service.Index> Callback { get; set; }
+		public Api.Models.Serialize.ActivityCategory.Index ActivityCategory { get; set; }
+		public Action<Api.Models.Serialize.Service.Index> Callback { get; set; }
 
 		public override void UpdateView() {
 			Title = Localization.ServicesPage.Title;
@@ -57,7 +57,7 @@ namespace Member.Base.Pages.Services {
         }
 
 		protected override Task OnItemTapped(Object item) {
-			Callback?.Invoke(item as Service.Index);
+			Callback?.Invoke(item as Api.Models.Serialize.Service.Index);
 			Navigation.PopAsync();
 			return Task.FromResult(false);
 		}
@@ -77,7 +77,7 @@ namespace Member.Base.Pages.Services {
         protected override void SetupToolbar() {
             var toolbarButtons = ToolbarElements;
 
-			Button filterButton = new Button {
+			Xamarin.Forms.Button filterButton = new Xamarin.Forms.Button {
 				ClassId = "ToolbarRectangleButton",
 				Text = Localization.FeedbackPage.Clear,
 				Command = new Command(() => {

@@ -10,6 +10,7 @@ using Member.Base.Commands;
 using Member.Base.Services;
 using App.Platform.Api;
 using App.Platform.Ioc;
+using Ioc = App.Platform.Ioc;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -19,7 +20,7 @@ using App.Platform;
 namespace Member.Base.Pages.Services {
     [Provides(typeof(ServicesPage))]
     public class ServicesPage : AsyncStarredListViewPage<ServiceCell> {
-        public ActivityCategory.Index ActivityCategory { get; set; }
+        public Api.Models.Serialize.ActivityCategory.Index ActivityCategory { get; set; }
 
         public override void UpdateView() {
             Title = Ioc.Resolver.Resolve<IRuntimeSettingsService>().ServiceCategories.Current?.NameInMemberApp ?? Localization.ServicesPage.Title;
@@ -36,7 +37,7 @@ namespace Member.Base.Pages.Services {
 
         protected override Task OnItemTapped(Object item) {
             new PushNavigationCommand<ServicePage>(Navigation, page => {
-                page.ModelId = (item as Service.Index).Id;
+                page.ModelId = (item as Api.Models.Serialize.Service.Index).Id;
             }).Execute(null);
             return Task.FromResult(false);
         }

@@ -1,15 +1,12 @@
 using Member.Base.Api.Controllers.Clubs;
 using Member.Base.Api.Controllers.Services;
 using Member.Base.Api.Models;
-using Member.Base.Api.Models.Clubs.Lessons;
 using Member.Base.Api.Models.Serialize;
-using Member.Base.Api.Models.Serialize.Activity;
 using Member.Base.Api.Models.Serialize.Client;
 using Member.Base.Api.Models.Serialize.Location;
 using Member.Base.Api.Models.Serialize.Service;
 using Member.Base.Api.Models.Serialize.ServiceCategory;
 using Member.Base.Api.Models.Serialize.Tag;
-using Member.Base.Api.Models.Serialize.Timeslot;
 using Member.Base.Api.Models.Serialize.Trainer;
 using Member.Base.Api.Models.Serialize.TrainerActivity;
 using Member.Base.Api.Models.Services;
@@ -21,15 +18,14 @@ using Member.Base.Pages.Schedule;
 using Member.Base.Services;
 using Member.Base.Views;
 using Member.Base.Views.BottomToolbars;
-using Member.Base.Views.HeaderToolbars;
 using App.Platform.Api;
 using App.Platform.Forms.Pages;
 using App.Platform.Ioc;
+using Ioc = App.Platform.Ioc;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using static Member.Base.Api.Models.Serialize.MobileApplicationSection;
 using App.Platform;
 
 namespace Member.Base.Pages.Services {
@@ -67,11 +63,11 @@ namespace Member.Base.Pages.Services {
             base.SetupLayout();
         }
 
-        protected void SwitchScheduleToLinkedClient(Client.Index client) {
+        protected void SwitchScheduleToLinkedClient(Api.Models.Serialize.Client.Index client) {
         }
 
         protected override Task OnItemTapped(Object item) {
-            var trainerActivity = item as TrainerActivity.Index;
+            var trainerActivity = item as Api.Models.Serialize.TrainerActivity.Index;
             if (trainerActivity.Service.GroupSize == 1) {
                 new PushNavigationCommand<TimeslotsPage>(Navigation, page => {
                     page.TrainerActivity = trainerActivity;

@@ -17,10 +17,10 @@ using Member.Base.Pages.Services;
 using Member.Base.Pages.Social;
 using App.Platform.Commands;
 using App.Platform.Ioc;
+using Ioc = App.Platform.Ioc;
 using Member.Base.Api.Models.MobileApplications.Settings;
 using Member.Base.Api.Models.Profile.Update;
 using Member.Base.Api.Models.Serialize.MobileApplicationButton;
-using App.Platform.Styles;
 using Xamarin.Essentials;
 using Color = Xamarin.Forms.Color;
 using Image = Xamarin.Forms.Image;
@@ -279,7 +279,7 @@ namespace Member.Base.Pages.Home
 
         protected async void Save()
         {
-            var request = new Request
+            var request = new Api.Models.Profile.Update.Request
             {
                 User = Model
             };
@@ -375,7 +375,7 @@ namespace Member.Base.Pages.Home
             }
         }
 
-        protected void SetRoundButtonSettings(RobLabeledRoundButton button, Index buttonSettings)
+        protected void SetRoundButtonSettings(RobLabeledRoundButton button, Api.Models.Serialize.MobileApplicationButton.Index buttonSettings)
         {
             if (buttonSettings == null) 
             {

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using App.Platform.Forms.Controls.PickerView;
 using App.Platform.Ioc;
 using App.Platform.Utils;
+using App.Platform;
 using Member.Base.Api.Controllers.Services;
 using Member.Base.Api.Models;
 using Member.Base.Api.Models.ClientServicePackages.Index;
@@ -12,14 +13,11 @@ using Member.Base.Commands;
 using Member.Base.Extensions;
 using Member.Base.Headers;
 using Member.Base.Headers.GroupingCollections;
-using Member.Base.Popups;
-using Member.Base.Popups.CalendarPickerPopup;
 using Member.Base.Services;
-using Member.Base.Utils;
 using Member.Base.Views.BottomToolbars;
-using Member.Base.Views.Selectors;
 using NodaTime;
 using Xamarin.Forms;
+using MobileApplicationSection = Member.Base.Api.Models.Serialize.MobileApplicationSection;
 
 namespace Member.Base.Pages.ServicePackage
 {

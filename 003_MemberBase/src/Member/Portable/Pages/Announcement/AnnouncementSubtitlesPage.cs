@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Plugin.Media.Abstractions;
 using App.Platform.Api;
-using App.Platform.Pages;
 using Member.Base.Pages;
 using Member.Base.Cells;
 using Member.Base.Api.Models.Tags;
@@ -14,7 +13,6 @@ using Member.Base.Api.Controllers.Media;
 using System.Linq;
 using Member.Base.Services;
 using App.Platform.Providers;
-using Member.Base.Pages.Tag;
 using App.Platform.Commands.Navigation;
 
 namespace Member.Base.Pages.Announcement

@@ -2,12 +2,10 @@ using System;
 using System.Linq;
 using Xamarin.Forms;
 using Member.Base.Api.Models.Serialize.AnnouncementCategory;
-using Member.Base.Api.Models.Tag;
 using App.Platform.Ioc;
 using App.Platform.Forms;
 using App.Platform.Api;
 using Member.Base.Services;
-using Member.Base.Api.Models.Announcement;
 using Member.Base.Views;
 using System.Threading.Tasks;
 

@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using App.Platform.Api;
-using Member.Base.Api.Models.Tag;
 using Xamarin.Forms;
 using Member.Base.Views;
 using App.Platform.Commands.Navigation;
-using Member.Base.Api.Tags;
+using static Member.Base.Api.Tags;
 using Member.Base.Services;
 using App.Platform.Ioc;
 

@@ -1,5 +1,4 @@
 using App.Platform.Api.Fields;
-using Member.Base.Api.Response;
 using Member.Base.Resources;
 using Newtonsoft.Json;
 using NodaTime;

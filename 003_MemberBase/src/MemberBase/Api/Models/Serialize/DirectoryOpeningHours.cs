@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json;
 using System.Runtime.Serialization;
-using Member.Base.Api.Response;
 using App.Platform.Api.Fields;
 using NodaTime;
 using NodaTime.Text;

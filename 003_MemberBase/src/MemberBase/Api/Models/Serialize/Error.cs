@@ -79,6 +79,8 @@ namespace Member.Base.Api.Models.Serialize.Error
             BookingPerDayLimitExceeded,
             [EnumMember(Value = "booking_per_day_limit_exceeded_for_service_category")]
             BookingPerDayLimitExceededForServiceCategory,
+            [EnumMember(Value = "trainer_unavailable")]
+            TrainerUnavailable,
         }
     }
 

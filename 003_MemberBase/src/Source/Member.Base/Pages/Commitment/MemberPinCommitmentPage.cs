@@ -37,7 +37,7 @@ namespace Member.Base.Pages.Commitment
                             {
                                  StyleClass = new[] {"StackLayout", "StackLayout", "Label", "Welcome"},
                                  ClassId = "Welcome",
-                                 Text = $"{Localization.CommitmentPage.Welcome}\n{Resolver.Resolve<Services.IRuntimeSettingsService>().Session.CurrentUser.Name}"
+                                 Text = $"{Localization.CommitmentPage.Welcome}\n{Resolver.Resolve<Member.Base.Services.IRuntimeSettingsService>().Session.CurrentUser.Name}"
                             },
                             new Label
                             {
@@ -83,7 +83,7 @@ namespace Member.Base.Pages.Commitment
                 return;
             }
 
-            MemberPinLabel.Text = $"{Resolver.Resolve<Services.IRuntimeSettingsService>().Session.CurrentUser.AccessPin}";
+            MemberPinLabel.Text = $"{Resolver.Resolve<Member.Base.Services.IRuntimeSettingsService>().Session.CurrentUser.AccessPin}";
         }
         
     }

@@ -5,14 +5,13 @@ using Member.Base.Api.Controllers.Tags;
 using Member.Base.Api.Models.Serialize.Club;
 using Member.Base.Api.Models.Serialize.Workout;
 using Member.Base.Api.Models.Stars.Touch;
-using Member.Base.Api.Models.Stats.Create.Request;
+using static Member.Base.Api.Models.Stats.Create.Request;
 using Member.Base.Cells;
 using App.Platform.Commands.Navigation;
 using App.Platform.Forms.Pages;
 using App.Platform.Forms;
 using Microsoft.AppCenter.Analytics;
 using Xamarin.Forms;
-using Size = App.Platform.Forms.Size;
 using App.Platform.Forms.Controls;
 using App.Platform.Ioc;
 using App.Platform.Utils;
@@ -198,7 +197,7 @@ namespace Member.Base.Pages.Workouts
 
         protected async override Task LoadPageAsync()
         {
-            Model = (await new WorkoutsController().ShowAsync(Intent.WorkoutId, (Size)null)).Workout;
+            Model = (await new WorkoutsController().ShowAsync(Intent.WorkoutId)).Workout;
         }
 
         protected override void SetupToolbar()

@@ -16,7 +16,7 @@ namespace Member.Base.Pages.Workouts
     [Provides(typeof(WorkoutCategoriesPage))]
     public class WorkoutCategoriesPage : AsyncStarredListViewPageWithIntent<Lookup, EmptyCell>
     {
-        public List<Index> WorkoutCategories { get; set; }
+        public List<Api.Models.Serialize.WorkoutCategory.Index> WorkoutCategories { get; set; }
 
         protected override void OnPageLoading()
         {
@@ -36,7 +36,7 @@ namespace Member.Base.Pages.Workouts
 
         protected override Task OnItemTapped(object item)
         {
-            new NavigationCommand<Index, WorkoutsPage>(Navigation).Execute(item);
+            new NavigationCommand<Api.Models.Serialize.WorkoutCategory.Index, WorkoutsPage>(Navigation).Execute(item);
 
             return Task.FromResult(false);
         }
@@ -68,7 +68,7 @@ namespace Member.Base.Pages.Workouts
             ListView.ItemsSource = DoLocalFiltering();
         }
 
-        protected virtual List<Index> DoLocalFiltering()
+        protected virtual List<Api.Models.Serialize.WorkoutCategory.Index> DoLocalFiltering()
         {
             return WorkoutCategories;
         }

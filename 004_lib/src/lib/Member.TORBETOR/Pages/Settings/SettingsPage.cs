@@ -1,23 +1,14 @@
-using Member.Base.Localization;
 using App.Platform.Api;
-using Member.Base.Api.Controllers.Autharization;
 using Member.Base.Api.Controllers.Settings;
-using Member.Base.Api.Models.Customers.Update;
 using Member.Base.Api.Models.Serialize;
-using Member.Base.Api.Models.Serialize.Customer;
 using Member.Base.Api.Models.Serialize.Error;
-using Member.Base.Clients.Messaging.Interfaces;
-using Member.Base.Clients.Goals.Enums;
 using Member.Base.Commands;
-using Member.Base.MessageBus.Messages;
 using Member.Base.Pages.Feedback;
 using Member.Base.Pages.Settings;
-using Member.Base.Stores;
 using Member.Base.Views;
 using Member.Base.Api;
 using Member.Base.Cells;
 using App.Platform.Forms.Pages;
-using App.Platform.MessageBus;
 using App.Platform.Ioc;
 
 namespace Member.TORBETOR.Pages.Settings

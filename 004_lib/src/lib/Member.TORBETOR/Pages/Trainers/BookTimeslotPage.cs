@@ -14,6 +14,7 @@ using System;
 using System.Linq;
 using Member.Base.Api.Models.Appointments.Create;
 using Xamarin.Forms;
+using Index = Member.Base.Api.Models.Serialize.Error.Index;
 
 namespace Member.TORBETOR.Pages.Trainers
 {

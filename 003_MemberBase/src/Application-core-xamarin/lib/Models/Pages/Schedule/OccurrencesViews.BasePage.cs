@@ -65,7 +65,7 @@ namespace Member.Base.Pages.Schedule
         /// </summary>
         public CircleImage Image { get; } = new CircleImage
         {
-            Source = Ioc.Resolver.Resolve<Services.IRuntimeSettingsService>().Session.CurrentClubSettings.TrainerDefaultCoverWallUrl,
+            Source = App.Platform.Ioc.Resolver.Resolve<Base.Services.IRuntimeSettingsService>().Session.CurrentClubSettings.TrainerDefaultCoverWallUrl,
             Aspect = Aspect.AspectFill,
         };
 

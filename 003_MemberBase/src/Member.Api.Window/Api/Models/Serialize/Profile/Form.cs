@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 namespace Member.Base.Api.Models.Serialize.Profile {
 	using System.ComponentModel;
 	using App.Platform.Api.Fields;
-	using Base.Tools;
 	using Client;
 	using CreditCard;
 	using Client = Client.Index;

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using System.Runtime.Serialization;
 using App.Platform.Api;
 using Member.Base.Api.Models.Serialize.Purchase;
-using Member.Base.Api.Models.Serialize.PaymentIntent;
 
 namespace Member.Base.Api.Models.Shop.Purchase
 {

@@ -1,4 +1,3 @@
-using Member.Base.Api.Models.Serialize.PaymentIntent;
 using Newtonsoft.Json;
 using System.Runtime.Serialization;
 using App.Platform.Api;

@@ -1,5 +1,4 @@
 using App.Platform.Forms.Controls;
-using Member.Base.Resources.Styles.Controls;
 using Xamarin.Forms;
 
 namespace Member.Base.Resources.Styles.Pages.Settings

@@ -2,6 +2,7 @@ using FFImageLoading.Forms;
 using Member.Base.Services;
 using App.Platform;
 using Xamarin.Forms;
+using Ioc = App.Platform.Ioc;
 
 namespace Member.Base.Pages.Services {
     public class ProgressiveServicePage : ServicePage {

@@ -14,7 +14,6 @@ using App.Platform.Ioc;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using static Member.Base.Api.Models.Serialize.MobileApplicationSection;
 
 namespace Member.Base.Pages.Services {
     [Provides(typeof(ServicePage))]

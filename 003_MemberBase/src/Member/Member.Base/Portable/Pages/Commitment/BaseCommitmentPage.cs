@@ -1,6 +1,7 @@
 namespace Member.Base.Pages.Commitment
 {
 	using App.Platform;
+	using Ioc = App.Platform.Ioc;
 	using App.Platform.Providers;
 	using Member.Base.Api.Controllers.Users;
 	using Member.Base.Api.Models.Confirmations.Confirm;
@@ -14,8 +15,8 @@ namespace Member.Base.Pages.Commitment
 	{
 		protected TaskCompletionSource<bool> taskSource = new TaskCompletionSource<bool>();
 
-		private Index _confirmation;
-		public Index Confirmation {
+		private Api.Models.Serialize.Confirmation.Index _confirmation;
+		public Api.Models.Serialize.Confirmation.Index Confirmation {
 			get => this._confirmation;
 			set {
 				this._confirmation = value;

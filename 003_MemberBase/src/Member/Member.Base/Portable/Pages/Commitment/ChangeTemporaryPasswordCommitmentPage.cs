@@ -1,6 +1,7 @@
 namespace Member.Base.Pages.Commitment
 {
 	using App.Platform;
+	using Ioc = App.Platform.Ioc;
 	using App.Platform.Providers;
 	using Member.Base.Api.Controllers;
 	using Member.Base.Api.Models.Sessions.ChangePassword;

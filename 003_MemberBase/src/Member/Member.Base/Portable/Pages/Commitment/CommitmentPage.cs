@@ -1,6 +1,7 @@
 namespace Member.Base.Pages.Commitment
 {
 	using App.Platform;
+	using Ioc = App.Platform.Ioc;
 	using Member.Base.Api.Models.Serialize.Confirmation;
 	using Xamarin.Forms;
 	using Static = Member.Base.Api.Models.Serialize.Confirmation.Index.ActualConfirmationTypeEnum;

@@ -1,6 +1,7 @@
 namespace Member.Base.Pages.Commitment
 {
 	using App.Platform;
+	using Ioc = App.Platform.Ioc;
 	using Member.Base.Pages.Shop;
 	using PanCardView;
 	using PanCardView.Controls;

@@ -1,6 +1,7 @@
 namespace Member.Base.Pages.Feedback
 {
 	using App.Platform;
+	using Ioc = App.Platform.Ioc;
 	using App.Platform.Api;
 	using App.Platform.Api.Fields;
 	using Member.Base.Api.Controllers.Users;

@@ -6,7 +6,7 @@ namespace Member.Base.Pages.Club
 {
     public class ClubDirectoryIntent : EmptyIntent 
     {
-        public Region.Index SelectedRegion { get; set; }
+        public Api.Models.Serialize.Region.Index SelectedRegion { get; set; }
 
         public Show SelectedClub { get; set; }   
     }

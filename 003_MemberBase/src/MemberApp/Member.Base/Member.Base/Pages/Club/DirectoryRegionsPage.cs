@@ -34,7 +34,7 @@ namespace Member.Base.Pages.Club
         protected override Task OnItemTapped (object item)
         {
             new PushNavigationCommand<DirectoryClubsPage> (Navigation, page => page.SetIntent (new ClubDirectoryIntent {
-                SelectedRegion = item as Region.Index
+                SelectedRegion = item as Api.Models.Serialize.Region.Index
             })).Execute (null);
 
             return Task.FromResult (true);

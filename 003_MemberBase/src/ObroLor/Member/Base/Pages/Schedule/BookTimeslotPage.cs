@@ -1,8 +1,9 @@
 using App.Platform.Api;
 using App.Platform.Forms.Controls;
-using App.Platform.Forms.Extensions;
 using App.Platform.Ioc;
+using Ioc = App.Platform.Ioc;
 using App.Platform.Utils;
+using App.Platform;
 using Member.Base.Api.Controllers.Schedule;
 using Member.Base.Api.Controllers.Users;
 using Member.Base.Api.Models.Appointments.Create;
@@ -12,7 +13,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Essentials;
-using static App.Platform.Forms.Resources.Fonts;
 using Member.Base.Services;
 using Member.Base.Commands;
 using Member.Base.Api.Models.Trainers.Show;
@@ -27,7 +27,7 @@ namespace Member.Base.Pages.Schedule
     {
 
         
-        public Index TimeSlot { get; set; }
+        public Api.Models.Serialize.TimeSlot.Index TimeSlot { get; set; }
         public Label DayLabel { get; set; }
         public Label FromTillLabel { get; set; }
         public Label StartLabel { get; set; }
@@ -136,7 +136,7 @@ namespace Member.Base.Pages.Schedule
                 var endTime = new LocalTime(EmbeddedFrom.Time.Hours, EmbeddedFrom.Time.Minutes).PlusHours(TimeSlot.TrainerActivity.Service.DurationInHours).PlusMinutes(TimeSlot.TrainerActivity.Service.DurationInMinutes);
                 new PushNavigationCommand<Trainers.BookingTrainersPage>(Navigation, page =>
                 {
-                    page.TimeSlot = new Index()
+                    page.TimeSlot = new Api.Models.Serialize.TimeSlot.Index()
                     {
                         Since = TimeSlot.Since.ToLocal().Date.At(bookTime).ToUtc().ToInstant(),
                         Till = TimeSlot.Since.ToLocal().Date.At(endTime).ToUtc().ToInstant(),
@@ -209,21 +209,21 @@ namespace Member.Base.Pages.Schedule
             Navigation.PopAsync();
         }
 
-        protected Request PrepareRequest()
+        protected Api.Models.Appointments.Create.Request PrepareRequest()
         {
             var bookTime = new LocalTime(EmbeddedFrom.Time.Hours, EmbeddedFrom.Time.Minutes);
             var instant = TimeSlot.Since.ToLocal().Date.At(bookTime).ToUtc().ToInstant();
 
 
-            var request = new Request()
+            var request = new Api.Models.Appointments.Create.Request()
             {
-                Appointment = new Request.AppointmentHash()
+                Appointment = new Api.Models.Appointments.Create.Request.AppointmentHash()
                 {
                     ClientIds = new List<long>() { Resolver.Resolve<IRuntimeSettingsService>().LinkedClients.Current.Id },
                     TrainerActivityId = TimeSlot.TrainerActivity.Id,
-                    ReccurrenceAttributes = new Request.AppointmentHash.ReccurrenceAttributesHash()
+                    ReccurrenceAttributes = new Api.Models.Appointments.Create.Request.AppointmentHash.ReccurrenceAttributesHash()
                     {
-                        Template = Request.AppointmentHash.ReccurrenceAttributesHash.TemplateEnum.Single,
+                        Template = Api.Models.Appointments.Create.Request.AppointmentHash.ReccurrenceAttributesHash.TemplateEnum.Single,
                         StartsAt = instant
                     }
                 }

@@ -5,12 +5,10 @@ using App.Platform.Commands.Navigation;
 using App.Platform.Ioc;
 using App.Platform.Ioc.Contracts;
 using Member.Base.Api;
-using Member.Base.Api.Controllers.ContentProviderProducts;
 using Member.Base.Api.Controllers.Orders;
 using Member.Base.Api.Controllers.Tags;
 using Member.Base.Api.Controllers.Users;
 using Member.Base.Api.Models.Serialize.User;
-using Member.Base.Api.Models.Serialize.LeaderBoardEntry;
 using Member.Base.Api.Models.Serialize.Order;
 using Member.Base.Api.Models.Serialize.Workout;
 using Xamarin.Forms;
@@ -249,18 +247,18 @@ namespace Member.Base.Pages.Workouts
                 Constraint.RelativeToParent(p => p.Height)
 			);
 
-            (Content as RelativeLayout).AddCentered(
+            (Content as RelativeLayout).Children.AddCentered(
                 ProgressBarBackground,
-                Constraint.RelativeToParent(p => 0.5 * p.Width),
-                Constraint.RelativeToParent(p => 0.5 * p.Height),
+                p => 0.5 * p.Width,
+                p => 0.5 * p.Height,
                 206,
                 36
             );
 
-            (Content as RelativeLayout).AddCentered(
+            (Content as RelativeLayout).Children.AddCentered(
                 ProgressBar,
-                Constraint.RelativeToParent(p => 0.5 * p.Width),
-                Constraint.RelativeToParent(p => 0.5 * p.Height),
+                p => 0.5 * p.Width,
+                p => 0.5 * p.Height,
                 200,
                 30
             );

@@ -21,6 +21,6 @@ namespace Member.Base.Api.Models.Serialize.NotificationSettingsSet
         public List<NotificationSetting.Form> NotificationSettingsAttributes { get; set; }
 
         [DataMember(Name = "errors")]
-        public List<Index> Errors { get; set; }
+        public List<Error.Index> Errors { get; set; }
     }
 }

@@ -7,6 +7,7 @@ using App.Platform;
 using App.Platform.Forms;
 using App.Platform.Forms.Controls;
 using App.Platform.Ioc;
+using Ioc = App.Platform.Ioc;
 using App.Platform.Media.Music;
 using App.Platform.Utils;
 using Excercise = Member.Base.Api.Models.Serialize.Excercise;

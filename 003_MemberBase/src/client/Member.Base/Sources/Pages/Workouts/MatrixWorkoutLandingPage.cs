@@ -122,26 +122,26 @@ namespace Member.Base.Pages.Workouts
                 Constraint.RelativeToParent((p) => 35));
 
             (Content as RelativeLayout).Children.AddCentered(TotalTimeLabel,
-                Constraint.RelativeToParent((p) => p.Width * 0.5),
-                Constraint.RelativeToParent((p) => p.Height - safeBottom - 86),
+                (p) => p.Width * 0.5,
+                (p) => p.Height - safeBottom - 86,
                 137,
                 86);
 
             (Content as RelativeLayout).Children.AddCentered(StartButton,
-                Constraint.RelativeToParent((p) => p.Width * 0.5),
-                Constraint.RelativeToParent((p) => p.Height - safeBottom),
+                (p) => p.Width * 0.5,
+                (p) => p.Height - safeBottom,
                 137,
                 86);
 
             (Content as RelativeLayout).Children.AddCentered(PreviewExercisesButton,
-                Constraint.RelativeToParent((p) => 0.5 * (0.5 * p.Width - 68.5)),
-                Constraint.RelativeToParent((p) => p.Height - safeBottom),
+                (p) => 0.5 * (0.5 * p.Width - 68.5),
+                (p) => p.Height - safeBottom,
                 100,
                 63);
 
             (Content as RelativeLayout).Children.AddCentered(SelectTracksButton,
-                Constraint.RelativeToParent((p) => p.Width - 0.5 * (0.5 * p.Width - 68.5)),
-                Constraint.RelativeToParent((p) => p.Height - safeBottom),
+                (p) => p.Width - 0.5 * (0.5 * p.Width - 68.5),
+                (p) => p.Height - safeBottom,
                 100,
                 63);
 

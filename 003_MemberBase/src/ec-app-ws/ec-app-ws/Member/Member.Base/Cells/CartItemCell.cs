@@ -46,7 +46,7 @@ namespace Member.Base.Cells
                                 ClassId = "ItemTitle",
                                 FontAttributes = FontAttributes.Bold
                             }, "Name", Label.TextProperty),
-                            this._regularView = new StackLayout
+                            (this._regularView = new StackLayout
                             {
                                 StyleClass = new[] { "CartItemCellStackLayoutStackLayoutStackLayout" },
                                 ClassId = "Overview",
@@ -87,11 +87,11 @@ namespace Member.Base.Cells
                                                         ClassId = "ItemQuantityLabel",
                                                         Text = this.Localization.CartPage.ItemQuantity
                                                     },
-                                                    this._quantity = this.Bind(new Label
+                                                    (this._quantity = this.Bind(new Label
                                                     {
                                                         StyleClass = new[]{"CartItemCellLabelValue"},
                                                         ClassId = "ItemQuantityValue Value"
-                                                    }, "Quantity", Label.TextProperty) as Label
+                                                    }, "Quantity", Label.TextProperty) as Label)
                                                 }
                                             }
                                         }
@@ -108,17 +108,17 @@ namespace Member.Base.Cells
                                                 Text = this.Localization.CartPage.ItemTotalPrice,
                                                 FontAttributes = FontAttributes.Bold
                                             },
-                                            this._totalPrice = this.Bind(new Label
+                                            (this._totalPrice = this.Bind(new Label
                                             {
                                                 StyleClass = new[]{"CartItemCellLabelValue"},
                                                 ClassId = "ItemTotalPriceValue Value",
                                                 FontAttributes = FontAttributes.Bold
-                                            }, "TotalPrice", Label.TextProperty) as Label
+                                            }, "TotalPrice", Label.TextProperty) as Label)
                                         }
                                     }
                                 }
-                            },
-                            this._editView = new StackLayout
+                            }),
+                            (this._editView = new StackLayout
                             {
                                 StyleClass = new[] { "CartItemCellStackLayoutStackLayoutStackLayout" },
                                 IsVisible = false,
@@ -161,14 +161,14 @@ namespace Member.Base.Cells
                                                 Text = this.Localization.CartPage.ItemQuantity,
                                                 FontAttributes = FontAttributes.Bold
                                             },
-                                            this._editQuantity = this.Bind(new Label
+                                            (this._editQuantity = this.Bind(new Label
                                             {
                                                 FontAttributes = FontAttributes.Bold
-                                            }, "Quantity", Label.TextProperty) as Label
+                                            }, "Quantity", Label.TextProperty) as Label)
                                         }
                                     }
                                 }
-                            }
+                            })
                         }
                     }
                 }

@@ -115,8 +115,8 @@ namespace Member.Base.Pages.Trainers
             {
                 UnifiedFilters = new Request.UnifiedFiltersHash
                 {
-                    ServiceCategoryId = Resolver.Resolve<Services.IRuntimeSettingsService>().ServiceCategories.Current?.Id,
-                    LocationId = Resolver.Resolve<Services.IRuntimeSettingsService>().Locations.Current.RealId,
+                    ServiceCategoryId = Resolver.Resolve<Member.Base.Services.IRuntimeSettingsService>().ServiceCategories.Current?.Id,
+                    LocationId = Resolver.Resolve<Member.Base.Services.IRuntimeSettingsService>().Locations.Current.RealId,
                     TrainerId = Model.Id
                 },
                 UnifiedSorting = new Request.UnifiedSortingHash

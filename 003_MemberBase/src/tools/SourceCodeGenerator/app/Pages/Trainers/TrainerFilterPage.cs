@@ -6,17 +6,18 @@ using App.Platform.Ioc;
 using Member.Base.Api.Models.Serialize;
 using Member.Base.Api.Models.Trainers.Index;
 using Member.Base.Api.Controllers.Users;
+using Trainer = Member.Base.Api.Models.Serialize.Trainer;
 
 namespace Member.Base.Pages.Trainers
 {
     [App.Platform.Ioc.ProvidesAttribute(typeof(Pages.Trainers.TrainerFilterPage))]
-    public class TrainerFilterPage : Forms.Pages.AsyncBaseListViewPage<Cells.TrainerFilterCell>
+    public class TrainerFilterPage : AsyncBaseListViewPage<Cells.TrainerFilterCell>
     {
         public Action<Api.Models.Serialize.Trainer.Index> Callback { get; set; }
 
         public override void UpdateView()
         {
-            Title = Resolver.Resolve<Services.IRuntimeSettingsService>().ServiceCategories.Current?.NameInMemberApp
+            Title = Resolver.Resolve<Member.Base.Services.IRuntimeSettingsService>().ServiceCategories.Current?.NameInMemberApp
                 ?? Localization.TrainersPage.Title;
             SearchBar.Placeholder = Localization.TrainersPage.SearchPlaceholder;
             base.UpdateView();
@@ -92,9 +93,9 @@ namespace Member.Base.Pages.Trainers
                 UnifiedFilters = new Request.UnifiedFiltersHash
                 {
                     Fulltext = SearchBar.Text,
-                    LocationIds = Resolver.Resolve<Services.IRuntimeSettingsService>().Locations.Current.RealId,
+                    LocationIds = Resolver.Resolve<Member.Base.Services.IRuntimeSettingsService>().Locations.Current.RealId,
                     Disabled = false,
-                    ServiceCategoryId = Resolver.Resolve<Services.IRuntimeSettingsService>().ServiceCategories.Current?.Id
+                    ServiceCategoryId = Resolver.Resolve<Member.Base.Services.IRuntimeSettingsService>().ServiceCategories.Current?.Id
                 }
             };
         }

@@ -1,4 +1,3 @@
-using Member.Base.Pages.Service;
 using Xamarin.Forms;
 namespace Member.TORBETOR.Resources.Styles.Empty
 {

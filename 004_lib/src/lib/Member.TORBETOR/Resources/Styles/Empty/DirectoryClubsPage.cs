@@ -1,4 +1,3 @@
-using Member.Base.Pages.Clubs;
 using Xamarin.Forms;
 namespace Member.TORBETOR.Resources.Styles.Empty
 {

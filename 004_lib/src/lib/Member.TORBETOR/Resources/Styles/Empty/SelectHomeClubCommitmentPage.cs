@@ -1,4 +1,3 @@
-using Member.Base.Clients.Authentication;
 using Member.Base.Pages.Commitment;
 using Xamarin.Forms;
 namespace Member.TORBETOR.Resources.Styles.Empty

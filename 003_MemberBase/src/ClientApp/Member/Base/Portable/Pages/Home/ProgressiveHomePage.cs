@@ -6,7 +6,6 @@ using App.Platform.Api;
 using App.Platform.Commands;
 using App.Platform.Commands.Navigation;
 using App.Platform.Forms.Controls;
-using Member.Base.Api.Controllers.MobileApplications;
 using App.Platform.Forms.Pages;
 using App.Platform.Providers;
 using Member.Base.Api.Controllers.Users;
@@ -14,11 +13,10 @@ using Member.Base.Api.Models.MobileApplications.Settings;
 using Member.Base.Api.Models.Profile.Show;
 using Member.Base.Api.Models.Profile.Update;
 using Member.Base.Api.Models.Serialize.MobileApplicationButton;
-using Member.Base.Api.Models.Serialize.MobileApplicationSection;
+using MobileApplicationSection = Member.Base.Api.Models.Serialize.MobileApplicationSection;
 using App.Platform.Ioc;
 using Member.Base.Commands;
 using Member.Base.Pages.Announcement;
-using Member.Base.Pages.Login;
 using Member.Base.Pages.Schedule;
 using Member.Base.Pages.Scan;
 using Member.Base.Pages.Services;
@@ -28,7 +26,6 @@ using Member.Base.Pages.Stopwatch;
 using Member.Base.Pages.Trainers;
 using Member.Base.Pages.Workouts;
 using Member.Base.Services;
-using Member.Base.Utils;
 using Member.Base.Views;
 using Xamarin.Forms;
 
@@ -396,7 +393,7 @@ namespace Member.Base.Pages.Home
 			return new PushNavigationCommand<ServicesPage>(Navigation);
 		}
 
-		protected void SetBottomButtonSettings(Button button, Index buttonSettings)
+		protected void SetBottomButtonSettings(Button button, Api.Models.Serialize.MobileApplicationButton.Index buttonSettings)
 		{
 			if (buttonSettings == null || string.IsNullOrWhiteSpace(buttonSettings.Title))
 			{

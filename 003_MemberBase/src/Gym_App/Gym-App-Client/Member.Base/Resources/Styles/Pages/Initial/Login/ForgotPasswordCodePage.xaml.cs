@@ -1,4 +1,3 @@
-using Member.Base.Resources.Styles.Controls;
 using Xamarin.Forms;
 using App.Platform.Forms.Controls;
 

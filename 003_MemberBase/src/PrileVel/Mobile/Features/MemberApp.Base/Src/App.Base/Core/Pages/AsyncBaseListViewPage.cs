@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using App.Platform.Forms.Effects;
 using App.Platform.Ioc;
 using App.Platform.Utils;
-using App.Platform.Utils.Logger;
 using App.Platform.Forms.Controls;
 using App.Platform.Forms.Pages;
 using Member.Base.Views;

@@ -2,9 +2,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using App.Platform.Forms.Helpers;
 using App.Platform.Ioc;
-using App.Platform.Utils.Localization;
 using App.Platform.Forms.Pages;
-using Member.Base.BusinessLogic.Auth;
 using Member.Base.Views;
 using Member.Base.Commands;
 using Member.Base.Pages.Trainers;
@@ -31,6 +29,8 @@ namespace Member.Base.Pages
 
         protected bool UseParentLogic { get; set; }  = true;
 
+        public bool ShouldKeepScreenActive { get; set; }
+
 		protected override void OnAppearing()
         {
 			base.OnAppearing();
@@ -39,6 +39,17 @@ namespace Member.Base.Pages
                 OnRealReappearing();
 
 			_isInited = true;
+
+			if (ShouldKeepScreenActive)
+				Xamarin.Essentials.DeviceDisplay.KeepScreenOn = true;
+		}
+
+		protected override void OnDisappearing()
+		{
+			base.OnDisappearing();
+
+			if (ShouldKeepScreenActive)
+				Xamarin.Essentials.DeviceDisplay.KeepScreenOn = false;
 		}
 
 		protected virtual void OnRealReappearing()

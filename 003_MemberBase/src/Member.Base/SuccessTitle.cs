@@ -1,0 +1,7 @@
+namespace Member.Base
+{
+	/// <summary>The title the registration service gives to show on success.</summary>
+	public class SuccessTitle
+	{
+	}
+}
