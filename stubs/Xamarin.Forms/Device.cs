@@ -23,8 +23,10 @@ namespace Xamarin.Forms
         public static TargetIdiom Idiom { get; set; } = TargetIdiom.Phone;
         public static IReadOnlyList<string> Flags { get; private set; } = new string[0];
 
-        // There is no UI thread apart from the caller's, so work is run where it is asked for.
-        public static bool IsInvokeRequired => false;
+        // The platform's main thread, when it runs one (its Forms.Init sets it); otherwise work runs where it is asked for.
+        public static SynchronizationContext MainThread { get; set; }
+
+        public static bool IsInvokeRequired => MainThread != null && SynchronizationContext.Current != MainThread;
 
         public static void SetFlags(IReadOnlyList<string> flags) => Flags = flags ?? new string[0];
 
@@ -37,29 +39,36 @@ namespace Xamarin.Forms
             OpenUriRequested?.Invoke(null, uri);
         }
 
-        public static void BeginInvokeOnMainThread(Action action) => action();
-
-        public static Task InvokeOnMainThreadAsync(Action action)
+        public static void BeginInvokeOnMainThread(Action action)
         {
-            try { action(); return Task.CompletedTask; }
-            catch (Exception ex) { return Task.FromException(ex); }
+            if (MainThread == null) action();
+            else MainThread.Post(_ => action(), null);
         }
+
+        public static Task InvokeOnMainThreadAsync(Action action) => InvokeOnMainThreadAsync(() => { action(); return true; });
 
         public static Task<T> InvokeOnMainThreadAsync<T>(Func<T> func)
         {
-            try { return Task.FromResult(func()); }
-            catch (Exception ex) { return Task.FromException<T>(ex); }
+            var result = new TaskCompletionSource<T>();
+            void run()
+            {
+                try { result.SetResult(func()); }
+                catch (Exception ex) { result.SetException(ex); }
+            }
+            if (IsInvokeRequired) MainThread.Post(_ => run(), null);
+            else run();
+            return result.Task;
         }
 
-        public static Task InvokeOnMainThreadAsync(Func<Task> funcTask) => funcTask();
-        public static Task<T> InvokeOnMainThreadAsync<T>(Func<Task<T>> funcTask) => funcTask();
+        public static Task InvokeOnMainThreadAsync(Func<Task> funcTask) => InvokeOnMainThreadAsync<Task>(funcTask).Unwrap();
+        public static Task<T> InvokeOnMainThreadAsync<T>(Func<Task<T>> funcTask) => InvokeOnMainThreadAsync<Task<T>>(funcTask).Unwrap();
 
         // Calls back every interval until the callback returns false.
         public static void StartTimer(TimeSpan interval, Func<bool> callback)
         {
             if (callback == null) throw new ArgumentNullException(nameof(callback));
             Timer timer = null;
-            timer = new Timer(_ =>
+            timer = new Timer(_ => BeginInvokeOnMainThread(() =>
             {
                 bool again;
                 try { again = callback(); }
@@ -69,7 +78,7 @@ namespace Xamarin.Forms
                     if (again && s_timers.Contains(timer)) timer.Change(interval, Timeout.InfiniteTimeSpan);
                     else { s_timers.Remove(timer); timer.Dispose(); }
                 }
-            }, null, Timeout.Infinite, Timeout.Infinite);
+            }), null, Timeout.Infinite, Timeout.Infinite);
             lock (s_timers)
             {
                 s_timers.Add(timer);

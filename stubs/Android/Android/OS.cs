@@ -32,3 +32,86 @@ namespace Android.OS
         public void Clear() => _values.Clear();
     }
 }
+
+namespace Android.OS
+{
+    using System;
+    using System.Collections.Concurrent;
+    using System.Threading;
+    using System.Threading.Tasks;
+
+    // The main thread: one thread running the work posted to it in order, as the phone's UI thread does.
+    public sealed class Looper
+    {
+        readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
+        readonly Thread _thread;
+
+        Looper()
+        {
+            Context = new LooperContext(this);
+            _thread = new Thread(Loop) { IsBackground = true, Name = "main" };
+            _thread.Start();
+        }
+
+        public static Looper MainLooper { get; private set; }
+
+        public SynchronizationContext Context { get; }
+
+        // What the posted work threw; on a phone each would have stopped the app.
+        public ConcurrentQueue<Exception> Errors { get; } = new ConcurrentQueue<Exception>();
+
+        public bool IsCurrentThread => Thread.CurrentThread == _thread;
+
+        public static Looper PrepareMainLooper()
+        {
+            MainLooper?.Quit();
+            return MainLooper = new Looper();
+        }
+
+        public void Post(Action action)
+        {
+            if (!_queue.IsAddingCompleted) _queue.Add(action);
+        }
+
+        // Runs the work on the main thread and gives its result (awaiting what it returns, if a task).
+        public Task<T> Run<T>(Func<T> work)
+        {
+            var result = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+            Post(() =>
+            {
+                try { result.SetResult(work()); }
+                catch (Exception ex) { result.SetException(ex); }
+            });
+            return result.Task;
+        }
+
+        public void Quit() => _queue.CompleteAdding();
+
+        void Loop()
+        {
+            SynchronizationContext.SetSynchronizationContext(Context);
+            foreach (var action in _queue.GetConsumingEnumerable())
+            {
+                try { action(); }
+                catch (Exception ex) { Errors.Enqueue(ex); }
+            }
+        }
+
+        sealed class LooperContext : SynchronizationContext
+        {
+            readonly Looper _looper;
+
+            public LooperContext(Looper looper) { _looper = looper; }
+
+            public override void Post(SendOrPostCallback d, object state) => _looper.Post(() => d(state));
+
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                if (_looper.IsCurrentThread) d(state);
+                else _looper.Run(() => { d(state); return true; }).Wait();
+            }
+
+            public override SynchronizationContext CreateCopy() => this;
+        }
+    }
+}

@@ -46,6 +46,7 @@ namespace Xamarin.Forms
         {
             Context = activity ?? throw new ArgumentNullException(nameof(activity));
             Device.RuntimePlatform = Device.Android;
+            Device.MainThread = Looper.MainLooper?.Context;
             IsInitialized = true;
         }
 

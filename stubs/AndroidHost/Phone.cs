@@ -1,0 +1,294 @@
+// Stand-in for the Android system and screen: starts the app's launcher activity on a main thread, shows the page on screen as text, and takes a user's taps, typing, back key and dialog answers.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using Android.App;
+using Android.OS;
+using App.Platform.Ioc;
+using App.Platform.Persistence;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace AndroidHost
+{
+	public sealed class Phone : IDisposable
+	{
+		static string s_databasePath;
+
+		Phone(Looper looper, Activity activity)
+		{
+			Looper = looper;
+			Activity = activity;
+		}
+
+		public Looper Looper { get; }
+		public Activity Activity { get; }
+		public static TimeSpan Patience { get; set; } = TimeSpan.FromSeconds(15);
+
+		public static Xamarin.Forms.Application App => Xamarin.Forms.Application.Current;
+
+		// Starts the app as Android does, then points it at the member server through its own backdoor.
+		public static Phone Start(string api)
+		{
+			var looper = Looper.PrepareMainLooper();
+			var activity = Wait(looper.Run(() =>
+			{
+				var instrumentation = new Instrumentation();
+				var started = instrumentation.StartActivitySync(Instrumentation.GetLaunchIntent(typeof(Member.TORBETOR.Android.MainActivity).Assembly));
+				if (api != null)
+					((App.Platform.Forms.Application)Xamarin.Forms.Application.Current).BackdoorSetBaseURL(api);
+				s_databasePath = Resolver.Resolve<SqliteStorage>().Connection.DatabasePath;
+				return started;
+			}));
+			return new Phone(looper, activity);
+		}
+
+		// Removes what the app stored, as uninstalling it does.
+		public static void ClearData()
+		{
+			SQLite.SQLiteAsyncConnection.ResetPool();
+			foreach (var path in new[] { s_databasePath, Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, "storage.db3") })
+				if (path != null && File.Exists(path))
+					File.Delete(path);
+		}
+
+		public T OnMain<T>(Func<T> work) => Wait(Looper.Run(work));
+
+		public void OnMain(Action work) => OnMain(() => { work(); return true; });
+
+		static T Wait<T>(System.Threading.Tasks.Task<T> task)
+		{
+			if (!task.Wait(Patience))
+				throw new TimeoutException("The main thread did not answer.");
+			return task.Result;
+		}
+
+		// Waits until the condition, checked on the main thread, holds.
+		public bool WaitFor(Func<bool> condition, TimeSpan? timeout = null)
+		{
+			var until = DateTime.UtcNow + (timeout ?? Patience);
+			while (DateTime.UtcNow < until)
+			{
+				if (OnMain(condition))
+					return true;
+				Thread.Sleep(50);
+			}
+			return false;
+		}
+
+		public bool WaitForText(string text, TimeSpan? timeout = null) => WaitFor(() => Find(text) != null, timeout);
+
+		public Page TopPage => OnMain(() => Top(App?.MainPage));
+
+		// The page on screen, innermost: modal pages over the main page, a navigation page's current page, a detail over its menu.
+		static Page Top(Page page)
+		{
+			if (page == null)
+				return null;
+			var modal = page.Navigation.ModalStack.LastOrDefault();
+			if (modal != null && modal != page)
+				return Top(modal);
+			switch (page)
+			{
+				case NavigationPage navigation: return Top(navigation.CurrentPage);
+				case MasterDetailPage masterDetail: return masterDetail.IsPresented ? Top(masterDetail.Master) : Top(masterDetail.Detail);
+				case TabbedPage tabbed: return Top(tabbed.CurrentPage);
+				default: return page;
+			}
+		}
+
+		static Page Shown(Page page) => page?.Navigation.ModalStack.LastOrDefault() ?? page;
+
+		// The screen as an indented tree: type, ids, text.
+		public string Screen() => OnMain(() =>
+		{
+			var text = new StringBuilder();
+			Print(Shown(App?.MainPage), 0, text);
+			foreach (var dialog in Page.OpenDialogs)
+				text.AppendLine("dialog " + Describe(dialog));
+			return text.ToString();
+		});
+
+		static void Print(object node, int depth, StringBuilder text)
+		{
+			if (node == null || node is VisualElement visual && !visual.IsVisible)
+				return;
+			var line = new StringBuilder(new string(' ', depth * 2)).Append(node.GetType().Name);
+			if (node is Element element)
+			{
+				foreach (var id in new[] { element.StyleId, element.ClassId, element.AutomationId }.Where(i => !string.IsNullOrEmpty(i)).Distinct())
+					line.Append(" #").Append(id);
+			}
+			var words = Text(node);
+			if (!string.IsNullOrEmpty(words))
+				line.Append(" \"").Append(words.Replace("\n", " ")).Append('"');
+			if (node is InputView || node is SearchBar)
+				line.Append(" [").Append(Placeholder(node)).Append(']');
+			text.AppendLine(line.ToString());
+			foreach (var child in Children(node))
+				Print(child, depth + 1, text);
+		}
+
+		static string Text(object node)
+		{
+			switch (node)
+			{
+				case Label label: return label.Text;
+				case Button button: return button.Text;
+				case Entry entry: return entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? new string('*', entry.Text.Length) : entry.Text;
+				case Editor editor: return editor.Text;
+				case SearchBar search: return search.Text;
+				case TextCell cell: return string.Join(" / ", new[] { cell.Text, cell.Detail }.Where(t => !string.IsNullOrEmpty(t)));
+				case EntryCell cell: return cell.Label + ": " + cell.Text;
+				case SwitchCell cell: return cell.Text + (cell.On ? " (on)" : " (off)");
+				case ToolbarItem item: return item.Text;
+				case Page page: return page.Title;
+				default: return null;
+			}
+		}
+
+		static string Placeholder(object node) => (node as Entry)?.Placeholder ?? (node as Editor)?.Placeholder ?? (node as SearchBar)?.Placeholder;
+
+		static IEnumerable<object> Children(object node)
+		{
+			switch (node)
+			{
+				case NavigationPage navigation: return new object[] { navigation.CurrentPage };
+				case MasterDetailPage masterDetail: return new object[] { masterDetail.Master, masterDetail.Detail };
+				case TabbedPage tabbed: return new object[] { tabbed.CurrentPage };
+				case Xamarin.Forms.ListView list: return new object[] { list.Header }.Concat(list.TemplatedItems).Concat(new[] { list.Footer }).Where(c => c is Element);
+				case TableView table: return table.Root.SelectMany(section => section.Cast<object>());
+				case ViewCell cell: return new object[] { cell.View };
+				case App.Platform.Forms.Pages.ContentPage page: return page.ToolbarItems.Cast<object>().Concat(new object[] { page.ToolbarStackLayout, page.Content });
+				case Page page: return page.ToolbarItems.Cast<object>().Concat(((IElementController)page).LogicalChildren);
+				case Element element: return ((IElementController)element).LogicalChildren;
+				default: return Enumerable.Empty<object>();
+			}
+		}
+
+		static IEnumerable<object> All(object node)
+		{
+			if (node == null || node is VisualElement visual && !visual.IsVisible)
+				yield break;
+			yield return node;
+			foreach (var child in Children(node))
+				foreach (var descendant in All(child))
+					yield return descendant;
+		}
+
+		// The element on screen whose text, placeholder or id is the given one.
+		public object Find(string target) => OnMain(() => All(Shown(App?.MainPage)).FirstOrDefault(node =>
+			Text(node) == target || Placeholder(node) == target ||
+			node is Element e && (e.StyleId == target || e.AutomationId == target || (e.ClassId ?? "").Split(' ').Contains(target))));
+
+		object Need(string target) => Find(target) ?? throw new InvalidOperationException($"Nothing on screen is \"{target}\":\n{Screen()}");
+
+		public void Tap(string target)
+		{
+			var node = Need(target);
+			OnMain(() => TapOn(node));
+		}
+
+		static void TapOn(object node)
+		{
+			switch (node)
+			{
+				case Button button: button.SendClicked(); return;
+				case ToolbarItem item: item.Activate(); return;
+				case Cell cell when cell.Parent is Xamarin.Forms.ListView list: list.NotifyRowTapped(cell); return;
+				case Cell cell: cell.SendTapped(); return;
+			}
+			for (var element = node as Element; element != null; element = element.Parent)
+			{
+				if (element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+				{
+					foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
+						tap.SendTapped(view);
+					return;
+				}
+				if (element is Cell cell)
+				{
+					TapOn(cell);
+					return;
+				}
+			}
+			throw new InvalidOperationException($"{node.GetType().Name} does not take taps.");
+		}
+
+		public void Type(string target, string text)
+		{
+			var node = Need(target);
+			OnMain(() =>
+			{
+				switch (node)
+				{
+					case Entry entry: entry.Text = text; break;
+					case Editor editor: editor.Text = text; break;
+					case SearchBar search: search.Text = text; break;
+					case EntryCell cell: cell.Text = text; break;
+					default: throw new InvalidOperationException($"{node.GetType().Name} takes no typing.");
+				}
+			});
+		}
+
+		public void Back() => OnMain(() => Activity.OnBackPressed());
+
+		// Answers the open alert or action sheet by one of its buttons.
+		public void Answer(string button) => OnMain(() =>
+		{
+			foreach (var dialog in Page.OpenDialogs)
+			{
+				switch (dialog)
+				{
+					case AlertArguments alert when alert.Accept == button || alert.Cancel == button:
+						alert.SetResult(alert.Accept == button);
+						return;
+					case ActionSheetArguments sheet when sheet.Buttons.Contains(button) || sheet.Cancel == button || sheet.Destruction == button:
+						sheet.SetResult(button);
+						return;
+					case PromptArguments prompt when prompt.Cancel == button:
+						prompt.SetResult(null);
+						return;
+					case PromptArguments prompt:
+						prompt.SetResult(button);
+						return;
+				}
+			}
+			throw new InvalidOperationException($"No open dialog has \"{button}\".");
+		});
+
+		public IReadOnlyList<object> Dialogs => OnMain(() => Page.OpenDialogs);
+
+		public static string Describe(object dialog)
+		{
+			switch (dialog)
+			{
+				case AlertArguments alert: return $"\"{alert.Title}\" \"{alert.Message}\" [{string.Join("] [", new[] { alert.Accept, alert.Cancel }.Where(b => b != null))}]";
+				case ActionSheetArguments sheet: return $"\"{sheet.Title}\" [{string.Join("] [", sheet.Buttons.Concat(new[] { sheet.Destruction, sheet.Cancel }).Where(b => b != null))}]";
+				case PromptArguments prompt: return $"\"{prompt.Title}\" \"{prompt.Message}\" [{prompt.Accept}] [{prompt.Cancel}]";
+				default: return dialog.ToString();
+			}
+		}
+
+		public void Dispose()
+		{
+			try
+			{
+				OnMain(() =>
+				{
+					new Instrumentation().CallActivityOnPause(Activity);
+					new Instrumentation().CallActivityOnStop(Activity);
+					Resolver.Resolve<SqliteStorage>().SynchronousConnection?.Close();
+				});
+			}
+			finally
+			{
+				SQLite.SQLiteAsyncConnection.ResetPool();
+				Looper.Quit();
+			}
+		}
+	}
+}
