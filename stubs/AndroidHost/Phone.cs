@@ -55,7 +55,8 @@ namespace AndroidHost
 					File.Delete(path);
 		}
 
-		public T OnMain<T>(Func<T> work) => Wait(Looper.Run(work));
+		// Work asked for from the main thread itself (e.g. inside a WaitFor condition) runs at once.
+		public T OnMain<T>(Func<T> work) => Looper.IsCurrentThread ? work() : Wait(Looper.Run(work));
 
 		public void OnMain(Action work) => OnMain(() => { work(); return true; });
 

@@ -141,6 +141,8 @@ namespace Xamarin.Forms
         public ValueOrigin Origin;
         public BindingBase Binding;
         public BindingExpression Expression;
+        public bool IsBeingSet;
+        public Queue<(object Value, ValueOrigin Origin)> DelayedSetters;
     }
 
     public abstract class BindableObject : INotifyPropertyChanged
@@ -216,6 +218,31 @@ namespace Xamarin.Forms
                 ClearDynamicResource(property);
             }
 
+            // As Xamarin.Forms does: a value set from a change callback of the same property waits until the current set is done.
+            if (ctx.IsBeingSet)
+            {
+                (ctx.DelayedSetters ??= new Queue<(object, ValueOrigin)>()).Enqueue((value, origin));
+                return;
+            }
+            ctx.IsBeingSet = true;
+            try
+            {
+                SetValueActual(property, ctx, value, origin);
+                while (ctx.DelayedSetters?.Count > 0)
+                {
+                    var delayed = ctx.DelayedSetters.Dequeue();
+                    SetValueActual(property, ctx, delayed.Value, delayed.Origin);
+                }
+            }
+            finally
+            {
+                ctx.DelayedSetters = null;
+                ctx.IsBeingSet = false;
+            }
+        }
+
+        void SetValueActual(BindableProperty property, BindableContext ctx, object value, ValueOrigin origin)
+        {
             var old = GetValue(property);
             bool same = Equals(old, value);
             if (!same)

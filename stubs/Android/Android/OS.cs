@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.OS: bundles of saved state and extras.
+// Stand-in for Mono.Android's Android.OS: bundles of saved state and extras, and the main thread's looper.
 using System.Collections.Generic;
 
 namespace Android.OS
@@ -85,7 +85,11 @@ namespace Android.OS
             return result.Task;
         }
 
-        public void Quit() => _queue.CompleteAdding();
+        public void Quit()
+        {
+            _queue.CompleteAdding();
+            if (Xamarin.Forms.Device.MainThread == Context) Xamarin.Forms.Device.MainThread = null;
+        }
 
         void Loop()
         {

@@ -36,6 +36,16 @@ namespace Member.Base.Views
         public System.Action ClickHereToMakeBookingAction { get; set; }
 
         public Label WaitListPositionLabel { get; set; }
+
+        public HomePageOccurrenceView()
+        {
+            _localization = Resolver.Resolve<Localization>();
+            ActionView = new Schedule.ActionView<Index>(false);
+            WaitListPositionLabel = new Label { StyleClass = new[] { "HomePageOccurrenceViewSwipeToViewLabelWaitListPosition" }, IsVisible = false };
+            DateLabel = new Label { StyleClass = new[] { "HomePageOccurrenceViewSwipeToViewLabelDate" } };
+            ServiceLabel = new Label { StyleClass = new[] { "HomePageOccurrenceViewSwipeToViewLabelService" } };
+            LocationLabel = new Label { StyleClass = new[] { "HomePageOccurrenceViewSwipeToViewLabelLocation" } };
+        }
         
         public virtual void SetupView(ContentPage parentPage, string title = null)
         {

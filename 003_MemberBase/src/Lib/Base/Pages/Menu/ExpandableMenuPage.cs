@@ -39,7 +39,7 @@ namespace Member.Base.Pages.Menu
 
         public TintImage TwitterButton { get; set; }
 
-        public TintImage PoweredByBrasaliaLogo { get; }
+        public TintImage PoweredByBrasaliaLogo { get; } = new TintImage { StyleClass = new string[] { "PoweredByBrasalia" }, ClassId = "PoweredByBrasalia" };
 
         public static bool IsSectionSeparatorsEnabled { get; set; }
 
@@ -127,7 +127,7 @@ namespace Member.Base.Pages.Menu
 
         protected override void SetupMenuItems()
         {
-            var scheduleItem = PageItemWithServiceCategories<ClubSchedulePage>(MobileApplicationSection.Section.Timetable, Localization.SchedulePage.ClubScheduleTitle);
+            var scheduleItem = PageItemWithServiceCategories<ClubSchedulePage>(MobileApplicationSection.Section.Timetable, Localization.SchedulePage.ClubScheduleTitle, true);
 
             if (scheduleItem is not null)
             {
@@ -143,7 +143,7 @@ namespace Member.Base.Pages.Menu
                 scheduleItem = new PageItem<MySchedulePage>(null) { Title = Localization.SchedulePage.MyScheduleTitle };
             }
 
-            var packagesItem = PageItemWithServiceCategories<ServicePackagesPage>(MobileApplicationSection.Section.Products, Localization.ServicePackagesPage.Title);
+            var packagesItem = PageItemWithServiceCategories<ServicePackagesPage>(MobileApplicationSection.Section.Products, Localization.ServicePackagesPage.Title, true);
 
             if (packagesItem is not null)
             {
@@ -405,7 +405,6 @@ namespace Member.Base.Pages.Menu
 
         public ExpandableMenuPage() : base()
         {
-            PoweredByBrasaliaLogo = new TintImage { StyleClass = new string[] { "PoweredByBrasalia" }, ClassId = "PoweredByBrasalia" };
         }
     }
 

@@ -1,6 +1,6 @@
 using Xamarin.Forms;
 
-namespace App.Platform.Forms.Pages
+namespace App.Platform.Forms
 {
 	/// <summary>
 	/// Clips a view to a rounded rectangle: the attached CornerRadius is the radius of its corners.

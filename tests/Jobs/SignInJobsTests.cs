@@ -1,0 +1,169 @@
+using System.Linq;
+using AndroidHost;
+using Member.Base;
+using Member.Base.Pages.Auth;
+using MemberApi;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xunit;
+using LoginPage = Member.Base.Pages.Auth.LoginPage;
+
+namespace Tests.Jobs
+{
+	public class SignInJobsTests
+	{
+		static Localization Texts => App.Platform.Ioc.Resolver.Resolve<Localization>();
+
+		static void LogIn(Phone phone, string email, string password)
+		{
+			phone.Type("LoginEntryId", email);
+			phone.Type("PassEntryId", password);
+			phone.Tap("LoginButtonId");
+		}
+
+		static string OpenAlertText(Phone phone) =>
+			phone.Dialogs.OfType<AlertArguments>().Select(alert => alert.Message).FirstOrDefault();
+
+		[Fact]
+		public void GettingStartedLeadsToTheGymsLoginPage()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			Phone.ClearData();
+			using var phone = Phone.Start(server.Address);
+
+			Assert.IsType<GettingStartedPage>(phone.TopPage);
+			phone.Tap("StartedId");
+
+			Assert.True(phone.WaitFor(() => phone.TopPage is Member.TORBETOR.Pages.Auth.LoginPage));
+			Assert.Empty(phone.Looper.Errors);
+		}
+
+		[Fact]
+		public void WrongPasswordOrEmptyFieldShowsTheInvalidLoginAlertAndStaysOnLogin()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			Phone.ClearData();
+			using var phone = Phone.Start(server.Address);
+			phone.Tap("StartedId");
+			Assert.True(phone.WaitFor(() => phone.TopPage is LoginPage));
+			var invalid = phone.OnMain(() => Texts.LoginPage.InvalidLoginAlert);
+
+			foreach (var (email, password) in new[] { ("member@example.org", "wrong-one"), ("member@example.org", ""), ("", "secret123") })
+			{
+				LogIn(phone, email, password);
+
+				Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
+				Assert.Equal(invalid.Text, OpenAlertText(phone));
+				phone.Answer(invalid.ConfirmButton);
+				Assert.IsAssignableFrom<LoginPage>(phone.TopPage);
+			}
+
+			Assert.Empty(phone.Looper.Errors);
+			lock (server.Store.Sync)
+				Assert.Empty(server.Store.Records("sessions"));
+		}
+
+		[Fact]
+		public void NextStartSignsInWithTheRememberedAccountAndShowsHome()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			Phone.ClearData();
+			using (var first = Phone.Start(server.Address))
+			{
+				first.Tap("StartedId");
+				Assert.True(first.WaitFor(() => first.TopPage is LoginPage));
+				LogIn(first, "member@example.org", "secret123");
+				Assert.True(first.WaitFor(() => Phone.App.MainPage is MasterDetailPage));
+			}
+
+			using var phone = Phone.Start(server.Address);
+
+			Assert.True(phone.WaitFor(() => Phone.App.MainPage is MasterDetailPage));
+			Assert.IsAssignableFrom<Member.Base.Pages.Home.HomePage>(phone.TopPage);
+			Assert.Empty(phone.Looper.Errors);
+			lock (server.Store.Sync)
+				Assert.Equal(2, server.Store.Records("sessions").Count);
+		}
+
+		[Fact]
+		public void RememberedSignInTheServerNoLongerKnowsLeavesTheLoginPageReady()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			Phone.ClearData();
+			using (var first = Phone.Start(server.Address))
+			{
+				first.Tap("StartedId");
+				Assert.True(first.WaitFor(() => first.TopPage is LoginPage));
+				LogIn(first, "member@example.org", "secret123");
+				Assert.True(first.WaitFor(() => Phone.App.MainPage is MasterDetailPage));
+			}
+			lock (server.Store.Sync)
+				foreach (var identity in server.Store.Records("identities").ToList())
+					server.Store.Remove("identities", identity);
+
+			using var phone = Phone.Start(server.Address);
+			phone.WaitFor(() => false, System.TimeSpan.FromSeconds(1));
+
+			Assert.IsAssignableFrom<LoginPage>(phone.TopPage);
+			Assert.NotNull(phone.Find("LoginButtonId"));
+			Assert.Empty(phone.Looper.Errors);
+		}
+
+		[Fact]
+		public void ForgotPasswordAsksForTheEmailThenMailsTheReset()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			Phone.ClearData();
+			using var phone = Phone.Start(server.Address);
+			phone.Tap("StartedId");
+			Assert.True(phone.WaitFor(() => phone.TopPage is LoginPage));
+
+			phone.Tap("ForgotButton");
+			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
+			Assert.Equal(phone.OnMain(() => Texts.LoginPage.NoEmailForPasswordResetAlert.Text), OpenAlertText(phone));
+			phone.Answer("OK");
+
+			phone.Type("LoginEntryId", "member@example.org");
+			phone.Tap("ForgotButton");
+			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
+			Assert.Equal(phone.OnMain(() => Texts.LoginPage.SuccessfullPasswordResetAlert.Text), OpenAlertText(phone));
+			lock (server.Store.Sync)
+				Assert.Contains(server.Store.Records("mails"), mail => Store.Text(mail, "kind") == "restore_password");
+		}
+
+		[Fact]
+		public void JoinAddsTheMemberAndLeadsBackToSignIn()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			Phone.ClearData();
+			using var phone = Phone.Start(server.Address);
+			phone.Tap("StartedId");
+			Assert.True(phone.WaitFor(() => phone.TopPage is LoginPage));
+
+			// The gym's login page keeps its join button off screen (ShowJoinNowButton); its command is what the button does.
+			phone.OnMain(() => ((LoginPage)phone.TopPage).JoinButton.Command.Execute(null));
+			Assert.True(phone.WaitFor(() => phone.TopPage is JoinPage));
+
+			phone.Type("FirstNameEntry", "Ann");
+			phone.Type("SurnameEntry", "Lee");
+			phone.Type("EmailEntry", "ann.example.org");
+			phone.Tap("Join");
+			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
+			Assert.Equal(phone.OnMain(() => Texts.JoinPage.FailureAlert.Text), OpenAlertText(phone));
+			phone.Answer("OK");
+
+			phone.Type("EmailEntry", "ann@example.org");
+			phone.Tap("Join");
+			Assert.True(phone.WaitFor(() => phone.TopPage is JoinSuccessPage));
+			lock (server.Store.Sync)
+				Assert.Equal("Ann Lee", Store.Text(server.Store.Member("ann@example.org"), "name"));
+
+			phone.Tap("SignIn");
+			Assert.True(phone.WaitFor(() => phone.TopPage is GettingStartedPage));
+			phone.Tap("StartedId");
+			Assert.True(phone.WaitFor(() => phone.TopPage is LoginPage));
+			Assert.Single(phone.OnMain(() => Phone.App.MainPage.Navigation.NavigationStack));
+			Assert.Empty(phone.Looper.Errors);
+		}
+	}
+}
