@@ -46,16 +46,18 @@ namespace AndroidHost
 			return new Phone(looper, activity);
 		}
 
-		// Removes what the app stored, as uninstalling it does.
+		// Removes what the app stored, as uninstalling it does (the tables go; the app makes them anew when it starts).
 		public static void ClearData()
 		{
 			SQLite.SQLiteAsyncConnection.ResetPool();
-			foreach (var path in new[] { s_databasePath, Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, "storage.db3") })
-				if (path != null && File.Exists(path))
-					File.Delete(path);
+			var path = s_databasePath ?? Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, "storage.db3");
+			if (!File.Exists(path))
+				return;
+			using (var db = new SQLite.SQLiteConnection(path, SQLite.SQLiteOpenFlags.ReadWrite | SQLite.SQLiteOpenFlags.SharedCache))
+				foreach (var table in db.QueryScalars<string>("select name from sqlite_master where type = 'table' and name not like 'sqlite_%'"))
+					db.Execute($"drop table \"{table}\"");
 		}
 
-		// Work asked for from the main thread itself (e.g. inside a WaitFor condition) runs at once.
 		public T OnMain<T>(Func<T> work) => Looper.IsCurrentThread ? work() : Wait(Looper.Run(work));
 
 		public void OnMain(Action work) => OnMain(() => { work(); return true; });
@@ -78,6 +80,14 @@ namespace AndroidHost
 				Thread.Sleep(50);
 			}
 			return false;
+		}
+
+		// Waits until the app has been quiet a moment, as a person takes a moment before the next tap.
+		public void Settle()
+		{
+			var until = DateTime.UtcNow + Patience;
+			while (!Looper.IsIdleFor(TimeSpan.FromMilliseconds(250)) && DateTime.UtcNow < until)
+				Thread.Sleep(25);
 		}
 
 		public bool WaitForText(string text, TimeSpan? timeout = null) => WaitFor(() => Find(text) != null, timeout);
@@ -189,6 +199,7 @@ namespace AndroidHost
 
 		public void Tap(string target)
 		{
+			Settle();
 			var node = Need(target);
 			OnMain(() => TapOn(node));
 		}
@@ -221,6 +232,7 @@ namespace AndroidHost
 
 		public void Type(string target, string text)
 		{
+			Settle();
 			var node = Need(target);
 			OnMain(() =>
 			{
@@ -280,6 +292,12 @@ namespace AndroidHost
 			{
 				OnMain(() =>
 				{
+					foreach (var dialog in Page.OpenDialogs)
+					{
+						(dialog as AlertArguments)?.SetResult(false);
+						(dialog as ActionSheetArguments)?.SetResult(null);
+						(dialog as PromptArguments)?.SetResult(null);
+					}
 					new Instrumentation().CallActivityOnPause(Activity);
 					new Instrumentation().CallActivityOnStop(Activity);
 					Resolver.Resolve<SqliteStorage>().SynchronousConnection?.Close();

@@ -43,6 +43,9 @@ namespace Tests.AppPlatform
 			}
 		}
 
+		// The downloader runs on the app's main thread, as on the phone.
+		static Task<T> OnMainThread<T>(Func<Task<T>> work) => Android.OS.Looper.PrepareMainLooper().Run(work).Unwrap();
+
 		static int FreePort()
 		{
 			var socket = new TcpListener(IPAddress.Loopback, 0);
@@ -74,11 +77,11 @@ namespace Tests.AppPlatform
 			var url = prefix + "videos/intro.mp4";
 			var progress = new List<double>();
 
-			var path = await Resolver.Resolve<FileDownloader>().DownloadFile(url, p => progress.Add(p));
+			var path = await OnMainThread(() => Resolver.Resolve<FileDownloader>().DownloadFile(url, p => progress.Add(p)));
 
 			Assert.Equal(20000, new FileInfo(path).Length);
 			Assert.Equal(1d, progress.Last(), 3);
-			Assert.Equal(path, await Resolver.Resolve<FileDownloader>().DownloadFile(url));
+			Assert.Equal(path, await OnMainThread(() => Resolver.Resolve<FileDownloader>().DownloadFile(url)));
 			Assert.Equal(1, requests);
 			Assert.Equal("", await Resolver.Resolve<FileDownloader>().DownloadFile("ftp://example.org/file"));
 		}
@@ -89,7 +92,7 @@ namespace Tests.AppPlatform
 			var urls = new List<string> { prefix + "a.png", prefix + "b.png", null };
 			var reported = new List<double>();
 
-			await Resolver.Resolve<FileCollectionDownloader>().DownloadFileCollection(urls, p => reported.Add(p));
+			await OnMainThread(() => Resolver.Resolve<FileCollectionDownloader>().DownloadFileCollection(urls, p => reported.Add(p)));
 
 			Assert.Equal(1d, reported.Last());
 			Assert.All(urls.Where(u => u != null), u => Assert.True(Resolver.Resolve<FileDownloader>().Files[u].Completed));

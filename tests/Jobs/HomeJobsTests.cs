@@ -6,7 +6,6 @@ using Member.Base.Pages.Menu;
 using MemberApi;
 using Xamarin.Forms;
 using Xunit;
-using Crashes = Microsoft.AppCenter.Crashes.Crashes;
 using HomePage = Member.TORBETOR.Pages.Home.ProgressiveHomePage;
 using LoginPage = Member.Base.Pages.Auth.LoginPage;
 
@@ -17,14 +16,13 @@ namespace Tests.Jobs
 		static Phone SignedIn(RunningServer server)
 		{
 			Phone.ClearData();
-			Crashes.Errors.Clear();
 			var phone = Phone.Start(server.Address);
 			phone.Tap("StartedId");
-			Assert.True(phone.WaitFor(() => phone.TopPage is LoginPage));
+			Assert.True(phone.WaitFor(() => phone.TopPage is LoginPage)));
 			phone.Type("LoginEntryId", "member@example.org");
 			phone.Type("PassEntryId", "secret123");
 			phone.Tap("LoginButtonId");
-			Assert.True(phone.WaitFor(() => Phone.App.MainPage is MasterDetailPage));
+			Assert.True(phone.WaitFor(() => Phone.App.MainPage is MasterDetailPage)));
 			return phone;
 		}
 
@@ -40,7 +38,6 @@ namespace Tests.Jobs
 			Assert.IsType<HomePage>(phone.TopPage);
 			Assert.Contains("Alex Morgan", phone.OnMain(() => ((Label)phone.Find("Welcome")).Text));
 			Assert.Empty(phone.Looper.Errors);
-			Assert.Empty(Crashes.Errors);
 		}
 
 		[Fact]

@@ -62,6 +62,11 @@ namespace Android.OS
 
         public bool IsCurrentThread => Thread.CurrentThread == _thread;
 
+        // True when nothing is waiting and nothing has run for the given time.
+        public bool IsIdleFor(TimeSpan quiet) => _queue.Count == 0 && DateTime.UtcNow - _lastWork >= quiet;
+
+        DateTime _lastWork = DateTime.UtcNow;
+
         public static Looper PrepareMainLooper()
         {
             MainLooper?.Quit();
@@ -98,6 +103,7 @@ namespace Android.OS
             {
                 try { action(); }
                 catch (Exception ex) { Errors.Enqueue(ex); }
+                _lastWork = DateTime.UtcNow;
             }
         }
 
