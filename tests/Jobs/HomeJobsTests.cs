@@ -18,11 +18,11 @@ namespace Tests.Jobs
 			Phone.ClearData();
 			var phone = Phone.Start(server.Address);
 			phone.Tap("StartedId");
-			Assert.True(phone.WaitFor(() => phone.TopPage is LoginPage)));
+			Assert.True(phone.WaitFor(() => phone.TopPage is LoginPage));
 			phone.Type("LoginEntryId", "member@example.org");
 			phone.Type("PassEntryId", "secret123");
 			phone.Tap("LoginButtonId");
-			Assert.True(phone.WaitFor(() => Phone.App.MainPage is MasterDetailPage)));
+			Assert.True(phone.WaitFor(() => Phone.App.MainPage is MasterDetailPage));
 			return phone;
 		}
 
