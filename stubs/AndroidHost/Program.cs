@@ -21,7 +21,7 @@ namespace AndroidHost
 				Console.WriteLine("Commands: tap <text or id>, type <id> <text>, back, answer <button>, show, quit");
 				while (true)
 				{
-					phone.WaitFor(() => false, TimeSpan.FromMilliseconds(300));
+					phone.Settle();
 					Console.Write(phone.Screen());
 					foreach (var error in phone.Looper.Errors)
 						Console.WriteLine("error " + error);
