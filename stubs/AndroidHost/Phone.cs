@@ -49,11 +49,10 @@ namespace AndroidHost
 		// Removes what the app stored, as uninstalling it does (the tables go; the app makes them anew when it starts).
 		public static void ClearData()
 		{
-			SQLite.SQLiteAsyncConnection.ResetPool();
 			var path = s_databasePath ?? Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, "storage.db3");
 			if (!File.Exists(path))
 				return;
-			using (var db = new SQLite.SQLiteConnection(path, SQLite.SQLiteOpenFlags.ReadWrite | SQLite.SQLiteOpenFlags.SharedCache))
+			using (var db = new SQLite.SQLiteConnection(path, SQLite.SQLiteOpenFlags.ReadWrite))
 				foreach (var table in db.QueryScalars<string>("select name from sqlite_master where type = 'table' and name not like 'sqlite_%'"))
 					db.Execute($"drop table \"{table}\"");
 		}
@@ -300,12 +299,10 @@ namespace AndroidHost
 					}
 					new Instrumentation().CallActivityOnPause(Activity);
 					new Instrumentation().CallActivityOnStop(Activity);
-					Resolver.Resolve<SqliteStorage>().SynchronousConnection?.Close();
 				});
 			}
 			finally
 			{
-				SQLite.SQLiteAsyncConnection.ResetPool();
 				Looper.Quit();
 			}
 		}

@@ -73,9 +73,11 @@ namespace Android.OS
             return MainLooper = new Looper();
         }
 
+        // Work posted after the thread stopped is dropped, as it is when the app is gone.
         public void Post(Action action)
         {
-            if (!_queue.IsAddingCompleted) _queue.Add(action);
+            try { _queue.Add(action); }
+            catch (InvalidOperationException) { }
         }
 
         // Runs the work on the main thread and gives its result (awaiting what it returns, if a task).
