@@ -21,6 +21,24 @@ namespace Tests.Jobs
 			phone.Tap("LoginButtonId");
 		}
 
+		// A fresh install, past getting started, on the login page.
+		static Phone AtLogin(RunningServer server)
+		{
+			Phone.ClearData();
+			var phone = Phone.Start(server.Address);
+			phone.Tap("StartedId");
+			Assert.True(phone.WaitFor(() => phone.TopPage is LoginPage));
+			return phone;
+		}
+
+		// Signs the seed member in on a fresh install, then stops the app, leaving the remembered account.
+		static void SignInAndStop(RunningServer server)
+		{
+			using var first = AtLogin(server);
+			LogIn(first, "member@example.org", "secret123");
+			Assert.True(first.WaitFor(() => Phone.App.MainPage is MasterDetailPage));
+		}
+
 		static string OpenAlertText(Phone phone) =>
 			phone.Dialogs.OfType<AlertArguments>().Select(alert => alert.Message).FirstOrDefault();
 
@@ -42,10 +60,7 @@ namespace Tests.Jobs
 		public void WrongPasswordOrEmptyFieldShowsTheInvalidLoginAlertAndStaysOnLogin()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
-			Phone.ClearData();
-			using var phone = Phone.Start(server.Address);
-			phone.Tap("StartedId");
-			Assert.True(phone.WaitFor(() => phone.TopPage is LoginPage));
+			using var phone = AtLogin(server);
 			var invalid = phone.OnMain(() => Texts.LoginPage.InvalidLoginAlert);
 
 			foreach (var (email, password) in new[] { ("member@example.org", "wrong-one"), ("member@example.org", ""), ("", "secret123") })
@@ -67,14 +82,7 @@ namespace Tests.Jobs
 		public void NextStartSignsInWithTheRememberedAccountAndShowsHome()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
-			Phone.ClearData();
-			using (var first = Phone.Start(server.Address))
-			{
-				first.Tap("StartedId");
-				Assert.True(first.WaitFor(() => first.TopPage is LoginPage));
-				LogIn(first, "member@example.org", "secret123");
-				Assert.True(first.WaitFor(() => Phone.App.MainPage is MasterDetailPage));
-			}
+			SignInAndStop(server);
 
 			using var phone = Phone.Start(server.Address);
 
@@ -89,14 +97,7 @@ namespace Tests.Jobs
 		public void RememberedSignInTheServerNoLongerKnowsLeavesTheLoginPageReady()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
-			Phone.ClearData();
-			using (var first = Phone.Start(server.Address))
-			{
-				first.Tap("StartedId");
-				Assert.True(first.WaitFor(() => first.TopPage is LoginPage));
-				LogIn(first, "member@example.org", "secret123");
-				Assert.True(first.WaitFor(() => Phone.App.MainPage is MasterDetailPage));
-			}
+			SignInAndStop(server);
 			lock (server.Store.Sync)
 				foreach (var identity in server.Store.Records("identities").ToList())
 					server.Store.Remove("identities", identity);
@@ -113,10 +114,7 @@ namespace Tests.Jobs
 		public void ForgotPasswordAsksForTheEmailThenMailsTheReset()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
-			Phone.ClearData();
-			using var phone = Phone.Start(server.Address);
-			phone.Tap("StartedId");
-			Assert.True(phone.WaitFor(() => phone.TopPage is LoginPage));
+			using var phone = AtLogin(server);
 
 			phone.Tap("ForgotButton");
 			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
@@ -135,10 +133,7 @@ namespace Tests.Jobs
 		public void JoinAddsTheMemberAndLeadsBackToSignIn()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
-			Phone.ClearData();
-			using var phone = Phone.Start(server.Address);
-			phone.Tap("StartedId");
-			Assert.True(phone.WaitFor(() => phone.TopPage is LoginPage));
+			using var phone = AtLogin(server);
 
 			// The gym's login page keeps its join button off screen (ShowJoinNowButton); its command is what the button does.
 			phone.OnMain(() => ((LoginPage)phone.TopPage).JoinButton.Command.Execute(null));

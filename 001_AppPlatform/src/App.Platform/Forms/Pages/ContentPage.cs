@@ -225,6 +225,12 @@ namespace App.Platform.Forms.Pages
 
 		protected Styler CreateStyler()
 		{
+			return CreateStyler(this, EnableStylesheet);
+		}
+
+		/// <summary>A styler of the page from the app's stylesheet; null when the app has none.</summary>
+		internal static Styler CreateStyler(Element page, bool enable)
+		{
 			try
 			{
 				if (!Resolver.IsRegistered(typeof(Stylesheet)))
@@ -233,7 +239,7 @@ namespace App.Platform.Forms.Pages
 				}
 
 				var node = Node.Create(Resolver.Resolve<Stylesheet>());
-				return new Styler(this, node, EnableStylesheet);
+				return new Styler(page, node, enable);
 			}
 			catch (InvalidOperationException)
 			{

@@ -126,20 +126,7 @@ namespace App.Platform.Forms.Pages
 
 		protected Styler CreateStyler()
 		{
-			try
-			{
-				if (!Resolver.IsRegistered(typeof(Stylesheet)))
-				{
-					return null;
-				}
-
-				var node = Node.Create(Resolver.Resolve<Stylesheet>());
-				return new Styler(this, node, EnableStylesheet);
-			}
-			catch (InvalidOperationException)
-			{
-				return null;
-			}
+			return ContentPage.CreateStyler(this, EnableStylesheet);
 		}
 	}
 }
