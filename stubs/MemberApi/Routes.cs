@@ -29,12 +29,35 @@ namespace MemberApi
 			Route("GET", "users/clients/linked", LinkedClients);
 			Route("GET", "users/confirmations/confirm", Confirm);
 			Route("POST", "stats/stats", call => Ok(Logged(call, "stats", "tick")));
+			Route("PUT", "tags/stars/touch", TouchStar);
 
 			Serve("clubs/locations", "locations", "locations", "location", isPublic: true);
 			Serve("clubs/regions", "regions", "regions", "region");
 			Serve("clubs/content_provider_clubs/lookup", "content_provider_clubs", "data");
 			Serve("users/confirmations", "confirmations", "confirmations", owned: true);
+			Serve("tags/tags", "tags", "tags");
+			Serve("lookups/countries", "countries", "countries");
+			Serve("services/service_categories", "service_categories", "service_categories");
+			Serve("services/activity_categories", "activity_categories", "activity_categories");
+			Serve("services/services", "services", "services", "service", starrable: "Heritage::Services::Service");
+			Serve("services/service_packages", "service_packages", "service_packages", "service_package");
+			Serve("users/trainers", "trainers", "trainers", "trainer");
+
+			AddScheduleRoutes();
+			AddTrainerRoutes();
+			AddShopRoutes();
+			AddMediaRoutes();
+			AddAccountRoutes();
+			AddClubRoutes();
 		}
+
+		// The routes of each kind, in its own file.
+		partial void AddScheduleRoutes();
+		partial void AddTrainerRoutes();
+		partial void AddShopRoutes();
+		partial void AddMediaRoutes();
+		partial void AddAccountRoutes();
+		partial void AddClubRoutes();
 
 		/// <summary>Email and password (or a remembered token) open a session: a cookie later calls carry.</summary>
 		private Answer Auth(Call call)
@@ -249,6 +272,31 @@ namespace MemberApi
 			store.Remove("confirmations", pending);
 			Logged(call, "confirmed", "confirmation");
 			return Ok(new JsonObject());
+		}
+
+		/// <summary>Stars a record for the member, or takes the star away; lists of that kind read it back as <c>starred</c>.</summary>
+		private Answer TouchStar(Call call)
+		{
+			var wanted = call.Input["star"] as JsonObject ?? new JsonObject();
+			var type = Store.Text(wanted, "starrable_type");
+			var id = Store.Number(wanted, "starrable_id");
+			var star = FindStar(call, type, id);
+
+			if (type == null || id == null)
+			{
+				return Refuse(422, Error("starrable_id", "presence"));
+			}
+
+			if (Store.Flag(wanted, "starred") && star == null)
+			{
+				store.Add("stars", new JsonObject { ["user_id"] = Store.Id(call.Member), ["starrable_type"] = type, ["starrable_id"] = id });
+			}
+			else if (!Store.Flag(wanted, "starred") && star != null)
+			{
+				store.Remove("stars", star);
+			}
+
+			return Ok(new JsonObject { ["star"] = wanted.DeepClone() });
 		}
 
 		/// <summary>Takes the profile fields the member may change (not id, email, club or password).</summary>

@@ -145,6 +145,8 @@ namespace MemberApi
 		public bool Public { get; set; }
 		/// <summary>Records carry a <c>user_id</c> and only their member sees them.</summary>
 		public bool Owned { get; set; }
+		/// <summary>The <c>starrable_type</c> members star these records as; each record then reads back <c>starred</c> for its caller.</summary>
+		public string Starrable { get; set; }
 	}
 
 	public sealed partial class Api
@@ -166,9 +168,9 @@ namespace MemberApi
 			routes[method + " " + path] = (handle, isPublic);
 		}
 
-		private void Serve(string path, string collection, string listKey, string itemKey = null, bool isPublic = false, bool owned = false)
+		private void Serve(string path, string collection, string listKey, string itemKey = null, bool isPublic = false, bool owned = false, string starrable = null)
 		{
-			resources.Add(new Resource { Path = path, Collection = collection, ListKey = listKey, ItemKey = itemKey, Public = isPublic, Owned = owned });
+			resources.Add(new Resource { Path = path, Collection = collection, ListKey = listKey, ItemKey = itemKey, Public = isPublic, Owned = owned, Starrable = starrable });
 		}
 
 		public async Task HandleAsync(HttpContext http)
@@ -249,13 +251,29 @@ namespace MemberApi
 			return store.Records(resource.Collection)
 				.Where(record => clubId == null || Store.Number(record, "club_id") == null || Store.Number(record, "club_id") == clubId)
 				.Where(record => !resource.Owned || (memberId != null && Store.Number(record, "user_id") == memberId))
+				.Select(record => resource.Starrable == null ? record : WithStar(call, resource.Starrable, record))
 				.ToList();
+		}
+
+		/// <summary>A copy of <paramref name="record"/> whose <c>starred</c> tells whether the caller starred it.</summary>
+		private JsonObject WithStar(Call call, string starrableType, JsonObject record)
+		{
+			var copy = (JsonObject)record.DeepClone();
+
+			copy["starred"] = FindStar(call, starrableType, Store.Id(record)) != null;
+			return copy;
+		}
+
+		private JsonObject FindStar(Call call, string starrableType, long? starrableId)
+		{
+			return store.Records("stars").FirstOrDefault(star => Store.Number(star, "user_id") == Store.Id(call.Member)
+				&& Store.Text(star, "starrable_type") == starrableType && Store.Number(star, "starrable_id") == starrableId);
 		}
 
 		private Answer Index(Call call, Resource resource)
 		{
-			var all = store.Records(resource.Collection);
-			var records = Visible(call, resource);
+			var all = Visible(call, resource);
+			var records = all;
 
 			if (call.Input["unified_filters"] is JsonObject filters)
 			{

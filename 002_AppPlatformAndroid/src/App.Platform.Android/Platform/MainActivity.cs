@@ -82,7 +82,7 @@ namespace App.Platform.Android.Platform
             Xamarin.Forms.Forms.Init( this, bundle );
             AndroidAppLinks.Init( this );
 
-            this.FormsApplication.InitializeDependencies();
+            this.FormsApplication.InitializeDependencies().Register<PreviewPage, WebViewPreviewPage>();
             InitializePushNotifications();
             SetupResourceClasses();
             this.FormsApplication.OnConfigured();
