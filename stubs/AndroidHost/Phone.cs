@@ -248,6 +248,14 @@ namespace AndroidHost
 
 		public void Back() => OnMain(() => Activity.OnBackPressed());
 
+		// The menu button of the action bar: slides the menu of a master-detail page in.
+		public void OpenMenu() => OnMain(() =>
+		{
+			if (!(App?.MainPage is MasterDetailPage masterDetail))
+				throw new InvalidOperationException("No page with a menu is on screen.");
+			masterDetail.IsPresented = true;
+		});
+
 		// Answers the open alert or action sheet by one of its buttons.
 		public void Answer(string button) => OnMain(() =>
 		{

@@ -18,7 +18,7 @@ namespace AndroidHost
 
 			using (var phone = Phone.Start(api))
 			{
-				Console.WriteLine("Commands: tap <text or id>, type <id> <text>, back, answer <button>, show, quit");
+				Console.WriteLine("Commands: tap <text or id>, type <id> <text>, back, menu, answer <button>, show, quit");
 				while (true)
 				{
 					phone.Settle();
@@ -41,6 +41,7 @@ namespace AndroidHost
 								phone.Type(parts[0], parts.Length > 1 ? parts[1] : "");
 								break;
 							case "back": phone.Back(); break;
+							case "menu": phone.OpenMenu(); break;
 							case "answer": phone.Answer(rest); break;
 							case "show": break;
 							default: Console.WriteLine("unknown command"); break;

@@ -13,7 +13,8 @@ namespace Tests.Jobs
 {
 	public class HomeJobsTests
 	{
-		static Phone SignedIn(RunningServer server)
+		// A fresh install with the seed member signed in, on the gym's home page.
+		internal static Phone SignedIn(RunningServer server)
 		{
 			Phone.ClearData();
 			var phone = Phone.Start(server.Address);
@@ -25,8 +26,6 @@ namespace Tests.Jobs
 			Assert.True(phone.WaitFor(() => Phone.App.MainPage is MasterDetailPage));
 			return phone;
 		}
-
-		static void OpenMenu(Phone phone) => phone.OnMain(() => ((MasterDetailPage)Phone.App.MainPage).IsPresented = true);
 
 		[Fact]
 		public void LoginShowsTheMenuAndTheGymsHomePage()
@@ -46,13 +45,13 @@ namespace Tests.Jobs
 			using var server = Server.Start("http://127.0.0.1:0");
 			using var phone = SignedIn(server);
 
-			OpenMenu(phone);
+			phone.OpenMenu();
 			Assert.IsType<ExpandableMenuPage>(phone.TopPage);
 			phone.Tap("feedback_id");
 			Assert.True(phone.WaitFor(() => phone.TopPage is FeedbackPage));
 			Assert.Same(phone.OnMain(() => ((Element)phone.Find("feedback_id")).Parent), phone.Find("Selected"));
 
-			OpenMenu(phone);
+			phone.OpenMenu();
 			phone.Tap("home_id");
 			Assert.True(phone.WaitFor(() => phone.TopPage is HomePage));
 			Assert.Empty(phone.Looper.Errors);
@@ -64,7 +63,7 @@ namespace Tests.Jobs
 			using var server = Server.Start("http://127.0.0.1:0");
 			using (var phone = SignedIn(server))
 			{
-				OpenMenu(phone);
+				phone.OpenMenu();
 				phone.Tap("Log out");
 				Assert.True(phone.WaitFor(() => phone.TopPage is LoginPage));
 				Assert.Empty(phone.Looper.Errors);
