@@ -120,6 +120,8 @@ namespace MemberApi
 		public JsonObject Session { get; set; }
 		public JsonObject Member { get; set; }
 		public JsonObject Club { get; set; }
+		/// <summary>The number a route's <c>{id}</c> segment stood for.</summary>
+		public long Id { get; set; }
 	}
 
 	public sealed class Answer
@@ -211,7 +213,13 @@ namespace MemberApi
 			call.Session = call.Member == null ? null : call.Session;
 			call.Club = ClubOf(call.Member);
 
-			if (routes.TryGetValue(call.Method + " " + call.Path, out var route))
+			var segments = call.Path.Split('/');
+			var numbered = Array.FindLastIndex(segments, segment => segment.Length > 0 && segment.All(char.IsDigit));
+			var pattern = numbered < 0 ? null : string.Join("/", segments.Select((segment, at) => at == numbered ? "{id}" : segment));
+
+			call.Id = numbered >= 0 && long.TryParse(segments[numbered], NumberStyles.None, CultureInfo.InvariantCulture, out var number) ? number : 0;
+
+			if (routes.TryGetValue(call.Method + " " + call.Path, out var route) || (pattern != null && routes.TryGetValue(call.Method + " " + pattern, out route)))
 			{
 				return route.Public || call.Member != null ? route.Handle(call) : Unauthorized();
 			}
