@@ -56,6 +56,11 @@ namespace Member.Base.Pages.Schedule
             };
             this.ActionView.UpdateTranslations(ActionView<Member.Base.Api.Models.Serialize.Occurrence.Form>.FullTranslations);
 
+            this.TimeLabel = new Label { ClassId = "TimeLabel", StyleId = "TimeLabel" };
+            this.ServiceTitleLabel = new Label { ClassId = "ServiceTitleLabel", StyleId = "ServiceTitleLabel" };
+            this.LocationLabel = new Label { ClassId = "LocationLabel", StyleId = "LocationLabel" };
+            this.BigServiceTitleLabel = new Label { ClassId = "BigServiceTitleLabel", StyleId = "BigServiceTitleLabel" };
+
             this.ServiceDurationLabel = new Label
             {
                 ClassId = "DurationLabel",
