@@ -214,6 +214,11 @@ namespace AndroidHost
 			}
 			for (var element = node as Element; element != null; element = element.Parent)
 			{
+				if (element is App.Platform.Forms.GestureView gesture)
+				{
+					gesture.TriggerTapped();
+					return;
+				}
 				if (element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
 				{
 					foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
@@ -227,6 +232,25 @@ namespace AndroidHost
 				}
 			}
 			throw new InvalidOperationException($"{node.GetType().Name} does not take taps.");
+		}
+
+		// A fling across the gesture view holding the target (e.g. a list row), which slides its actions in.
+		public void Swipe(string target)
+		{
+			Settle();
+			var node = Need(target);
+			OnMain(() =>
+			{
+				for (var element = node as Element; element != null; element = element.Parent)
+				{
+					if (element is App.Platform.Forms.GestureView gesture)
+					{
+						gesture.TriggerSwiped();
+						return;
+					}
+				}
+				throw new InvalidOperationException($"{node.GetType().Name} does not take swipes.");
+			});
 		}
 
 		public void Type(string target, string text)

@@ -15,10 +15,12 @@ namespace AndroidHost
 			Page.ActionSheetRequested += (sender, sheet) => Console.WriteLine("action sheet " + Phone.Describe(sheet));
 			Page.PromptRequested += (sender, prompt) => Console.WriteLine("prompt " + Phone.Describe(prompt));
 			Device.OpenUriRequested += (sender, uri) => Console.WriteLine("open " + uri);
+			if (Plugin.Calendars.CrossCalendars.Current is Plugin.Calendars.CalendarsImplementation calendars)
+				calendars.EventSaved += (sender, saved) => Console.WriteLine("calendar event " + saved);
 
 			using (var phone = Phone.Start(api))
 			{
-				Console.WriteLine("Commands: tap <text or id>, type <id> <text>, back, menu, answer <button>, show, quit");
+				Console.WriteLine("Commands: tap <text or id>, swipe <text or id>, type <id> <text>, back, menu, answer <button>, show, quit");
 				while (true)
 				{
 					phone.Settle();
@@ -36,6 +38,7 @@ namespace AndroidHost
 						switch (words[0])
 						{
 							case "tap": phone.Tap(rest); break;
+							case "swipe": phone.Swipe(rest); break;
 							case "type":
 								var parts = rest.Split(' ', 2);
 								phone.Type(parts[0], parts.Length > 1 ? parts[1] : "");
