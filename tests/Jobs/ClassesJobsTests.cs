@@ -206,11 +206,12 @@ namespace Tests.Jobs
 			Device.OpenUriRequested += onOpen;
 			try
 			{
-				foreach (var (row, action, next) in new[] { (Row("Boxfit", "Studio 1"), "Book", "Late cancel"), (Row("Yoga", "Studio 2"), "Book", "Cancel") })
+				foreach (var (row, id) in new[] { (Row("Boxfit", "Studio 1"), Boxfit), (Row("Yoga", "Studio 2"), Yoga) })
 				{
-					OpenClass(phone, row, action);
-					phone.Tap(action);
-					Assert.True(phone.WaitForText(next));
+					OpenClass(phone, row, "Book");
+					phone.Tap("Book");
+					Assert.True(phone.WaitFor(() => BookingOf(server, id) != null && phone.Find("Book") == null));
+					phone.Settle();
 					Assert.Empty(phone.Dialogs);
 					phone.Back();
 				}
