@@ -197,7 +197,7 @@ namespace Tests.Jobs
 		}
 
 		[Fact]
-		public void RateMeAsksOnTheThirdBookingAndRateOpensTheStore()
+		public async System.Threading.Tasks.Task RateMeAsksOnTheThirdBookingAndRateOpensTheStore()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
 			using var phone = OnTimetable(server, "Classes");
@@ -223,7 +223,7 @@ namespace Tests.Jobs
 
 				Assert.True(phone.WaitFor(() => opened.Count == 1));
 				Assert.Equal("market://details?id=com.torbetor.member", opened[0].OriginalString);
-				var settings = phone.OnMain(() => RateMeSettings.Instance()).GetAwaiter().GetResult();
+				var settings = await phone.OnMain(() => RateMeSettings.Instance());
 				Assert.True(settings.YesPressed);
 				Assert.Equal(3, settings.BookingCount);
 			}
