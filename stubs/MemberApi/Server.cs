@@ -120,6 +120,8 @@ namespace MemberApi
 		public JsonObject Session { get; set; }
 		public JsonObject Member { get; set; }
 		public JsonObject Club { get; set; }
+		/// <summary>The number in the path of a route written with <c>{id}</c>.</summary>
+		public long? Id { get; set; }
 	}
 
 	public sealed class Answer
@@ -211,7 +213,7 @@ namespace MemberApi
 			call.Session = call.Member == null ? null : call.Session;
 			call.Club = ClubOf(call.Member);
 
-			if (routes.TryGetValue(call.Method + " " + call.Path, out var route))
+			if (routes.TryGetValue(call.Method + " " + call.Path, out var route) || routes.TryGetValue(call.Method + " " + Template(call), out route))
 			{
 				return route.Public || call.Member != null ? route.Handle(call) : Unauthorized();
 			}
@@ -235,6 +237,22 @@ namespace MemberApi
 			}
 
 			return NotFound("path");
+		}
+
+		/// <summary>The path with its first number as <c>{id}</c> (<c>services/client_service_packages/{id}/pause_installments</c>); the number goes to <see cref="Call.Id"/>.</summary>
+		private static string Template(Call call)
+		{
+			var parts = call.Path.Split('/');
+			var at = Array.FindIndex(parts, part => long.TryParse(part, NumberStyles.None, CultureInfo.InvariantCulture, out _));
+
+			if (at < 0)
+			{
+				return call.Path;
+			}
+
+			call.Id = long.Parse(parts[at], CultureInfo.InvariantCulture);
+			parts[at] = "{id}";
+			return string.Join("/", parts);
 		}
 
 		private JsonObject ClubOf(JsonObject member)
