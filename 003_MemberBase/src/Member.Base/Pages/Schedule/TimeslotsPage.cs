@@ -16,6 +16,7 @@ using Member.Base.Api.Models.Serialize.TrainerActivity;
 using Member.Base.Api.Models.Serialize.Client;
 using System.Collections.Generic;
 using Member.Base.Cells;
+using Member.Base.Headers;
 using Member.Base.Headers.GroupingCollections;
 using Member.Base.Services;
 using Member.Base.Pages.Schedule;
@@ -46,6 +47,17 @@ namespace Member.Base.Pages.Schedule
         {
             new PushNavigationCommand<BookTimeslotPage>(Navigation, page => page.TimeSlot = item as Index).Execute(null);
             return Task.FromResult(false);
+        }
+
+        protected override void SetupControls()
+        {
+            base.SetupControls();
+
+            PeriodView = new PeriodView();
+            PeriodView.CurrentWeekChanged += PeriodViewDateChanged;
+            PeriodView.TodayClicked += PeriodViewWeekTapped;
+            ListView.IsGroupingEnabled = true;
+            ListView.GroupHeaderTemplate = new DataTemplate(() => new TextHeader { Height = 25 });
         }
 
         protected override void SetupLayout()

@@ -6,9 +6,18 @@ using Ioc = App.Platform.Ioc;
 
 namespace Member.Base.Pages.Services {
     public class ProgressiveServicePage : ServicePage {
-        public Label DurationSizeLabel { get; }
-        public Label LocationLabel { get; }
-        public CachedImage Image { get; }
+        // Made before the base constructor lays the page out.
+        public Label DurationSizeLabel { get; } = new Label {
+            StyleClass = new[] { "ScrollerStackLayoutLabel", "ProgressiveBold" },
+            ClassId = "ProgressiveBold"
+        };
+        public Label LocationLabel { get; } = new Label {
+            StyleClass = new[] { "StackLayoutStackLayoutLabelLocationLabel" }
+        };
+        public CachedImage Image { get; } = new CachedImage {
+            ErrorPlaceholder = Ioc.Resolver.Resolve<IRuntimeSettingsService>().Session.CurrentClubSettings.TrainerDefaultCoverWallUrl,
+            Aspect = Aspect.AspectFill
+        };
 
         protected override void SetupLayout() {
             ToolbarLocationsButton = null;
@@ -84,17 +93,6 @@ namespace Member.Base.Pages.Services {
         }
 
         public ProgressiveServicePage() : base() {
-            DurationSizeLabel = new Label {
-                StyleClass = new[] { "ScrollerStackLayoutLabel", "ProgressiveBold" },
-                ClassId = "ProgressiveBold"
-            };
-            LocationLabel = new Label {
-                StyleClass = new[] { "StackLayoutStackLayoutLabelLocationLabel" }
-            };
-            Image = new CachedImage {
-                ErrorPlaceholder = Ioc.Resolver.Resolve<IRuntimeSettingsService>().Session.CurrentClubSettings.TrainerDefaultCoverWallUrl,
-                Aspect = Aspect.AspectFill
-            };
         }
     }
 }
