@@ -102,7 +102,7 @@ namespace MemberApi
 
 				for (var day = TimeZoneInfo.ConvertTimeFromUtc(since, zone).Date; view != null && day < TimeZoneInfo.ConvertTimeFromUtc(till, zone); day = day.AddDays(1))
 				{
-					foreach (var hour in Hours(activity))
+					foreach (var hour in Hours(activity).Where(hour => !zone.IsInvalidTime(day + hour)))
 					{
 						var start = TimeZoneInfo.ConvertTimeToUtc(day + hour, zone);
 						var end = start + Length(view["service"] as JsonObject);

@@ -99,6 +99,11 @@ namespace Tests.Jobs
 			var message = Shows<FeedbackPage>(phone);
 			Assert.Equal(901, phone.OnMain(() => message.Trainer.Id));
 			Assert.Equal(new[] { "TrainersPage", "ProgressiveTrainerPage", "FeedbackPage" }, Stack(phone));
+			phone.Back();
+			phone.Tap("BUY");
+			var packages = Shows<TrainerServicePackagesPage>(phone);
+			Assert.True(phone.WaitForText("Five Hours with Sam"));
+			Assert.Single(phone.OnMain(() => packages.ListView.ItemsSource.Cast<object>()));
 
 			// A trainer with no packages of their own offers booking only.
 			phone.Back();
@@ -133,6 +138,42 @@ namespace Tests.Jobs
 			slots = TrainerSlots(phone, "Sam Carter", "Personal Training");
 			Assert.True(phone.WaitFor(() => Slots(phone, slots).Count == 7 * 4 - 1), phone.Screen());
 			Assert.DoesNotContain(Slots(phone, slots), free => free.Since == slot.Since);
+			Assert.Empty(phone.Looper.Errors);
+		}
+
+		[Fact]
+		public void AOneToOneClassFindsItsTrainerAndBooksWithThem()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			using var phone = HomeJobsTests.SignedIn(server);
+
+			phone.OpenMenu();
+			phone.Tap("classes_id");
+			Assert.True(phone.WaitForText("Gym Induction"));
+			phone.Tap("Gym Induction");
+			Shows<ProgressiveServicePage>(phone);
+			Assert.True(phone.WaitForText("1 hours 0 mins | 1 attendees"));
+			phone.Tap("BookButton");
+			var slots = Shows<TimeslotsPage>(phone);
+			phone.Tap("NextPeriod");
+			Assert.True(phone.WaitFor(() => Slots(phone, slots).Count == 7 * 2));
+			phone.Tap("11:00 - 12:00");
+			var slot = Shows<BookTimeslotPage>(phone).TimeSlot;
+			Assert.True(phone.WaitForText(phone.OnMain(() => Texts.BookTimeslotPage.BookButtonFindTrainers)));
+			phone.Tap("Book");
+			Shows<BookingTrainersPage>(phone);
+			Assert.True(phone.WaitForText("Jordan Lee"));
+			phone.Tap("Jordan Lee");
+			Shows<ProgressiveBookingTrainerPage>(phone);
+			Assert.True(phone.WaitForText("Indoor Cycling Instructor"));
+			phone.Tap("BOOK");
+
+			Assert.Equal(phone.OnMain(() => Texts.BookTimeslotPage.SuccessfullBookingAlert.Text), Alert(phone));
+			phone.Answer("OK");
+			Shows<MySchedulePage>(phone);
+			var booked = Assert.Single(Records(server, "appointments"));
+			Assert.Equal(new long?[] { 903, 5 }, new[] { Store.Number(booked, "trainer_id"), Store.Number(booked, "trainer_activity_id") });
+			Assert.Equal(Iso(slot.Since), Store.Text(booked, "starts_at"));
 			Assert.Empty(phone.Looper.Errors);
 		}
 
