@@ -62,18 +62,6 @@ namespace MemberApi
 			}
 		}
 
-		private static TimeZoneInfo ZoneOf(JsonObject club)
-		{
-			try
-			{
-				return TimeZoneInfo.FindSystemTimeZoneById(Store.Text(club, "time_zone") ?? "UTC");
-			}
-			catch (Exception exception) when (exception is TimeZoneNotFoundException || exception is InvalidTimeZoneException)
-			{
-				return TimeZoneInfo.Utc;
-			}
-		}
-
 		private static string Instant(DateTimeOffset moment)
 		{
 			return moment.UtcDateTime.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", CultureInfo.InvariantCulture);
@@ -86,7 +74,7 @@ namespace MemberApi
 
 		private Answer WithOccurrence(Call call, Func<JsonObject, Answer> handle)
 		{
-			var occurrence = store.Find("occurrences", call.Id);
+			var occurrence = store.Find("occurrences", call.Id ?? -1);
 
 			return occurrence == null || !SameClub(call, occurrence) ? NotFound("id") : handle(occurrence);
 		}

@@ -120,8 +120,8 @@ namespace MemberApi
 		public JsonObject Session { get; set; }
 		public JsonObject Member { get; set; }
 		public JsonObject Club { get; set; }
-		/// <summary>The number a route's <c>{id}</c> segment stood for.</summary>
-		public long Id { get; set; }
+		/// <summary>The number in the path of a route written with <c>{id}</c>.</summary>
+		public long? Id { get; set; }
 	}
 
 	public sealed class Answer
@@ -213,13 +213,7 @@ namespace MemberApi
 			call.Session = call.Member == null ? null : call.Session;
 			call.Club = ClubOf(call.Member);
 
-			var segments = call.Path.Split('/');
-			var numbered = Array.FindLastIndex(segments, segment => segment.Length > 0 && segment.All(char.IsDigit));
-			var pattern = numbered < 0 ? null : string.Join("/", segments.Select((segment, at) => at == numbered ? "{id}" : segment));
-
-			call.Id = numbered >= 0 && long.TryParse(segments[numbered], NumberStyles.None, CultureInfo.InvariantCulture, out var number) ? number : 0;
-
-			if (routes.TryGetValue(call.Method + " " + call.Path, out var route) || (pattern != null && routes.TryGetValue(call.Method + " " + pattern, out route)))
+			if (routes.TryGetValue(call.Method + " " + call.Path, out var route) || routes.TryGetValue(call.Method + " " + Template(call), out route))
 			{
 				return route.Public || call.Member != null ? route.Handle(call) : Unauthorized();
 			}
@@ -243,6 +237,35 @@ namespace MemberApi
 			}
 
 			return NotFound("path");
+		}
+
+		/// <summary>The path with its first number as <c>{id}</c> (<c>services/client_service_packages/{id}/pause_installments</c>); the number goes to <see cref="Call.Id"/>.</summary>
+		private static string Template(Call call)
+		{
+			var parts = call.Path.Split('/');
+			var at = Array.FindIndex(parts, part => long.TryParse(part, NumberStyles.None, CultureInfo.InvariantCulture, out _));
+
+			if (at < 0)
+			{
+				return call.Path;
+			}
+
+			call.Id = long.Parse(parts[at], CultureInfo.InvariantCulture);
+			parts[at] = "{id}";
+			return string.Join("/", parts);
+		}
+
+		/// <summary>The club's time zone (UTC when it names none this machine knows).</summary>
+		private static TimeZoneInfo ZoneOf(JsonObject club)
+		{
+			try
+			{
+				return TimeZoneInfo.FindSystemTimeZoneById(Store.Text(club, "time_zone") ?? "UTC");
+			}
+			catch (Exception exception) when (exception is TimeZoneNotFoundException || exception is InvalidTimeZoneException)
+			{
+				return TimeZoneInfo.Utc;
+			}
 		}
 
 		private JsonObject ClubOf(JsonObject member)
