@@ -299,14 +299,29 @@ namespace MemberApi
 			return Ok(new JsonObject { ["star"] = wanted.DeepClone() });
 		}
 
-		/// <summary>Takes the profile fields the member may change (not id, email, club or password).</summary>
+		/// <summary>
+		/// Takes the profile fields the member may change (not id, email, club or password); a form's empty
+		/// fields are cleared and its photos kept as attachments. A home location set ends its pending confirmation.
+		/// </summary>
 		private Answer UpdateProfile(Call call)
 		{
 			if (call.Input["user"] is JsonObject user)
 			{
+				var form = call.Http.Request.HasFormContentType;
+
 				foreach (var field in user.Where(field => !new[] { "id", "email", "club_id", "errors", "linked_clients" }.Concat(Secrets).Contains(field.Key)).ToList())
 				{
-					call.Member[field.Key] = field.Value?.DeepClone();
+					call.Member[field.Key] = form && Store.Wire(field.Value) == string.Empty ? null : field.Value?.DeepClone();
+				}
+
+				foreach (var file in form ? call.Http.Request.Form.Files.Where(file => file.Name.StartsWith("user[", StringComparison.Ordinal)) : Enumerable.Empty<IFormFile>())
+				{
+					call.Member[file.Name.Substring(5).TrimEnd(']')] = Attach(call, file);
+				}
+
+				if (Store.Number(user, "home_location_id") != null)
+				{
+					store.Records("confirmations").RemoveAll(pending => Store.Number(pending, "user_id") == Store.Id(call.Member) && Store.Text(pending, "type") == "home_location");
 				}
 			}
 

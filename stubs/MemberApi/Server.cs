@@ -132,6 +132,9 @@ namespace MemberApi
 
 		public int Status { get; }
 		public JsonNode Body { get; }
+		/// <summary>A file sent as it is instead of the JSON body (e.g. an uploaded photo), and its media type.</summary>
+		public byte[] File { get; set; }
+		public string ContentType { get; set; }
 	}
 
 	/// <summary>An index (<c>GET path.json</c>) and show (<c>GET path/{id}.json</c>) over one collection.</summary>
@@ -211,7 +214,7 @@ namespace MemberApi
 			call.Session = call.Member == null ? null : call.Session;
 			call.Club = ClubOf(call.Member);
 
-			if (routes.TryGetValue(call.Method + " " + call.Path, out var route))
+			if (routes.TryGetValue(call.Method + " " + call.Path, out var route) || routes.TryGetValue(call.Method + " " + WithIds(call.Path), out route))
 			{
 				return route.Public || call.Member != null ? route.Handle(call) : Unauthorized();
 			}
@@ -235,6 +238,12 @@ namespace MemberApi
 			}
 
 			return NotFound("path");
+		}
+
+		/// <summary>A path with its numeric parts as <c>{id}</c>, as routes on one record are named: <c>kind/{id}</c>.</summary>
+		private static string WithIds(string path)
+		{
+			return string.Join("/", path.Split('/').Select(part => part.Length > 0 && part.All(char.IsDigit) ? "{id}" : part));
 		}
 
 		private JsonObject ClubOf(JsonObject member)
@@ -421,6 +430,14 @@ namespace MemberApi
 		private static async Task Send(HttpContext http, Answer answer)
 		{
 			http.Response.StatusCode = answer.Status;
+
+			if (answer.File != null)
+			{
+				http.Response.ContentType = answer.ContentType;
+				await http.Response.Body.WriteAsync(answer.File);
+				return;
+			}
+
 			http.Response.ContentType = "application/json; charset=utf-8";
 			await http.Response.WriteAsync((answer.Body ?? new JsonObject()).ToJsonString(Output));
 		}
