@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using Android.App;
+using Android.Content;
 using Android.OS;
 using App.Platform.Ioc;
 using App.Platform.Persistence;
@@ -30,14 +31,18 @@ namespace AndroidHost
 
 		public static Xamarin.Forms.Application App => Xamarin.Forms.Application.Current;
 
-		// Starts the app as Android does, then points it at the member server through its own backdoor.
-		public static Phone Start(string api)
+		// Starts the app as Android does, then points it at the member server through its own backdoor; a link (e.g. a notification's) rides on the launch intent.
+		public static Phone Start(string api, string link = null)
 		{
 			var looper = Looper.PrepareMainLooper();
 			var activity = Wait(looper.Run(() =>
 			{
 				var instrumentation = new Instrumentation();
-				var started = instrumentation.StartActivitySync(Instrumentation.GetLaunchIntent(typeof(Member.TORBETOR.Android.MainActivity).Assembly));
+				var intent = Instrumentation.GetLaunchIntent(typeof(Member.TORBETOR.Android.MainActivity).Assembly);
+				if (link != null)
+					intent.PutExtra("applink", link);
+				Media.Answer = request => (s_mediaAnswer = new System.Threading.Tasks.TaskCompletionSource<string>()).Task;
+				var started = instrumentation.StartActivitySync(intent);
 				if (api != null)
 					((App.Platform.Forms.Application)Xamarin.Forms.Application.Current).BackdoorSetBaseURL(api);
 				s_databasePath = Resolver.Resolve<SqliteStorage>().Connection.DatabasePath;
@@ -154,6 +159,7 @@ namespace AndroidHost
 				case TextCell cell: return string.Join(" / ", new[] { cell.Text, cell.Detail }.Where(t => !string.IsNullOrEmpty(t)));
 				case EntryCell cell: return cell.Label + ": " + cell.Text;
 				case SwitchCell cell: return cell.Text + (cell.On ? " (on)" : " (off)");
+				case Switch toggle: return toggle.IsToggled ? "(on)" : "(off)";
 				case ToolbarItem item: return item.Text;
 				case Page page: return page.Title;
 				default: return null;
@@ -248,6 +254,84 @@ namespace AndroidHost
 
 		public void Back() => OnMain(() => Activity.OnBackPressed());
 
+		// Flips the switch in the row (cell) that shows the given text.
+		public void Toggle(string target)
+		{
+			Settle();
+			var node = Need(target);
+			OnMain(() =>
+			{
+				for (var element = node as Element; element != null; element = element.Parent)
+				{
+					var toggle = All(element).OfType<Switch>().FirstOrDefault();
+					if (toggle != null)
+					{
+						toggle.IsToggled = !toggle.IsToggled;
+						return;
+					}
+					if (element is Cell)
+						break;
+				}
+				throw new InvalidOperationException($"No switch is beside \"{target}\".");
+			});
+		}
+
+		// The platform's date dialog: open while a date picker (a hidden one too) has the focus.
+		public DatePicker DateDialog => OnMain(() => Every(Shown(App?.MainPage)).OfType<DatePicker>().FirstOrDefault(picker => picker.IsFocused));
+
+		static IEnumerable<object> Every(object node) => node == null ? Enumerable.Empty<object>() : new[] { node }.Concat(Children(node).SelectMany(Every));
+
+		// Sets the date in the open date dialog and closes it with OK.
+		public void PickDate(DateTime date)
+		{
+			Settle();
+			var picker = DateDialog ?? throw new InvalidOperationException("No date dialog is open.");
+			OnMain(() =>
+			{
+				picker.Date = date;
+				picker.Unfocus();
+			});
+		}
+
+		// A link opened from outside the app (a web page, a notification): handed to the running activity as a new intent.
+		public void Link(string url) => OnMain(() => new Instrumentation().CallActivityOnNewIntent(Activity, new Intent(Intent.ActionView).PutExtra("applink", url)));
+
+		// A finger drawn across the element (or what holds it; with no target, the first on screen) that follows pans: to the left shows what comes next, to the right what came before.
+		public void Swipe(string target, bool left = true)
+		{
+			Settle();
+			var node = string.IsNullOrEmpty(target)
+				? OnMain(() => All(Shown(App?.MainPage)).OfType<View>().FirstOrDefault(view => view.GestureRecognizers.OfType<PanGestureRecognizer>().Any())) ?? throw new InvalidOperationException("Nothing on screen follows a swipe.")
+				: Need(target);
+			OnMain(() =>
+			{
+				for (var element = node as Element; element != null; element = element.Parent)
+				{
+					var pan = (element as View)?.GestureRecognizers.OfType<PanGestureRecognizer>().FirstOrDefault();
+					if (pan == null)
+						continue;
+					pan.SendPanStarted(element, 1);
+					pan.SendPan(element, left ? -300 : 300, 0, 1);
+					pan.SendPanCompleted(element, 1);
+					return;
+				}
+				throw new InvalidOperationException($"{node.GetType().Name} does not follow a swipe.");
+			});
+		}
+
+		// The gallery and camera: the file (e.g. a photo) the user picks for the app's open request, or null to cancel it.
+		public static Plugin.Media.MediaImplementation Media => (Plugin.Media.MediaImplementation)Plugin.Media.CrossMedia.Current;
+		static System.Threading.Tasks.TaskCompletionSource<string> s_mediaAnswer;
+
+		public bool MediaRequested => s_mediaAnswer?.Task.IsCompleted == false;
+
+		public void Pick(string path)
+		{
+			if (!MediaRequested)
+				throw new InvalidOperationException("The app asks for no photo or video.");
+			s_mediaAnswer.TrySetResult(path);
+		}
+
 		// The menu button of the action bar: slides the menu of a master-detail page in.
 		public void OpenMenu() => OnMain(() =>
 		{
@@ -305,6 +389,7 @@ namespace AndroidHost
 						(dialog as ActionSheetArguments)?.SetResult(null);
 						(dialog as PromptArguments)?.SetResult(null);
 					}
+					s_mediaAnswer?.TrySetResult(null);
 					new Instrumentation().CallActivityOnPause(Activity);
 					new Instrumentation().CallActivityOnStop(Activity);
 				});

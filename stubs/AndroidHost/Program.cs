@@ -11,18 +11,23 @@ namespace AndroidHost
 		public static int Main(string[] args)
 		{
 			var api = args.SkipWhile(a => a != "--api").Skip(1).FirstOrDefault();
+			var link = args.SkipWhile(a => a != "--link").Skip(1).FirstOrDefault();
 			Page.AlertRequested += (sender, alert) => Console.WriteLine("alert " + Phone.Describe(alert));
 			Page.ActionSheetRequested += (sender, sheet) => Console.WriteLine("action sheet " + Phone.Describe(sheet));
 			Page.PromptRequested += (sender, prompt) => Console.WriteLine("prompt " + Phone.Describe(prompt));
 			Device.OpenUriRequested += (sender, uri) => Console.WriteLine("open " + uri);
 
-			using (var phone = Phone.Start(api))
+			using (var phone = Phone.Start(api, link))
 			{
-				Console.WriteLine("Commands: tap <text or id>, type <id> <text>, back, menu, answer <button>, show, quit");
+				Console.WriteLine("Commands: tap <text or id>, type <id> <text>, back, menu, answer <button>, toggle <text beside a switch>, date <yyyy-mm-dd>, link <url>, swipe [text or id] [right], pick [file], show, quit");
 				while (true)
 				{
 					phone.Settle();
 					Console.Write(phone.Screen());
+					if (phone.DateDialog != null)
+						Console.WriteLine("date dialog " + phone.DateDialog.Date.ToString("yyyy-MM-dd") + ": date <yyyy-mm-dd>");
+					if (phone.MediaRequested)
+						Console.WriteLine("media " + Phone.Media.Requests.LastOrDefault() + ": pick <file>, or pick to cancel");
 					foreach (var error in phone.Looper.Errors)
 						Console.WriteLine("error " + error);
 					Console.Write("> ");
@@ -37,12 +42,22 @@ namespace AndroidHost
 						{
 							case "tap": phone.Tap(rest); break;
 							case "type":
-								var parts = rest.Split(' ', 2);
-								phone.Type(parts[0], parts.Length > 1 ? parts[1] : "");
+								// the target is the shortest run of words that names something on screen (a placeholder may have spaces)
+								var cut = Enumerable.Range(1, rest.Length).Where(i => i == rest.Length || rest[i] == ' ').FirstOrDefault(i => phone.Find(rest.Substring(0, i)) != null);
+								cut = cut > 0 ? cut : rest.IndexOf(' ') < 0 ? rest.Length : rest.IndexOf(' ');
+								phone.Type(rest.Substring(0, cut), rest.Substring(Math.Min(cut + 1, rest.Length)));
 								break;
 							case "back": phone.Back(); break;
 							case "menu": phone.OpenMenu(); break;
 							case "answer": phone.Answer(rest); break;
+							case "toggle": phone.Toggle(rest); break;
+							case "date": phone.PickDate(DateTime.ParseExact(rest, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture)); break;
+							case "link": phone.Link(rest); break;
+							case "swipe":
+								var right = rest == "right" || rest.EndsWith(" right");
+								phone.Swipe(right ? rest.Substring(0, Math.Max(0, rest.Length - 6)) : rest, !right);
+								break;
+							case "pick": phone.Pick(rest.Length > 0 ? rest : null); break;
 							case "show": break;
 							default: Console.WriteLine("unknown command"); break;
 						}

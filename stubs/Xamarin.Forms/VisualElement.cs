@@ -174,7 +174,8 @@ namespace Xamarin.Forms
 
         public bool Focus()
         {
-            if (!IsEnabled || !IsVisible) return false;
+            // a hidden date or time picker still opens the platform's dialog, as Android's renderers do
+            if (!IsEnabled || !IsVisible && !(this is DatePicker || this is TimePicker)) return false;
             if (IsFocused) return true;
             var previous = s_focused;
             s_focused = this;

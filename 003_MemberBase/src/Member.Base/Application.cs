@@ -191,10 +191,14 @@ namespace Member.Base
 		/// <summary>The menu as master and the home page in a navigation page as detail.</summary>
 		public Task ShowHomePage()
 		{
+			var homePage = Resolver.Resolve<HomePage>();
+
+			homePage.UpdateView();
+
 			var masterDetailPage = new MasterDetailPage
 			{
 				Master = Resolver.Resolve<MenuPage>(),
-				Detail = new NavigationPage(Resolver.Resolve<HomePage>()),
+				Detail = new NavigationPage(homePage),
 			};
 
 			SetMainPage(masterDetailPage);
@@ -221,6 +225,7 @@ namespace Member.Base
 			var page = (Page)Resolver.Resolve(pageType);
 
 			callback?.Invoke(page);
+			(page as App.Platform.Forms.Pages.ContentPage)?.UpdateView();
 
 			if (!(MainPage is MasterDetailPage masterDetailPage))
 			{
@@ -426,6 +431,7 @@ namespace Member.Base
 				}
 
 				page.Confirmation = confirmation;
+				page.UpdateView();
 				SetMainPage(page);
 
 				if (!await page.WaitForResult())

@@ -94,7 +94,7 @@ namespace App.Platform.Android.Platform
 
             // Handling this here is only possible after Xamarin.Forms.Init was called in order to be able to not log in the AppLinkService
             // This timing is important since the app may be not started yet but should handle the app link later on
-            HandleAppLink( bundle );
+            HandleAppLink( Intent?.Extras );
         }
 
         public override void Finish()

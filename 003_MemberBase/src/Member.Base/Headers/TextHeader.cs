@@ -22,6 +22,7 @@ namespace Member.Base.Headers
             {
                 StyleClass = new[] { "TextHeaderStackLayout" }
             };
+            Label = new Label { StyleClass = new[] { "TextHeaderStackLayoutLabel" } };
             layout.Children.Add(Label);
             View = layout;
         }

@@ -23,7 +23,12 @@ namespace Member.Base.Pages.Auth
 
         protected Image BlurredBackgroundImage { get; set; }
 
-        protected StackLayout accountsLayout;
+        protected StackLayout accountsLayout = new StackLayout
+        {
+            StyleClass = new[] { "StackLayoutAccountsLayout" },
+            VerticalOptions = LayoutOptions.CenterAndExpand,
+            StyleId = "AccountsLayout",
+        };
 
         protected override void SetupLayout()
         {
@@ -127,13 +132,6 @@ namespace Member.Base.Pages.Auth
         public MultipleUserLoginPage()
         {
             taskSource = new TaskCompletionSource<Response>();
-
-            accountsLayout = new StackLayout
-            {
-                StyleClass = new[] { "StackLayoutAccountsLayout" },
-                VerticalOptions = LayoutOptions.CenterAndExpand,
-                StyleId = "AccountsLayout",
-            };
         }
     }
 }
