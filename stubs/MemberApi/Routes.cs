@@ -301,7 +301,8 @@ namespace MemberApi
 
 		/// <summary>
 		/// Takes the profile fields the member may change (not id, email, club or password); a form's empty
-		/// fields are cleared and its photos kept as attachments. A home location set ends its pending confirmation.
+		/// fields are cleared and its photos kept as attachments, but no value leaves a photo or the permissions as they are.
+		/// A home location set ends its pending confirmation.
 		/// </summary>
 		private Answer UpdateProfile(Call call)
 		{
@@ -311,7 +312,12 @@ namespace MemberApi
 
 				foreach (var field in user.Where(field => !new[] { "id", "email", "club_id", "errors", "linked_clients" }.Concat(Secrets).Contains(field.Key)).ToList())
 				{
-					call.Member[field.Key] = form && Store.Wire(field.Value) == string.Empty ? null : field.Value?.DeepClone();
+					var value = form && Store.Wire(field.Value) == string.Empty ? null : field.Value?.DeepClone();
+
+					if (value != null || !(call.Member[field.Key] is JsonObject))
+					{
+						call.Member[field.Key] = value;
+					}
 				}
 
 				foreach (var file in form ? call.Http.Request.Form.Files.Where(file => file.Name.StartsWith("user[", StringComparison.Ordinal)) : Enumerable.Empty<IFormFile>())
