@@ -302,12 +302,17 @@ namespace MemberApi
 		/// <summary>
 		/// Takes the profile fields the member may change (not id, email, club or password); a form's empty
 		/// fields are cleared and its photos kept as attachments, but no value leaves a photo or the permissions as they are.
-		/// A home location set ends its pending confirmation.
+		/// A home location set ends its pending confirmation; a name sent empty is refused.
 		/// </summary>
 		private Answer UpdateProfile(Call call)
 		{
 			if (call.Input["user"] is JsonObject user)
 			{
+				if (user.ContainsKey("name") && string.IsNullOrWhiteSpace(Store.Text(user, "name")))
+				{
+					return new Answer(422, new JsonObject { ["user"] = new JsonObject { ["errors"] = Errors(new[] { Error("name", "presence") }) } });
+				}
+
 				var form = call.Http.Request.HasFormContentType;
 
 				foreach (var field in user.Where(field => !new[] { "id", "email", "club_id", "errors", "linked_clients" }.Concat(Secrets).Contains(field.Key)).ToList())

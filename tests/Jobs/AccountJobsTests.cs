@@ -53,6 +53,9 @@ namespace Tests.Jobs
 				return server.Store.Records("confirmations").Any(confirmation => Store.Number(confirmation, "user_id") == userId);
 		}
 
+		static Switch SwitchBeside(Phone phone, string text) =>
+			phone.OnMain(() => ((Grid)((Element)phone.Find(text)).Parent).Children.OfType<Switch>().Single());
+
 		static T Wait<T>(Phone phone, Func<T> read, Func<T, bool> until)
 		{
 			var value = read();
@@ -216,8 +219,12 @@ namespace Tests.Jobs
 			other.OpenMenu();
 			other.Tap("Settings");
 			Assert.True(other.WaitFor(() => other.TopPage is SettingsPage));
-			Assert.NotNull(other.Find("PREFERENCES"));
 			Assert.Null(other.Find("PERMISSIONS"));
+
+			// the lead client decides this member's notifications
+			other.Tap("PREFERENCES");
+			Assert.True(other.WaitForText("Redirected to Alex Morgan"));
+			Assert.False(other.OnMain(() => SwitchBeside(other, "App notifications").IsVisible));
 		}
 
 		[Fact]
@@ -230,6 +237,13 @@ namespace Tests.Jobs
 				phone.Tap("Settings");
 				phone.Tap("PROFILE");
 				Assert.True(phone.WaitFor(() => phone.TopPage is SettingsProfilePage && phone.Find("Alex Morgan") != null));
+				phone.Type("Your name", "");
+				phone.Tap("Save");
+				Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
+				Assert.Equal("Please enter your name.", OpenAlert(phone));
+				phone.Answer("OK");
+				Assert.Equal("Alex Morgan", Store.Text(Member(server, 1), "name"));
+
 				phone.Type("Your name", "Alex Morgan-Reed");
 				phone.Type("Phone number", "01632 960123");
 				phone.Tap("Date of birth");
@@ -305,12 +319,12 @@ namespace Tests.Jobs
 			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
 			Assert.Equal("At least one notification method must stay on.", OpenAlert(phone));
 			phone.Answer("OK");
-			Assert.Equal("(on)", phone.OnMain(() => ((Grid)((Element)phone.Find("Email")).Parent).Children.OfType<Switch>().Single().IsToggled ? "(on)" : "(off)"));
+			Assert.True(phone.OnMain(() => SwitchBeside(phone, "Email").IsToggled));
 
 			phone.Back();
 			phone.Tap("PREFERENCES");
 			Assert.True(phone.WaitFor(() => phone.TopPage is SettingsPreferencesPage && phone.Find("Email") != null));
-			Assert.True(phone.OnMain(() => ((Grid)((Element)phone.Find("Email")).Parent).Children.OfType<Switch>().Single().IsToggled));
+			Assert.True(phone.OnMain(() => SwitchBeside(phone, "Email").IsToggled));
 		}
 
 		[Fact]
