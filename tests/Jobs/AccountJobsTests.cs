@@ -271,7 +271,7 @@ namespace Tests.Jobs
 		}
 
 		[Fact]
-		public void PhotoPickedOnHomeBecomesTheAvatarOnTheServer()
+		public async System.Threading.Tasks.Task PhotoPickedOnHomeBecomesTheAvatarOnTheServer()
 		{
 			var photo = Path.Combine(Path.GetTempPath(), "member-photo-" + Environment.ProcessId + ".png");
 			using (var bitmap = new SKBitmap(8, 8))
@@ -292,7 +292,7 @@ namespace Tests.Jobs
 
 			var url = Wait(phone, () => Store.Text(Member(server, 1)["image"] as JsonObject, "url"), value => value != null);
 			Assert.NotNull(url);
-			Assert.Equal(File.ReadAllBytes(photo), new System.Net.Http.HttpClient().GetByteArrayAsync(url).Result);
+			Assert.Equal(File.ReadAllBytes(photo), await new System.Net.Http.HttpClient().GetByteArrayAsync(url));
 			Assert.True(phone.WaitFor(() => ((Member.Base.Views.PickImageControl)phone.Find("ProfileImageId")).Attachment?.Url == url));
 			Assert.Empty(phone.Looper.Errors);
 		}
