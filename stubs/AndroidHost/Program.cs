@@ -11,13 +11,12 @@ namespace AndroidHost
 		public static int Main(string[] args)
 		{
 			var api = args.SkipWhile(a => a != "--api").Skip(1).FirstOrDefault();
-			var link = args.SkipWhile(a => a != "--link").Skip(1).FirstOrDefault();
 			Page.AlertRequested += (sender, alert) => Console.WriteLine("alert " + Phone.Describe(alert));
 			Page.ActionSheetRequested += (sender, sheet) => Console.WriteLine("action sheet " + Phone.Describe(sheet));
 			Page.PromptRequested += (sender, prompt) => Console.WriteLine("prompt " + Phone.Describe(prompt));
 			Device.OpenUriRequested += (sender, uri) => Console.WriteLine("open " + uri);
 
-			using (var phone = Phone.Start(api, link))
+			using (var phone = Phone.Start(api))
 			{
 				Console.WriteLine("Commands: tap <text or id>, type <id> <text>, back, menu, answer <button>, toggle <text beside a switch>, date <yyyy-mm-dd>, link <url>, swipe [text or id] [right], pick [file], show, quit");
 				while (true)
