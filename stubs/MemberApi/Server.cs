@@ -134,6 +134,9 @@ namespace MemberApi
 
 		public int Status { get; }
 		public JsonNode Body { get; }
+		/// <summary>A file sent as it is instead of the JSON body (e.g. an uploaded photo), and its media type.</summary>
+		public byte[] File { get; set; }
+		public string ContentType { get; set; }
 	}
 
 	/// <summary>An index (<c>GET path.json</c>) and show (<c>GET path/{id}.json</c>) over one collection.</summary>
@@ -452,6 +455,14 @@ namespace MemberApi
 		private static async Task Send(HttpContext http, Answer answer)
 		{
 			http.Response.StatusCode = answer.Status;
+
+			if (answer.File != null)
+			{
+				http.Response.ContentType = answer.ContentType;
+				await http.Response.Body.WriteAsync(answer.File);
+				return;
+			}
+
 			http.Response.ContentType = "application/json; charset=utf-8";
 			await http.Response.WriteAsync((answer.Body ?? new JsonObject()).ToJsonString(Output));
 		}
