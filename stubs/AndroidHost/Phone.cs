@@ -155,6 +155,7 @@ namespace AndroidHost
 				case EntryCell cell: return cell.Label + ": " + cell.Text;
 				case SwitchCell cell: return cell.Text + (cell.On ? " (on)" : " (off)");
 				case ToolbarItem item: return item.Text;
+				case WebView web: return (web.Source as UrlWebViewSource)?.Url;
 				case Page page: return page.Title;
 				default: return null;
 			}

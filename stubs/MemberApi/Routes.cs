@@ -304,6 +304,11 @@ namespace MemberApi
 		{
 			if (call.Input["user"] is JsonObject user)
 			{
+				if (AddressErrors(user) is var errors && errors.Count > 0)
+				{
+					return new Answer(422, new JsonObject { ["user"] = new JsonObject { ["errors"] = Errors(errors) } });
+				}
+
 				foreach (var field in user.Where(field => !new[] { "id", "email", "club_id", "errors", "linked_clients" }.Concat(Secrets).Contains(field.Key)).ToList())
 				{
 					call.Member[field.Key] = field.Value?.DeepClone();
@@ -397,6 +402,7 @@ namespace MemberApi
 			profile["linked_clients"] = new JsonArray(store.Records("members")
 				.Where(other => (member["linked_client_ids"] as JsonArray)?.Any(id => id?.GetValue<long>() == Store.Id(other)) == true)
 				.Select(other => (JsonNode)Public(other)).ToArray());
+			profile["gocardless_mandates"] = MandatesOf(member);
 			return profile;
 		}
 

@@ -147,6 +147,7 @@ namespace Member.Base
 
 		public async Task PurchaseContentProviderProduct(params Api.Models.Serialize.ContentProviderProduct.Index[] products)
 		{
+			ContentProviderProduct = products.Length == 1 ? products[0] : null;
 			var purchases = products.Select((x) => new Form
 			{
 				Quantity = x.Quantity <= 0 ? 1 : x.Quantity,
@@ -205,7 +206,8 @@ namespace Member.Base
 							OrderId = intent.OrderId,
 							Receipt = transaction.GetReceipt(),
 						});
-						SuccessCallback.Invoke(response.Order);
+						if (response.StatusCode == StatusCode.OK)
+							SuccessCallback.Invoke(response.Order);
 					}
 					else
 					{
@@ -215,7 +217,8 @@ namespace Member.Base
 							OrderId = intent.OrderId,
 							Receipt = transaction.GetReceipt(),
 						});
-						SuccessCallback.Invoke(response.Order);
+						if (response.StatusCode == StatusCode.OK)
+							SuccessCallback.Invoke(response.Order);
 					}
 				},
 				async (transaction) =>

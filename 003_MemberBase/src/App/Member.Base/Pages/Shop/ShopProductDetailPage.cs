@@ -18,11 +18,11 @@ namespace Member.Base.Pages.Shop
     {
         StackLayout ButtonLayout;
 
-        Label NameLabel { get; set; }
-        Label PriceLabel { get; set; }
-        Label DescriptionLabel { get; set; }
-        Label DescriptionValueLabel { get; set; }
-        ExtendedButton AddToCartButton { get; set; }
+        Label NameLabel { get; set; } = new Label { ClassId = "Name" };
+        Label PriceLabel { get; set; } = new Label { ClassId = "Price" };
+        Label DescriptionLabel { get; set; } = new Label { ClassId = "Description" };
+        Label DescriptionValueLabel { get; set; } = new Label { ClassId = "DescriptionValue" };
+        ExtendedButton AddToCartButton { get; set; } = new ExtendedButton { ClassId = "AddToCart" };
 
         protected override void SetupControls()
         {
@@ -32,7 +32,7 @@ namespace Member.Base.Pages.Shop
             AddToCartButton.Command = new Command(OnAddToCartClicked);
         }
 
-        CardsView Carousel { get; set; }
+        CardsView Carousel { get; set; } = new CarouselView { Children = { new IndicatorsControl() } };
 
         protected override void SetupLayout()
         {
