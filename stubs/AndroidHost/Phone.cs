@@ -236,6 +236,9 @@ namespace AndroidHost
 			var node = Need(target);
 			OnMain(() =>
 			{
+				// A cell or layout takes the typing into its first entry.
+				if (!(node is InputView || node is SearchBar || node is EntryCell))
+					node = All(node).FirstOrDefault(child => child is InputView) ?? node;
 				switch (node)
 				{
 					case Entry entry: entry.Text = text; break;

@@ -37,8 +37,10 @@ namespace AndroidHost
 						{
 							case "tap": phone.Tap(rest); break;
 							case "type":
-								var parts = rest.Split(' ', 2);
-								phone.Type(parts[0], parts.Length > 1 ? parts[1] : "");
+								// The id is the longest run of words on screen (ids may hold spaces), the rest is the text.
+								var typed = rest.Split(' ');
+								var idWords = Enumerable.Range(1, typed.Length).LastOrDefault(n => phone.Find(string.Join(" ", typed.Take(n))) != null, 1);
+								phone.Type(string.Join(" ", typed.Take(idWords)), string.Join(" ", typed.Skip(idWords)));
 								break;
 							case "back": phone.Back(); break;
 							case "menu": phone.OpenMenu(); break;

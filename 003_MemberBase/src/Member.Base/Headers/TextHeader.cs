@@ -13,7 +13,7 @@ namespace Member.Base.Headers
     [Provides(typeof(TextHeader))]
     public class TextHeader : App.Platform.Forms.ViewCell
     {
-        public Label Label { get; set; }
+        public Label Label { get; set; } = new Label();
 
         protected override void SetupUI()
         {
