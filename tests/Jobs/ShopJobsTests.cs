@@ -37,16 +37,27 @@ namespace Tests.Jobs
 		static bool HasSheet(Phone phone) => phone.Dialogs.OfType<ActionSheetArguments>().Any();
 
 		// Signed in with an empty cart (the shop keeps its cart while the app runs), the menu's Shop > Merchandise, then a category's products.
-		static Phone AtProducts(RunningServer server, string category = "APPAREL")
+		static Phone AtCategories(RunningServer server)
 		{
 			var phone = HomeJobsTests.SignedIn(server);
 			phone.OnMain(() => BaseShopPage.ShopIntent.Goods.Clear());
 			phone.OpenMenu();
 			phone.Tap("shop_id");
 			phone.Tap("merchandise_id");
-			Assert.True(phone.WaitFor(() => phone.TopPage is ShopCategoriesPage && phone.Find(category) != null));
+			Assert.True(phone.WaitFor(() => phone.TopPage is ShopCategoriesPage && phone.Find("APPAREL") != null));
+			return phone;
+		}
+
+		static void OpenCategory(Phone phone, string category)
+		{
 			phone.Tap(category);
 			Assert.True(phone.WaitFor(() => phone.TopPage is ShopProductsPage && phone.Find("Price") != null));
+		}
+
+		static Phone AtProducts(RunningServer server)
+		{
+			var phone = AtCategories(server);
+			OpenCategory(phone, "APPAREL");
 			return phone;
 		}
 
@@ -120,17 +131,25 @@ namespace Tests.Jobs
 		public void BrowseToAProductAndStarIt()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
-			using var phone = AtProducts(server);
+			using var phone = AtCategories(server);
+			phone.OnMain(() =>
+			{
+				var item = (Element)phone.Find("EQUIPMENT");
+				while (!(item is Member.Base.Cells.ShopCategoryCell.ShopItemView))
+					item = item.Parent;
+				((Member.Base.Cells.ShopCategoryCell.ShopItemView)item).StarButton.SendClicked();
+			});
+			OpenCategory(phone, "EQUIPMENT");
 
-			Assert.NotNull(phone.Find("TRAINING HOODIE"));
-			Assert.Null(phone.Find("OLD LOGO CAP"));
-			phone.Tap("CLUB T-SHIRT");
+			Assert.NotNull(phone.Find("SKIPPING ROPE"));
+			phone.Tap("KETTLEBELL 12 KG");
 			Assert.True(phone.WaitFor(() => phone.TopPage is ShopProductDetailPage));
-			Assert.True(phone.WaitForText("A soft cotton T-shirt with the club's logo."));
-			Assert.NotNull(phone.Find("£18.00"));
+			Assert.True(phone.WaitForText("A cast iron kettlebell for training at home."));
+			Assert.NotNull(phone.Find("£42.00"));
 			phone.Tap("Empty Toolbar Star Button");
 
-			Assert.True(phone.WaitFor(() => Records(server, "stars").Any(star => Text(star, "starrable_type") == "Heritage::Shop::ContentProviderProduct" && Text(star, "starrable_id") == "1")));
+			Assert.True(phone.WaitFor(() => Records(server, "stars").Any(star => Text(star, "starrable_type") == "Heritage::Shop::ContentProviderProduct" && Text(star, "starrable_id") == "5")));
+			Assert.Contains(Records(server, "stars"), star => Text(star, "starrable_type") == "Heritage::Shop::ContentProviderCategory" && Text(star, "starrable_id") == "2");
 			Assert.Equal(new[] { "ShopCategoriesPage", "ShopProductsPage", "ShopProductDetailPage" }, phone.OnMain(() => phone.TopPage.Navigation.NavigationStack.Select(page => page.GetType().Name).ToArray()));
 			Assert.Empty(phone.Looper.Errors);
 		}
@@ -224,6 +243,7 @@ namespace Tests.Jobs
 			using var server = Server.Start("http://127.0.0.1:0");
 			using var phone = AtProducts(server);
 
+			Assert.Null(phone.Find("OLD LOGO CAP"));
 			phone.Tap("CartButton");
 			phone.Settle();
 			Assert.IsType<ShopProductsPage>(phone.TopPage);
@@ -309,6 +329,36 @@ namespace Tests.Jobs
 			Assert.Empty(phone.Dialogs);
 			Assert.Equal(1, phone.OnMain(() => BaseShopPage.ShopIntent.Goods.Count));
 			Assert.All(Records(server, "orders"), order => Assert.Equal("false", Text(order, "paid")));
+			Assert.Empty(phone.Looper.Errors);
+		}
+
+		[Fact]
+		public void ASubscriptionOffersTheRepeatingPaymentMethodsAndIsAnsweredUnpaid()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			using var phone = HomeJobsTests.SignedIn(server);
+			var package = new Member.Base.Api.Models.Serialize.ServicePackage.Show { Id = 1000, Subscribable = true };
+
+			phone.OnMain(() => new PurchaseHelper { Page = phone.TopPage }.PurchaseServicePackageProduct(package));
+			Assert.True(phone.WaitFor(() => HasSheet(phone)));
+			Assert.Equal(new[] { Texts.PayByCreditCard, Texts.PayByDirectDebit }, phone.Dialogs.OfType<ActionSheetArguments>().Single().Buttons);
+			phone.Answer(Texts.PayByDirectDebit);
+			Assert.True(phone.WaitFor(() => HasSheet(phone)));
+			phone.Answer("BANK ACCOUNT ENDING 11");
+
+			Assert.True(phone.WaitFor(() => Records(server, "orders").Any(order => Text(order, "payment_method") == "gocardless")));
+			var order = Records(server, "orders").Single();
+			Assert.Equal("true", Text(order, "subscription"));
+			Assert.Equal("false", Text(order, "paid"));
+			var notSold = phone.OnMain(() => new ShopController().SubscribeAsync(new Member.Base.Api.Models.Shop.Subscribe.Request { ServicePackageId = 999 })).Result;
+			Assert.Equal(StatusCode.UnprocessableEntity, notSold.StatusCode);
+			var otherMandate = phone.OnMain(() => new Member.Base.Api.Controllers.Shop.Payments.GocardlessController().SubscribeAsync(new Member.Base.Api.Models.Gocardless.Subscribe.Request
+			{
+				Gocardless = new Member.Base.Api.Models.Gocardless.Subscribe.Request.GocardlessHash { OrderId = long.Parse(Text(order, "id")), MandateId = "MD999" },
+			})).Result;
+			Assert.Equal("mandate_id", otherMandate.Errors.Single().On);
+			Assert.Single(Records(server, "orders"));
+			Assert.Empty(phone.Dialogs);
 			Assert.Empty(phone.Looper.Errors);
 		}
 
