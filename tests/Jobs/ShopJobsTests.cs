@@ -110,7 +110,7 @@ namespace Tests.Jobs
 			AddToCart(phone, "CLUB T-SHIRT", "TRAINING HOODIE");
 			CheckOut(phone, "£61.00");
 			Assert.NotNull(phone.Find("£53.00"));
-			Assert.NotNull(phone.Find("12 Park Road"));
+			Assert.True(phone.WaitForText("12 Park Road"));
 			Buy(phone, Texts.PayByCreditCard);
 			Assert.True(phone.WaitFor(() => phone.TopPage is CreditCardPage));
 			TypeCard(phone, "4242424242424242");
