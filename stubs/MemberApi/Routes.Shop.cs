@@ -18,7 +18,6 @@ namespace MemberApi
 		{
 			["content_provider_product"] = "content_provider_products",
 			["service_package"] = "service_packages",
-			["service"] = "services",
 		};
 
 		private readonly Resource categories = new Resource { Path = "shop/products/content_provider_categories", Collection = "content_provider_categories", ListKey = "data", Starrable = CategoryStar };
