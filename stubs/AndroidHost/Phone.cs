@@ -161,6 +161,7 @@ namespace AndroidHost
 				case SwitchCell cell: return cell.Text + (cell.On ? " (on)" : " (off)");
 				case Switch toggle: return toggle.IsToggled ? "(on)" : "(off)";
 				case ToolbarItem item: return item.Text;
+				case WebView web: return (web.Source as UrlWebViewSource)?.Url;
 				case Page page: return page.Title;
 				default: return null;
 			}
@@ -247,6 +248,9 @@ namespace AndroidHost
 			var node = Need(target);
 			OnMain(() =>
 			{
+				// A cell or layout takes the typing into its first entry.
+				if (!(node is InputView || node is SearchBar || node is EntryCell))
+					node = All(node).FirstOrDefault(child => child is InputView) ?? node;
 				switch (node)
 				{
 					case Entry entry: entry.Text = text; break;

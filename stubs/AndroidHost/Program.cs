@@ -43,10 +43,10 @@ namespace AndroidHost
 						{
 							case "tap": phone.Tap(rest); break;
 							case "type":
-								// the target is the shortest run of words that names something on screen (a placeholder may have spaces)
-								var cut = Enumerable.Range(1, rest.Length).Where(i => i == rest.Length || rest[i] == ' ').FirstOrDefault(i => phone.Find(rest.Substring(0, i)) != null);
-								cut = cut > 0 ? cut : rest.IndexOf(' ') < 0 ? rest.Length : rest.IndexOf(' ');
-								phone.Type(rest.Substring(0, cut), rest.Substring(Math.Min(cut + 1, rest.Length)));
+								// The id is the longest run of words on screen (ids may hold spaces), the rest is the text.
+								var typed = rest.Split(' ');
+								var idWords = Enumerable.Range(1, typed.Length).LastOrDefault(n => phone.Find(string.Join(" ", typed.Take(n))) != null, 1);
+								phone.Type(string.Join(" ", typed.Take(idWords)), string.Join(" ", typed.Skip(idWords)));
 								break;
 							case "back": phone.Back(); break;
 							case "menu": phone.OpenMenu(); break;

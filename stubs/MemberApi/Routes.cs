@@ -308,9 +308,16 @@ namespace MemberApi
 		{
 			if (call.Input["user"] is JsonObject user)
 			{
+				var errors = AddressErrors(user);
+
 				if (user.ContainsKey("name") && string.IsNullOrWhiteSpace(Store.Text(user, "name")))
 				{
-					return new Answer(422, new JsonObject { ["user"] = new JsonObject { ["errors"] = Errors(new[] { Error("name", "presence") }) } });
+					errors.Add(Error("name", "presence"));
+				}
+
+				if (errors.Count > 0)
+				{
+					return new Answer(422, new JsonObject { ["user"] = new JsonObject { ["errors"] = Errors(errors) } });
 				}
 
 				var form = call.Http.Request.HasFormContentType;
@@ -423,6 +430,7 @@ namespace MemberApi
 			profile["linked_clients"] = new JsonArray(store.Records("members")
 				.Where(other => (member["linked_client_ids"] as JsonArray)?.Any(id => id?.GetValue<long>() == Store.Id(other)) == true)
 				.Select(other => (JsonNode)Public(other)).ToArray());
+			profile["gocardless_mandates"] = MandatesOf(member);
 			return profile;
 		}
 

@@ -355,11 +355,15 @@ namespace Tests.Jobs
 			phone.Tap("Settings");
 			phone.Tap("PERMISSIONS");
 			Assert.True(phone.WaitFor(() => phone.TopPage is SettingsPermissionsPage && phone.Find("Who I can book for") != null));
+			int Opens() { lock (server.Store.Sync) return server.Store.Records("stats").Count; }
+			var opens = Opens();
 
 			phone.Toggle("Jo Morgan");
 
 			var bookFor = Wait(phone, () => Member(server, 1)["hashed_permissions"]["book_for"].AsArray().Select(Store.Wire).ToList(), ids => ids.Contains("1202"));
 			Assert.Equal(new[] { "1201", "1202" }, bookFor);
+			// then the app signs in again in the background, ending as a sign-in does
+			Assert.True(Wait(phone, Opens, count => count > opens) > opens);
 			Assert.Empty(Member(server, 1202)["hashed_permissions"]["book_for"].AsArray());
 			Assert.Empty(phone.Looper.Errors);
 		}
