@@ -221,6 +221,7 @@ namespace Member.Base
 			var page = (Page)Resolver.Resolve(pageType);
 
 			callback?.Invoke(page);
+			(page as App.Platform.Forms.Pages.ContentPage)?.UpdateView();
 
 			if (!(MainPage is MasterDetailPage masterDetailPage))
 			{
