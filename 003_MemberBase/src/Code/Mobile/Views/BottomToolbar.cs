@@ -182,7 +182,7 @@ namespace Member.Base.Views
                 });
             }
 
-            if (!string.IsNullOrWhiteSpace(clubSettings.InstagramUrl))
+            if (!string.IsNullOrWhiteSpace(clubSettings.TwitterUrl))
             {
                 menu.Entries.Add(new SubmenuItem()
                 {
