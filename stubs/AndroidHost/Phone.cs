@@ -5,18 +5,23 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Android.App;
 using Android.OS;
 using App.Platform.Ioc;
 using App.Platform.Persistence;
+using Plugin.Media;
+using SkiaSharp;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using ZXing.Net.Mobile.Forms;
 
 namespace AndroidHost
 {
 	public sealed class Phone : IDisposable
 	{
 		static string s_databasePath;
+		TaskCompletionSource<string> _media;
 
 		Phone(Looper looper, Activity activity)
 		{
@@ -43,7 +48,10 @@ namespace AndroidHost
 				s_databasePath = Resolver.Resolve<SqliteStorage>().Connection.DatabasePath;
 				return started;
 			}));
-			return new Phone(looper, activity);
+			var phone = new Phone(looper, activity);
+			if (CrossMedia.Current is MediaImplementation media)
+				media.Answer = request => (phone._media = new TaskCompletionSource<string>()).Task;
+			return phone;
 		}
 
 		// Removes what the app stored, as uninstalling it does (the tables go; the app makes them anew when it starts).
@@ -112,11 +120,20 @@ namespace AndroidHost
 
 		static Page Shown(Page page) => page?.Navigation.ModalStack.LastOrDefault() ?? page;
 
+		// The overlays over the page (the newest on top), then the page.
+		static IEnumerable<object> Layers()
+		{
+			var overlays = Resolver.IsRegistered(typeof(App.Platform.Forms.Overlay.IOverlayManager))
+				? (Resolver.Resolve<App.Platform.Forms.Overlay.IOverlayManager>() as App.Platform.Forms.OverlayManager)?.Shown : null;
+			return (overlays ?? new List<App.Platform.Forms.Overlay>()).Reverse().Cast<object>().Append(Shown(App?.MainPage));
+		}
+
 		// The screen as an indented tree: type, ids, text.
 		public string Screen() => OnMain(() =>
 		{
 			var text = new StringBuilder();
-			Print(Shown(App?.MainPage), 0, text);
+			foreach (var layer in Layers().Reverse())
+				Print(layer, 0, text);
 			foreach (var dialog in Page.OpenDialogs)
 				text.AppendLine("dialog " + Describe(dialog));
 			return text.ToString();
@@ -156,6 +173,7 @@ namespace AndroidHost
 				case SwitchCell cell: return cell.Text + (cell.On ? " (on)" : " (off)");
 				case ToolbarItem item: return item.Text;
 				case Page page: return page.Title;
+				case WebView web: return (web.Source as UrlWebViewSource)?.Url ?? (web.Source as HtmlWebViewSource)?.Html;
 				default: return null;
 			}
 		}
@@ -190,7 +208,7 @@ namespace AndroidHost
 		}
 
 		// The element on screen whose text, placeholder or id is the given one.
-		public object Find(string target) => OnMain(() => All(Shown(App?.MainPage)).FirstOrDefault(node =>
+		public object Find(string target) => OnMain(() => Layers().SelectMany(All).FirstOrDefault(node =>
 			Text(node) == target || Placeholder(node) == target ||
 			node is Element e && (e.StyleId == target || e.AutomationId == target || (e.ClassId ?? "").Split(' ').Contains(target))));
 
@@ -247,6 +265,33 @@ namespace AndroidHost
 		}
 
 		public void Back() => OnMain(() => Activity.OnBackPressed());
+
+		// The gallery or camera the app opened answers with the file the user chose, or with nothing (null: cancelled).
+		public void Pick(string path)
+		{
+			Settle();
+			var asked = Interlocked.Exchange(ref _media, null) ?? throw new InvalidOperationException("No gallery or camera is open.");
+			OnMain(() => asked.SetResult(string.IsNullOrEmpty(path) ? null : Path.GetFullPath(path)));
+		}
+
+		// Holds a picture in front of the scanner on screen: its camera hands it on as frames until a code is read in one
+		// or the time is up. True when a code was read.
+		public bool Scan(string imagePath, TimeSpan? timeout = null)
+		{
+			Settle();
+			var scanner = OnMain(() => Layers().SelectMany(All).OfType<ZXingScannerView>().FirstOrDefault()) ?? throw new InvalidOperationException("No scanner is on screen.");
+			using (var frame = SKBitmap.Decode(imagePath) ?? throw new InvalidOperationException($"{imagePath} is not a picture."))
+			{
+				var until = DateTime.UtcNow + (timeout ?? TimeSpan.FromSeconds(3));
+				while (DateTime.UtcNow < until)
+				{
+					if (OnMain(() => scanner.ProcessFrame(frame)) != null)
+						return true;
+					Thread.Sleep(50);
+				}
+			}
+			return false;
+		}
 
 		// The menu button of the action bar: slides the menu of a master-detail page in.
 		public void OpenMenu() => OnMain(() =>

@@ -15,10 +15,12 @@ namespace AndroidHost
 			Page.ActionSheetRequested += (sender, sheet) => Console.WriteLine("action sheet " + Phone.Describe(sheet));
 			Page.PromptRequested += (sender, prompt) => Console.WriteLine("prompt " + Phone.Describe(prompt));
 			Device.OpenUriRequested += (sender, uri) => Console.WriteLine("open " + uri);
+			if (Plugin.Media.CrossMedia.Current is Plugin.Media.MediaImplementation media)
+				media.Requested += (sender, request) => Console.WriteLine("media " + request);
 
 			using (var phone = Phone.Start(api))
 			{
-				Console.WriteLine("Commands: tap <text or id>, type <id> <text>, back, menu, answer <button>, show, quit");
+				Console.WriteLine("Commands: tap <text or id>, type <id> <text>, back, menu, answer <button>, pick [file], scan <picture>, show, quit");
 				while (true)
 				{
 					phone.Settle();
@@ -43,6 +45,8 @@ namespace AndroidHost
 							case "back": phone.Back(); break;
 							case "menu": phone.OpenMenu(); break;
 							case "answer": phone.Answer(rest); break;
+							case "pick": phone.Pick(rest); break;
+							case "scan": Console.WriteLine(phone.Scan(rest) ? "code read" : "no code read"); break;
 							case "show": break;
 							default: Console.WriteLine("unknown command"); break;
 						}

@@ -457,12 +457,18 @@ namespace Xamarin.Forms.Platform.Android
             Element.CanGoForward = Control.CanGoForward();
         }
 
+        // Loads the source, telling the element before (a cancel stops it) and after, as the page's client does.
         void Load()
         {
-            if (Element.Source is UrlWebViewSource url && url.Url != null) Control.LoadUrl(url.Url);
-            else if (Element.Source is HtmlWebViewSource html && html.Html != null) Control.LoadDataWithBaseURL(html.BaseUrl, html.Html, "text/html", "UTF-8", null);
-            else return;
+            var address = (Element.Source as UrlWebViewSource)?.Url ?? (Element.Source is HtmlWebViewSource page && page.Html != null ? page.BaseUrl ?? "about:blank" : null);
+            if (address == null) return;
+            var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, Element.Source, address);
+            Element.SendNavigating(navigating);
+            if (navigating.Cancel) return;
+            if (Element.Source is UrlWebViewSource url) Control.LoadUrl(url.Url);
+            else if (Element.Source is HtmlWebViewSource html) Control.LoadDataWithBaseURL(html.BaseUrl, html.Html, "text/html", "UTF-8", null);
             UpdateCanGo();
+            Element.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, Element.Source, address, WebNavigationResult.Success));
         }
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
