@@ -20,7 +20,7 @@ namespace AndroidHost
 
 			using (var phone = Phone.Start(api))
 			{
-				Console.WriteLine("Commands: tap <text or id>, type <id> <text>, back, menu, answer <button>, pick [file], scan <picture>, show, quit");
+				Console.WriteLine("Commands: tap <text or id>, type <id or placeholder> <text>, back, menu, answer <button>, pick [file], scan <picture>, show, quit");
 				while (true)
 				{
 					phone.Settle();
@@ -39,8 +39,11 @@ namespace AndroidHost
 						{
 							case "tap": phone.Tap(rest); break;
 							case "type":
-								var parts = rest.Split(' ', 2);
-								phone.Type(parts[0], parts.Length > 1 ? parts[1] : "");
+								// the target is the longest run of leading words that names something on screen (a placeholder may have spaces)
+								var parts = rest.Split(' ');
+								var taken = Enumerable.Range(1, parts.Length).Reverse().FirstOrDefault(n => phone.Find(string.Join(" ", parts.Take(n))) != null);
+								taken = Math.Max(taken, 1);
+								phone.Type(string.Join(" ", parts.Take(taken)), string.Join(" ", parts.Skip(taken)));
 								break;
 							case "back": phone.Back(); break;
 							case "menu": phone.OpenMenu(); break;

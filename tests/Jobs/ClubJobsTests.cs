@@ -179,6 +179,32 @@ namespace Tests.Jobs
 		}
 
 		[Fact]
+		public void AMessageFromATrainersPageGoesToThatTrainer()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			using var phone = HomeJobsTests.SignedIn(server);
+
+			phone.OpenMenu();
+			phone.Tap("trainers_id");
+			Assert.True(phone.WaitForText("Sam Reed"));
+			phone.Tap("Sam Reed");
+			phone.Tap("Message");
+			Assert.True(phone.WaitFor(() => phone.TopPage is FeedbackPage));
+			Assert.Equal("Message Sam", phone.TopPage.Title);
+			phone.Type("Write your message here", "Can we move Friday's session to 7am?");
+			phone.Tap("Send");
+
+			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
+			Assert.Equal("Thanks! Your message has been sent.", AlertText(phone));
+			lock (server.Store.Sync)
+			{
+				var sent = Assert.Single(server.Store.Records("feedbacks"));
+				Assert.Equal(1300, Store.Number(sent, "send_to_user_id"));
+				Assert.Null(sent["attachment"]);
+			}
+		}
+
+		[Fact]
 		public void AnEmptyMessageOrAFileThatIsNoPictureIsRefusedWithItsReason()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
