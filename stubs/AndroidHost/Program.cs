@@ -17,18 +17,18 @@ namespace AndroidHost
 			Device.OpenUriRequested += (sender, uri) => Console.WriteLine("open " + uri);
 			if (Plugin.Calendars.CrossCalendars.Current is Plugin.Calendars.CalendarsImplementation calendars)
 				calendars.EventSaved += (sender, saved) => Console.WriteLine("calendar event " + saved);
+			if (Plugin.Media.CrossMedia.Current is Plugin.Media.MediaImplementation media)
+				media.Requested += (sender, request) => Console.WriteLine("media " + request);
 
 			using (var phone = Phone.Start(api))
 			{
-				Console.WriteLine("Commands: tap <text or id>, type <id> <text>, back, menu, answer <button>, toggle <text beside a switch>, date <yyyy-mm-dd>, link <url>, swipe [text or id] [right], pick [file], show, quit");
+				Console.WriteLine("Commands: tap <text or id>, type <id or placeholder> <text>, back, menu, answer <button>, toggle <text beside a switch>, date <yyyy-mm-dd>, link <url>, swipe [text or id] [right], pick [file], scan <picture>, show, quit");
 				while (true)
 				{
 					phone.Settle();
 					Console.Write(phone.Screen());
 					if (phone.DateDialog != null)
 						Console.WriteLine("date dialog " + phone.DateDialog.Date.ToString("yyyy-MM-dd") + ": date <yyyy-mm-dd>");
-					if (phone.MediaRequested)
-						Console.WriteLine("media " + Phone.Media.Requests.LastOrDefault() + ": pick <file>, or pick to cancel");
 					foreach (var error in phone.Looper.Errors)
 						Console.WriteLine("error " + error);
 					Console.Write("> ");
@@ -58,7 +58,8 @@ namespace AndroidHost
 								var right = rest == "right" || rest.EndsWith(" right");
 								phone.Swipe(right ? rest.Substring(0, Math.Max(0, rest.Length - 6)) : rest, !right);
 								break;
-							case "pick": phone.Pick(rest.Length > 0 ? rest : null); break;
+							case "pick": phone.Pick(rest); break;
+							case "scan": Console.WriteLine(phone.Scan(rest) ? "code read" : "no code read"); break;
 							case "show": break;
 							default: Console.WriteLine("unknown command"); break;
 						}
