@@ -132,6 +132,9 @@ namespace MemberApi
 
 		public int Status { get; }
 		public JsonNode Body { get; }
+		/// <summary>A file's bytes, sent instead of a JSON body.</summary>
+		public byte[] Bytes { get; set; }
+		public string ContentType { get; set; }
 	}
 
 	/// <summary>An index (<c>GET path.json</c>) and show (<c>GET path/{id}.json</c>) over one collection.</summary>
@@ -249,10 +252,16 @@ namespace MemberApi
 			var memberId = Store.Id(call.Member);
 
 			return store.Records(resource.Collection)
-				.Where(record => clubId == null || Store.Number(record, "club_id") == null || Store.Number(record, "club_id") == clubId)
+				.Where(record => clubId == null || Store.Number(record, "club_id") == null || Store.Number(record, "club_id") == clubId || ProvidesContent(Store.Number(record, "club_id"), clubId))
 				.Where(record => !resource.Owned || (memberId != null && Store.Number(record, "user_id") == memberId))
 				.Select(record => resource.Starrable == null ? record : WithStar(call, resource.Starrable, record))
 				.ToList();
+		}
+
+		/// <summary>Whether a partner club lends its content (workouts, announcements) to a club's members.</summary>
+		private bool ProvidesContent(long? partnerId, long? clubId)
+		{
+			return store.Records("content_provider_clubs").Any(partner => Store.Id(partner) == partnerId && Store.Number(partner, "club_id") == clubId);
 		}
 
 		/// <summary>A copy of <paramref name="record"/> whose <c>starred</c> tells whether the caller starred it.</summary>
@@ -421,7 +430,14 @@ namespace MemberApi
 		private static async Task Send(HttpContext http, Answer answer)
 		{
 			http.Response.StatusCode = answer.Status;
-			http.Response.ContentType = "application/json; charset=utf-8";
+			http.Response.ContentType = answer.ContentType ?? "application/json; charset=utf-8";
+
+			if (answer.Bytes != null)
+			{
+				await http.Response.Body.WriteAsync(answer.Bytes);
+				return;
+			}
+
 			await http.Response.WriteAsync((answer.Body ?? new JsonObject()).ToJsonString(Output));
 		}
 

@@ -423,6 +423,7 @@ namespace Xamarin.Forms
                 RemoveLogicalChild(previous);
                 _detail = value;
                 AddLogicalChild(value);
+                UpdateChildrenLayout();
                 if (HasAppeared) value?.SendAppearing();
                 OnPropertyChanged();
             }
