@@ -8,4 +8,4 @@ dotnet stubs/MemberApi/bin/Debug/net10.0/MemberApi.dll --urls "http://127.0.0.1:
 server=$!
 trap 'kill $server' EXIT
 until (exec 3<>"/dev/tcp/127.0.0.1/$port") 2> /dev/null; do sleep 0.2; done
-dotnet stubs/AndroidHost/bin/Debug/net10.0/AndroidHost.dll --api "http://127.0.0.1:$port"
+dotnet stubs/AndroidHost/bin/Debug/net10.0/AndroidHost.dll --api "http://127.0.0.1:$port" --music stubs/AndroidHost/Music

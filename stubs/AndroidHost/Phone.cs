@@ -31,8 +31,11 @@ namespace AndroidHost
 		public static Xamarin.Forms.Application App => Xamarin.Forms.Application.Current;
 
 		// Starts the app as Android does, then points it at the member server through its own backdoor.
-		public static Phone Start(string api)
+		// The audio files in the music folder, if one is given, are the songs on the device.
+		public static Phone Start(string api, string music = null)
 		{
+			if (music != null)
+				Android.Media.MediaScannerConnection.ScanFile(Android.App.Application.Context, Directory.GetFiles(music), null, null);
 			var looper = Looper.PrepareMainLooper();
 			var activity = Wait(looper.Run(() =>
 			{

@@ -11,12 +11,14 @@ namespace AndroidHost
 		public static int Main(string[] args)
 		{
 			var api = args.SkipWhile(a => a != "--api").Skip(1).FirstOrDefault();
+			var music = args.SkipWhile(a => a != "--music").Skip(1).FirstOrDefault();
 			Page.AlertRequested += (sender, alert) => Console.WriteLine("alert " + Phone.Describe(alert));
 			Page.ActionSheetRequested += (sender, sheet) => Console.WriteLine("action sheet " + Phone.Describe(sheet));
 			Page.PromptRequested += (sender, prompt) => Console.WriteLine("prompt " + Phone.Describe(prompt));
 			Device.OpenUriRequested += (sender, uri) => Console.WriteLine("open " + uri);
+			Android.Media.MediaPlayer.PlaybackStarted += (sender, player) => Console.WriteLine("playing " + player.DataSource);
 
-			using (var phone = Phone.Start(api))
+			using (var phone = Phone.Start(api, music))
 			{
 				Console.WriteLine("Commands: tap <text or id>, type <id> <text>, back, menu, answer <button>, show, quit");
 				while (true)

@@ -10,7 +10,7 @@ namespace Android.Media
     // States follow Android's diagram: Idle → Initialized (data source) → Prepared → Started ⇄ Paused → PlaybackCompleted,
     // Stop from any prepared state, Prepare again from Stopped. Setting a source or preparing in the wrong state throws;
     // starting, pausing or stopping in the wrong state moves the player to Error and reports it.
-    // A source's length comes from the media store's duration column; other sources play without a known end.
+    // A source's length comes from the media store's duration column, or from an audio file's own header; other sources play without a known end.
     public class MediaPlayer : Java.Lang.Object
     {
         public const int MediaErrorUnknown = 1;
@@ -44,6 +44,9 @@ namespace Android.Media
         public bool Looping { get; set; }
         public float LeftVolume { get; private set; } = 1;
         public float RightVolume { get; private set; } = 1;
+
+        // The device's speaker: each player that starts playing, with its source.
+        public static event EventHandler<MediaPlayer> PlaybackStarted;
 
         public event EventHandler Prepared;
         public event EventHandler Completion;
@@ -85,7 +88,7 @@ namespace Android.Media
         {
             if (path == null) throw new ArgumentNullException(nameof(path));
             if (path.StartsWith("/") && !System.IO.File.Exists(path)) throw new Java.IO.IOException("setDataSource failed.");
-            SetSource(path, -1);
+            SetSource(path, path.StartsWith("/") ? MediaScannerConnection.DurationOf(path) : -1);
         }
 
         public Task SetDataSourceAsync(Context context, Android.Net.Uri uri) => Task.Run(() => SetDataSource(context, uri));
@@ -144,6 +147,7 @@ namespace Android.Media
                 _clock.Restart();
                 ScheduleEndLocked();
             }
+            PlaybackStarted?.Invoke(null, this);
         }
 
         public void Pause()
@@ -260,6 +264,58 @@ namespace Android.Media
                 _endTimer = null;
             }
             Xamarin.Forms.Device.BeginInvokeOnMainThread(() => Completion?.Invoke(this, EventArgs.Empty));
+        }
+    }
+}
+
+namespace Android.Media
+{
+    // Adds audio files to the device's media store, as Android's media scanner does: title, artist, album and length from the file's tags.
+    public static class MediaScannerConnection
+    {
+        public interface IOnScanCompletedListener : Android.Runtime.IJavaObject
+        {
+            void OnScanCompleted(string path, Android.Net.Uri uri);
+        }
+
+        public static void ScanFile(Context context, string[] paths, string[] mimeTypes, IOnScanCompletedListener callback)
+        {
+            var store = Android.Provider.MediaStore.Audio.Media.ExternalContentUri;
+            foreach (var path in paths)
+            {
+                var full = System.IO.Path.GetFullPath(path);
+                var known = context.ContentResolver.Query(store, new[] { "_id" }, "_data = ?", new[] { full }, null);
+                Android.Net.Uri uri;
+                if (known.MoveToFirst()) uri = Android.Net.Uri.WithAppendedPath(store, known.GetString(0));
+                else
+                {
+                    var values = new ContentValues();
+                    using (var file = TagLib.File.Create(full))
+                    {
+                        values.Put("_data", full);
+                        values.Put("_display_name", System.IO.Path.GetFileName(full));
+                        values.Put("title", string.IsNullOrEmpty(file.Tag.Title) ? System.IO.Path.GetFileNameWithoutExtension(full) : file.Tag.Title);
+                        values.Put("artist", file.Tag.FirstPerformer ?? "<unknown>");
+                        values.Put("album", file.Tag.Album ?? "");
+                        values.Put("mime_type", file.MimeType);
+                        values.Put("duration", (int)file.Properties.Duration.TotalMilliseconds);
+                        values.Put("is_music", true);
+                    }
+                    uri = context.ContentResolver.Insert(store, values);
+                }
+                callback?.OnScanCompleted(full, uri);
+            }
+        }
+
+        // An audio file's length in milliseconds, or -1 when its format is not known.
+        internal static int DurationOf(string path)
+        {
+            try
+            {
+                using (var file = TagLib.File.Create(path)) return (int)file.Properties.Duration.TotalMilliseconds;
+            }
+            catch (TagLib.UnsupportedFormatException) { return -1; }
+            catch (TagLib.CorruptFileException) { return -1; }
         }
     }
 }
