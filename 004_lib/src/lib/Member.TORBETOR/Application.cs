@@ -40,6 +40,7 @@ namespace Member.TORBETOR
             c.Register<AnnouncementsPage, EscapeAnnouncementsPage>();
             c.Register<AnnouncementPage, EscapeAnnouncementPage>();
 
+            c.Register<ContentProvidersPage, EscapeContentProvidersPage>();
             c.Register<WorkoutCategoriesPage, EscapeWorkoutCategoriesPage>();
             c.Register<WorkoutsPage, EscapeWorkoutsPage>();
             c.Register<WorkoutLandingPage, EscapeWorkoutLandingPage>();
