@@ -129,6 +129,57 @@ namespace Tests.Jobs
 		}
 
 		[Fact]
+		public void ExercisesPreviewLeadsThroughEachExerciseToItsImageFullScreen()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			using var phone = HomeJobsTests.SignedIn(server);
+
+			OpenMyProgress(phone, "workouts_id");
+			TapWhenShown(phone, "Strength");
+			TapWhenShown(phone, "Full body");
+			TapWhenShown(phone, "Start workout");
+			Assert.True(phone.WaitFor(() => (phone.Find("PreviewExercises") as Button)?.Text == "3"));
+			phone.Tap("PreviewExercises");
+			Assert.True(phone.WaitForText("Legs"));
+			Assert.IsType<MatrixPreviewExercisesPage>(phone.TopPage);
+
+			phone.Tap("Lunges");
+			Assert.True(phone.WaitFor(() => phone.TopPage is PreviewExercisePage && Text(phone, "NameLabel") == "Lunges"));
+			Assert.Equal("00:30", Text(phone, "ValueLabel"));
+			phone.Tap("NextExerciseLabel");
+			Assert.True(phone.WaitFor(() => Text(phone, "NameLabel") == "Plank"));
+			Assert.NotNull(phone.Find("Hips level with your shoulders."));
+			phone.OnMain(() =>
+			{
+				var image = ((PreviewExercisePage)phone.TopPage).ImagePreview;
+				foreach (var tap in image.GestureRecognizers.OfType<TapGestureRecognizer>())
+					tap.SendTapped(image);
+			});
+
+			Assert.True(phone.WaitFor(() => phone.TopPage is Member.Base.Pages.FullScreenImagePage));
+			Assert.True(phone.WaitFor(() => Ticks(server, "PreviewExercise_2").Count == 1 && Ticks(server, "PreviewExercise_3").Count == 1));
+			Assert.Empty(phone.Looper.Errors);
+		}
+
+		[Fact]
+		public void VideoWorkoutOpensItsVideo()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			using var phone = HomeJobsTests.SignedIn(server);
+
+			OpenMyProgress(phone, "workouts_id");
+			TapWhenShown(phone, "HIIT");
+			TapWhenShown(phone, "Tabata core");
+			TapWhenShown(phone, "Start workout");
+
+			Assert.True(phone.WaitFor(() => phone.TopPage is VideoWorkoutPage));
+			Assert.True(phone.WaitForText("Eight rounds of twenty seconds on, ten off."));
+			Assert.Equal("https://media.example/workouts/tabata-core.mp4", phone.OnMain(() => ((VideoWorkoutPage)phone.TopPage).VideoView.Url));
+			Assert.True(phone.WaitFor(() => Ticks(server, "View").Count == 1));
+			Assert.Empty(phone.Looper.Errors);
+		}
+
+		[Fact]
 		public void StarredWorkoutIsTheOneListedUnderStarred()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");

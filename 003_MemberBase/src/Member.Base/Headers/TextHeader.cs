@@ -18,6 +18,7 @@ namespace Member.Base.Headers
         protected override void SetupUI()
         {
             Height = 25;
+            Label = new Label { StyleClass = new[] { "TextHeaderStackLayoutLabel" } };
             var layout = new Grid
             {
                 StyleClass = new[] { "TextHeaderStackLayout" }
