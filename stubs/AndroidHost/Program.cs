@@ -16,7 +16,9 @@ namespace AndroidHost
 			Page.ActionSheetRequested += (sender, sheet) => Console.WriteLine("action sheet " + Phone.Describe(sheet));
 			Page.PromptRequested += (sender, prompt) => Console.WriteLine("prompt " + Phone.Describe(prompt));
 			Device.OpenUriRequested += (sender, uri) => Console.WriteLine("open " + uri);
-			Android.Media.MediaPlayer.PlaybackStarted += (sender, player) => Console.WriteLine("playing " + player.DataSource);
+			// The speaker's news waits for the next screen: the main thread must not wait on the console while it reads a line.
+			var sounds = new System.Collections.Concurrent.ConcurrentQueue<string>();
+			Android.Media.MediaPlayer.PlaybackStarted += (sender, player) => sounds.Enqueue(player.DataSource);
 
 			using (var phone = Phone.Start(api, music))
 			{
@@ -27,6 +29,8 @@ namespace AndroidHost
 					Console.Write(phone.Screen());
 					foreach (var error in phone.Looper.Errors)
 						Console.WriteLine("error " + error);
+					while (sounds.TryDequeue(out var sound))
+						Console.WriteLine("played " + sound);
 					Console.Write("> ");
 					var line = Console.ReadLine();
 					if (line == null || line.Trim() == "quit")
