@@ -193,8 +193,7 @@ namespace Tests.Jobs
 			Assert.True(phone.WaitFor(() => Starred(server, "Heritage::Workouts::Workout", 1)));
 			Assert.False(Starred(server, "Heritage::Workouts::Workout", 2));
 			phone.Tap("EmptyToolbarStarButton");
-			Assert.True(phone.WaitFor(() => phone.Find("Tabata core") == null));
-			Assert.NotNull(phone.Find("Quick burn"));
+			Assert.True(phone.WaitFor(() => phone.Find("Tabata core") == null && phone.Find("Quick burn") != null));
 			Assert.NotNull(phone.Find("Filled Star Button"));
 			Assert.Empty(phone.Looper.Errors);
 		}
