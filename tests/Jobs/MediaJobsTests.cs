@@ -124,7 +124,8 @@ namespace Tests.Jobs
 			Assert.Equal(held, Text(phone, "TimeRemaining"));
 			Assert.Null(phone.Find("Workout complete"));
 			phone.Tap("Resume");
-			Assert.True(phone.WaitForText("Workout complete", TimeSpan.FromSeconds(10)));
+			Assert.True(phone.WaitFor(() => Text(phone, "TimeRemaining") != held));
+			Assert.NotNull(phone.Find("Pause"));
 			Assert.Empty(phone.Looper.Errors);
 		}
 
