@@ -16,7 +16,7 @@ namespace AndroidHost
 			Page.ActionSheetRequested += (sender, sheet) => Console.WriteLine("action sheet " + Phone.Describe(sheet));
 			Page.PromptRequested += (sender, prompt) => Console.WriteLine("prompt " + Phone.Describe(prompt));
 			Device.OpenUriRequested += (sender, uri) => Console.WriteLine("open " + uri);
-			// The speaker's news waits for the next screen: the main thread must not wait on the console while it reads a line.
+			// The sounds played since the last screen are listed under the next one.
 			var sounds = new System.Collections.Concurrent.ConcurrentQueue<string>();
 			Android.Media.MediaPlayer.PlaybackStarted += (sender, player) => sounds.Enqueue(player.DataSource);
 
