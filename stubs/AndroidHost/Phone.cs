@@ -37,8 +37,11 @@ namespace AndroidHost
 		public static Xamarin.Forms.Application App => Xamarin.Forms.Application.Current;
 
 		// Starts the app as Android does, then points it at the member server through its own backdoor; a link (e.g. a notification's) rides on the launch intent.
-		public static Phone Start(string api, string link = null)
+		// The audio files in the music folder, if one is given, are the songs on the device.
+		public static Phone Start(string api, string link = null, string music = null)
 		{
+			if (music != null)
+				Android.Media.MediaScannerConnection.ScanFile(Android.App.Application.Context, Directory.GetFiles(music), null, null);
 			var looper = Looper.PrepareMainLooper();
 			var activity = Wait(looper.Run(() =>
 			{

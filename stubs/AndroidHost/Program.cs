@@ -11,6 +11,7 @@ namespace AndroidHost
 		public static int Main(string[] args)
 		{
 			var api = args.SkipWhile(a => a != "--api").Skip(1).FirstOrDefault();
+			var music = args.SkipWhile(a => a != "--music").Skip(1).FirstOrDefault();
 			Page.AlertRequested += (sender, alert) => Console.WriteLine("alert " + Phone.Describe(alert));
 			Page.ActionSheetRequested += (sender, sheet) => Console.WriteLine("action sheet " + Phone.Describe(sheet));
 			Page.PromptRequested += (sender, prompt) => Console.WriteLine("prompt " + Phone.Describe(prompt));
@@ -19,8 +20,11 @@ namespace AndroidHost
 				calendars.EventSaved += (sender, saved) => Console.WriteLine("calendar event " + saved);
 			if (Plugin.Media.CrossMedia.Current is Plugin.Media.MediaImplementation media)
 				media.Requested += (sender, request) => Console.WriteLine("media " + request);
+			// The sounds played since the last screen are listed under the next one.
+			var sounds = new System.Collections.Concurrent.ConcurrentQueue<string>();
+			Android.Media.MediaPlayer.PlaybackStarted += (sender, player) => sounds.Enqueue(player.DataSource);
 
-			using (var phone = Phone.Start(api))
+			using (var phone = Phone.Start(api, music: music))
 			{
 				Console.WriteLine("Commands: tap <text or id>, type <id or placeholder> <text>, back, menu, answer <button>, toggle <text beside a switch>, date <yyyy-mm-dd>, link <url>, swipe [text or id] [right], pick [file], scan <picture>, show, quit");
 				while (true)
@@ -31,6 +35,8 @@ namespace AndroidHost
 						Console.WriteLine("date dialog " + phone.DateDialog.Date.ToString("yyyy-MM-dd") + ": date <yyyy-mm-dd>");
 					foreach (var error in phone.Looper.Errors)
 						Console.WriteLine("error " + error);
+					while (sounds.TryDequeue(out var sound))
+						Console.WriteLine("played " + sound);
 					Console.Write("> ");
 					var line = Console.ReadLine();
 					if (line == null || line.Trim() == "quit")

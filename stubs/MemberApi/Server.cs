@@ -283,10 +283,16 @@ namespace MemberApi
 			var memberId = Store.Id(call.Member);
 
 			return store.Records(resource.Collection)
-				.Where(record => clubId == null || Store.Number(record, "club_id") == null || Store.Number(record, "club_id") == clubId)
+				.Where(record => clubId == null || Store.Number(record, "club_id") == null || Store.Number(record, "club_id") == clubId || ProvidesContent(Store.Number(record, "club_id"), clubId))
 				.Where(record => !resource.Owned || (memberId != null && Store.Number(record, "user_id") == memberId))
 				.Select(record => resource.Starrable == null ? record : WithStar(call, resource.Starrable, record))
 				.ToList();
+		}
+
+		/// <summary>Whether a partner club lends its content (workouts, announcements) to a club's members.</summary>
+		private bool ProvidesContent(long? partnerId, long? clubId)
+		{
+			return store.Records("content_provider_clubs").Any(partner => Store.Id(partner) == partnerId && Store.Number(partner, "club_id") == clubId);
 		}
 
 		/// <summary>A copy of <paramref name="record"/> whose <c>starred</c> tells whether the caller starred it.</summary>
