@@ -1,4 +1,4 @@
-// Stand-in for the Android system and screen: starts the app's launcher activity on a main thread, shows the page on screen as text, and takes a user's taps, typing, back key and dialog answers.
+// Stand-in for the Android system and screen: starts the app's launcher activity on a main thread, shows the page on screen as text, and takes a user's taps, typing, back key, leaving and returning to the app, and dialog answers.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -248,6 +248,12 @@ namespace AndroidHost
 
 		public void Back() => OnMain(() => Activity.OnBackPressed());
 
+		// The home button: the app goes to the background, paused and stopped.
+		public void Pause() => OnMain(() => Activity.MoveTaskToBack(true));
+
+		// Back to the app from the recent apps: started again and resumed.
+		public void Resume() => OnMain(() => new Instrumentation().BringToFront(Activity));
+
 		// The menu button of the action bar: slides the menu of a master-detail page in.
 		public void OpenMenu() => OnMain(() =>
 		{
@@ -305,8 +311,7 @@ namespace AndroidHost
 						(dialog as ActionSheetArguments)?.SetResult(null);
 						(dialog as PromptArguments)?.SetResult(null);
 					}
-					new Instrumentation().CallActivityOnPause(Activity);
-					new Instrumentation().CallActivityOnStop(Activity);
+					Activity.MoveTaskToBack(true);
 				});
 			}
 			finally

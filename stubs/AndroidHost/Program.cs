@@ -18,11 +18,13 @@ namespace AndroidHost
 
 			using (var phone = Phone.Start(api))
 			{
-				Console.WriteLine("Commands: tap <text or id>, type <id> <text>, back, menu, answer <button>, show, quit");
+				Console.WriteLine("Commands: tap <text or id>, type <id> <text>, back, menu, pause, resume, answer <button>, show, quit");
 				while (true)
 				{
 					phone.Settle();
 					Console.Write(phone.Screen());
+					if (phone.Activity.IsInBackground)
+						Console.WriteLine("(the app is in the background: resume brings it back)");
 					foreach (var error in phone.Looper.Errors)
 						Console.WriteLine("error " + error);
 					Console.Write("> ");
@@ -42,6 +44,8 @@ namespace AndroidHost
 								break;
 							case "back": phone.Back(); break;
 							case "menu": phone.OpenMenu(); break;
+							case "pause": phone.Pause(); break;
+							case "resume": phone.Resume(); break;
 							case "answer": phone.Answer(rest); break;
 							case "show": break;
 							default: Console.WriteLine("unknown command"); break;

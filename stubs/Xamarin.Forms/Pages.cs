@@ -407,6 +407,7 @@ namespace Xamarin.Forms
                 RemoveLogicalChild(_master);
                 _master = value;
                 AddLogicalChild(value);
+                UpdateChildrenLayout();
                 OnPropertyChanged();
             }
         }
@@ -423,6 +424,7 @@ namespace Xamarin.Forms
                 RemoveLogicalChild(previous);
                 _detail = value;
                 AddLogicalChild(value);
+                UpdateChildrenLayout();
                 if (HasAppeared) value?.SendAppearing();
                 OnPropertyChanged();
             }

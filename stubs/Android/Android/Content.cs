@@ -17,6 +17,9 @@ namespace Android.Content
 
         public virtual ContentResolver ContentResolver => ContentResolver.Device;
 
+        // The system's services by name; this device offers the layout inflater ("layout_inflater").
+        public virtual Java.Lang.Object GetSystemService(string name) => name == "layout_inflater" ? Android.Views.LayoutInflater.From(this) : null;
+
         // The app's private files folder: APP_DATA_DIR, else the user's data folder, as the Essentials stand-in uses.
         public virtual Java.IO.File FilesDir
         {
@@ -251,6 +254,8 @@ namespace Android.Content.Res
         // The device's resources: a 1080x1920 screen at density 3, as the Essentials stand-in's display.
         public static Resources System { get; } = new Resources(new DisplayMetrics { WidthPixels = 1080, HeightPixels = 1920, Density = 3f });
 
+        static Resources() { System.AddIdentifier("android", "id", "toggle_mode", 0x01020431); }
+
         readonly Dictionary<string, int> _identifiers = new Dictionary<string, int>();
 
         public Resources(DisplayMetrics metrics) { DisplayMetrics = metrics; }
@@ -273,6 +278,11 @@ namespace Android.Content.Res
 
 namespace Android.Util
 {
+    // The attributes a layout gives a view it inflates.
+    public interface IAttributeSet : Android.Runtime.IJavaObject
+    {
+    }
+
     public class DisplayMetrics : Java.Lang.Object
     {
         public float Density { get; set; }

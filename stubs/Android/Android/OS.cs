@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.OS: bundles of saved state and extras, and the main thread's looper.
+// Stand-in for Mono.Android's Android.OS: bundles of saved state and extras, the main thread's looper and its handler.
 using System.Collections.Generic;
 
 namespace Android.OS
@@ -124,6 +124,25 @@ namespace Android.OS
             }
 
             public override SynchronizationContext CreateCopy() => this;
+        }
+    }
+}
+
+namespace Android.OS
+{
+    using System;
+    using System.Threading.Tasks;
+
+    // Posts work to the main thread's looper, at once or after a delay.
+    public class Handler : Java.Lang.Object
+    {
+        readonly Looper _looper = Looper.MainLooper;
+
+        public bool PostDelayed(Action action, long delayMillis)
+        {
+            var looper = _looper;
+            Task.Delay(TimeSpan.FromMilliseconds(Math.Max(0, delayMillis))).ContinueWith(t => looper?.Post(action));
+            return looper != null;
         }
     }
 }

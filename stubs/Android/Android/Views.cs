@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.Views: the native view tree (views, groups, bounds, visibility, touches, gestures).
+// Stand-in for Mono.Android's Android.Views: the native view tree (views, groups, bounds, visibility, touches, gestures) and the layout inflater.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -159,8 +159,18 @@ namespace Android.Views
             }
         }
 
+        public interface IOnTouchListener : Android.Runtime.IJavaObject
+        {
+            bool OnTouch(View v, MotionEvent e);
+        }
+
+        IOnTouchListener _touchListener;
+
+        // A listener that sees each touch first; when it takes one, the view's own handling does not run.
+        public void SetOnTouchListener(IOnTouchListener l) { _touchListener = l; }
+
         // A touch delivered to this view (coordinates in its own pixels).
-        public virtual bool DispatchTouchEvent(MotionEvent e) => Enabled && OnTouchEvent(e);
+        public virtual bool DispatchTouchEvent(MotionEvent e) => Enabled && (_touchListener?.OnTouch(this, e) == true || OnTouchEvent(e));
 
         public virtual bool OnTouchEvent(MotionEvent e)
         {
@@ -226,7 +236,7 @@ namespace Android.Views
         {
             if (!Enabled) return false;
             if (e.Action == MotionEventActions.Down) _touchTarget = null;
-            if (OnInterceptTouchEvent(e)) { _touchTarget = null; return OnTouchEvent(e); }
+            if (OnInterceptTouchEvent(e)) { _touchTarget = null; return base.DispatchTouchEvent(e); }
 
             if (e.Action == MotionEventActions.Down)
             {
@@ -243,7 +253,7 @@ namespace Android.Views
                 if (e.Action == MotionEventActions.Up || e.Action == MotionEventActions.Cancel) _touchTarget = null;
                 return DispatchToChild(target, e);
             }
-            return OnTouchEvent(e);
+            return base.DispatchTouchEvent(e);
         }
 
         static bool DispatchToChild(View child, MotionEvent e)
@@ -395,6 +405,72 @@ namespace Android.Views
                     return false;
             }
         }
+    }
+
+    // Makes views from the app's layout resources, as the device does from the packed layout XML: the layout's name comes from
+    // the id in the Resource classes, its XML from the assembly packing it as "Resources/layout/<name>.xml"; each element
+    // becomes the widget of its name, with its id (looked up by name in Resource.Id), size and attributes, and its children.
+    public class LayoutInflater : Java.Lang.Object
+    {
+        static readonly System.Xml.Linq.XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
+
+        LayoutInflater(Context context) { Context = context; }
+
+        public Context Context { get; }
+
+        public static LayoutInflater From(Context context) => new LayoutInflater(context);
+
+        public View Inflate(int resource, ViewGroup root, bool attachToRoot)
+        {
+            var name = ResourceName("Layout", resource) ?? throw new Java.Lang.RuntimeException($"Resource ID #0x{resource:x} is not a layout");
+            var xml = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+                .Select(a => a.GetManifestResourceStream($"Resources/layout/{name}.xml")).FirstOrDefault(s => s != null)
+                ?? throw new Java.Lang.RuntimeException($"The layout {name} is not packed in the app");
+            System.Xml.Linq.XElement element;
+            using (xml) element = System.Xml.Linq.XDocument.Load(xml).Root;
+            var view = Create(element);
+            if (root != null && attachToRoot) root.AddView(view);
+            return view;
+        }
+
+        View Create(System.Xml.Linq.XElement element)
+        {
+            var typeName = element.Name.LocalName;
+            var type = new[] { typeName, "Android.Widget." + typeName, "Android.Views." + typeName, "Android.Webkit." + typeName }
+                .Select(n => typeof(View).Assembly.GetType(n) ?? Type.GetType(n)).FirstOrDefault(t => t != null && typeof(View).IsAssignableFrom(t))
+                ?? throw new Java.Lang.RuntimeException($"Error inflating class {typeName}");
+            var view = (View)Activator.CreateInstance(type, Context);
+            string Attr(string n) => (string)element.Attribute(AndroidNs + n);
+            var id = Attr("id");
+            if (id != null) view.Id = ResourceId("Id", id.Substring(id.IndexOf('/') + 1));
+            view.LayoutParameters = new ViewGroup.LayoutParams(Size(Attr("layout_width")), Size(Attr("layout_height")));
+            if (view is Android.Widget.LinearLayout linear && Attr("orientation") == "vertical") linear.Orientation = Android.Widget.Orientation.Vertical;
+            if (view is Android.Widget.TextView text && Attr("text") != null) text.Text = Attr("text");
+            if (view is Android.Widget.SeekBar seek && Attr("max") != null) seek.Max = int.Parse(Attr("max"));
+            if (view is ViewGroup group)
+                foreach (var child in element.Elements()) group.AddView(Create(child));
+            return view;
+        }
+
+        int Size(string value)
+        {
+            if (value == null || value == "wrap_content") return ViewGroup.LayoutParams.WrapContent;
+            if (value == "match_parent" || value == "fill_parent") return ViewGroup.LayoutParams.MatchParent;
+            var number = float.Parse(value.TrimEnd('d', 'p', 'x', 's'), System.Globalization.CultureInfo.InvariantCulture);
+            return value.EndsWith("px") ? (int)number : (int)Math.Round(number * Context.Resources.DisplayMetrics.Density);
+        }
+
+        // The resource classes of the app and its libraries: the nested classes (Id, Layout…) of each Resource class.
+        static IEnumerable<System.Reflection.FieldInfo> ResourceFields(string kind) => AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+            .SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
+            .Where(t => t.DeclaringType?.Name == "Resource" && t.Name == kind)
+            .SelectMany(t => t.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)).Where(f => f.FieldType == typeof(int))
+            .OrderBy(f => f.IsLiteral ? 0 : 1);
+
+        static string ResourceName(string kind, int id) => ResourceFields(kind).FirstOrDefault(f => (int)f.GetValue(null) == id)?.Name;
+
+        static int ResourceId(string kind, string name) =>
+            (int?)ResourceFields(kind).FirstOrDefault(f => f.Name == name)?.GetValue(null) ?? throw new Java.Lang.RuntimeException($"No id named {name}");
     }
 
     // The window of an activity; its decor view holds the activity's content.

@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.Webkit: a web view that keeps what it was asked to load and its history.
+// Stand-in for Mono.Android's Android.Webkit: a web view that keeps what it was asked to load and its history, and the chrome client that shows its full-screen video.
 using System.Collections.Generic;
 using Android.Content;
 using Android.Views;
@@ -36,10 +36,55 @@ namespace Android.Webkit
             _index = _history.Count - 1;
         }
 
+        public WebChromeClient WebChromeClient { get; private set; }
+
+        public void SetWebChromeClient(WebChromeClient client) { WebChromeClient = client; }
+
+        // The view of the page's element (a video) shown full screen, while it is.
+        public View FullscreenView { get; private set; }
+
+        // The page's video asks for full screen (its full-screen button): the chrome client is handed the video's view to
+        // show, and a callback to tell the page when that view is gone.
+        public void RequestFullscreen()
+        {
+            if (FullscreenView != null || WebChromeClient == null) return;
+            FullscreenView = new Android.Widget.FrameLayout(Context);
+            WebChromeClient.OnShowCustomView(FullscreenView, new CustomViewCallback(this));
+        }
+
+        // The page leaves full screen (its exit button, or the video ends): the chrome client is told to hide the view.
+        public void ExitFullscreen()
+        {
+            if (FullscreenView != null) WebChromeClient?.OnHideCustomView();
+        }
+
+        sealed class CustomViewCallback : Java.Lang.Object, WebChromeClient.ICustomViewCallback
+        {
+            readonly WebView _webView;
+            public CustomViewCallback(WebView webView) { _webView = webView; }
+            public void OnCustomViewHidden() => _webView.FullscreenView = null;
+        }
+
         public bool CanGoBack() => _index > 0;
         public bool CanGoForward() => _index < _history.Count - 1;
         public void GoBack() { if (CanGoBack()) { _index--; Data = null; } }
         public void GoForward() { if (CanGoForward()) { _index++; Data = null; } }
         public void Reload() { }
+    }
+}
+
+namespace Android.Webkit
+{
+    // What a web view asks of the app's browser chrome: showing one of the page's elements full screen, and hiding it again.
+    public class WebChromeClient : Java.Lang.Object
+    {
+        public interface ICustomViewCallback : Android.Runtime.IJavaObject
+        {
+            void OnCustomViewHidden();
+        }
+
+        public virtual void OnShowCustomView(Android.Views.View view, ICustomViewCallback callback) { }
+
+        public virtual void OnHideCustomView() { }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.Widget: text, edit, button, image, list, time picker, video and layout views.
+// Stand-in for Mono.Android's Android.Widget: text, edit, button, image, list, time picker, seek bar, video and layout views.
 using System;
 using Android.Content;
 using Android.Graphics.Drawables;
@@ -84,6 +84,10 @@ namespace Android.Widget
     {
         public LinearLayout(Context context) : base(context) { }
 
+        public LinearLayout(Context context, Android.Util.IAttributeSet attrs) : base(context) { }
+
+        public LinearLayout(Context context, Android.Util.IAttributeSet attrs, int defStyleAttr) : base(context) { }
+
         public Orientation Orientation { get; set; } = Orientation.Horizontal;
     }
 
@@ -119,6 +123,20 @@ namespace Android.Widget
         public Drawable Divider { get; set; } = new ColorDrawable(new Android.Graphics.Color(0x1f000000));
         public int DividerHeight { get; set; } = 1;
 
+        // Stacks the shown rows top to bottom, each as tall as its layout asks and as wide as the list, the divider between.
+        protected override void OnLayout(bool changed, int l, int t, int r, int b)
+        {
+            int y = 0;
+            for (int i = 0; i < ChildCount; i++)
+            {
+                var row = GetChildAt(i);
+                if (row.Visibility == ViewStates.Gone) continue;
+                int height = Math.Max(row.LayoutParameters?.Height ?? 0, row.MinimumHeight);
+                row.Layout(0, y, r - l, y + height);
+                y += height + DividerHeight;
+            }
+        }
+
         public event EventHandler<ItemClickEventArgs> ItemClick;
 
         // A tap on the row at this position.
@@ -149,7 +167,12 @@ namespace Android.Widget
         int _hour = DateTime.Now.Hour, _minute = DateTime.Now.Minute;
         IOnTimeChangedListener _listener;
 
-        public TimePicker(Context context) : base(context) { }
+        // The picker shows a button that switches its clock to typed input (the system's "toggle_mode").
+        public TimePicker(Context context) : base(context)
+        {
+            var toggle = new ImageView(context) { Id = Android.Content.Res.Resources.System.GetIdentifier("toggle_mode", "id", "android"), Clickable = true };
+            AddView(toggle);
+        }
 
         public bool Is24HourView { get; private set; }
 
@@ -168,6 +191,50 @@ namespace Android.Widget
         {
             get => _minute;
             set { if (value < 0 || value > 59) throw new ArgumentOutOfRangeException(nameof(value)); if (_minute == value) return; _minute = value; _listener?.OnTimeChanged(this, _hour, _minute); }
+        }
+    }
+
+    // A bar whose thumb the user drags: a touch sets the progress from where it falls along the bar, and the listener hears
+    // the drag start, each change and the drag end.
+    public class SeekBar : View
+    {
+        public interface IOnSeekBarChangeListener : Android.Runtime.IJavaObject
+        {
+            void OnProgressChanged(SeekBar seekBar, int progress, bool fromUser);
+            void OnStartTrackingTouch(SeekBar seekBar);
+            void OnStopTrackingTouch(SeekBar seekBar);
+        }
+
+        int _progress;
+        IOnSeekBarChangeListener _listener;
+
+        public SeekBar(Context context) : base(context) { Clickable = true; Focusable = true; }
+
+        public int Max { get; set; } = 100;
+
+        public int Progress
+        {
+            get => _progress;
+            set => SetProgress(value, false);
+        }
+
+        public void SetOnSeekBarChangeListener(IOnSeekBarChangeListener l) { _listener = l; }
+
+        void SetProgress(int value, bool fromUser)
+        {
+            value = Math.Max(0, Math.Min(Max, value));
+            if (_progress == value) return;
+            _progress = value;
+            _listener?.OnProgressChanged(this, value, fromUser);
+        }
+
+        public override bool OnTouchEvent(MotionEvent e)
+        {
+            if (!Enabled) return false;
+            if (e.Action == MotionEventActions.Down) _listener?.OnStartTrackingTouch(this);
+            if (Width > 0) SetProgress((int)Math.Round(e.GetX() / Width * Max), true);
+            if (e.Action == MotionEventActions.Up || e.Action == MotionEventActions.Cancel) _listener?.OnStopTrackingTouch(this);
+            return true;
         }
     }
 

@@ -528,9 +528,10 @@ namespace Xamarin.Forms.Platform.Android
                 var renderer = CellRenderer.For(cell);
                 var row = renderer.GetCell(cell, null, Control, Context);
                 row.Click += (s, a) => Control.PerformItemClick(row, Control.IndexOfChild(row), Control.IndexOfChild(row));
-                Control.AddView(row);
+                Control.AddView(row, new AViewGroup.LayoutParams(AViewGroup.LayoutParams.MatchParent, (int)Math.Round(cell.RenderHeight * Resources.DisplayMetrics.Density)));
                 _rows.Add(cell);
             }
+            Control.Layout(Control.Left, Control.Top, Control.Right, Control.Bottom);
         }
     }
 
@@ -608,7 +609,7 @@ namespace Xamarin.Forms.Platform.Android
         protected override AView GetCellCore(Cell item, AView convertView, AViewGroup parent, Context context)
         {
             var cell = (ViewCell)item;
-            var row = new ALinearLayout(context) { Clickable = true };
+            var row = new Row(context, cell) { Clickable = true };
             if (cell.View != null)
             {
                 var renderer = Platform.GetRenderer(cell.View) ?? Platform.CreateRendererWithContext(cell.View, context);
@@ -616,6 +617,20 @@ namespace Xamarin.Forms.Platform.Android
                 row.AddView(renderer.View);
             }
             return row;
+        }
+
+        // A row that lays the cell's view out in its own size.
+        sealed class Row : ALinearLayout
+        {
+            readonly ViewCell _cell;
+
+            public Row(Context context, ViewCell cell) : base(context) { _cell = cell; }
+
+            protected override void OnLayout(bool changed, int l, int t, int r, int b)
+            {
+                var density = Resources.DisplayMetrics.Density;
+                if (_cell.View != null) global::Xamarin.Forms.Layout.LayoutChildIntoBoundingRegion(_cell.View, new Rectangle(0, 0, (r - l) / density, (b - t) / density));
+            }
         }
     }
 }

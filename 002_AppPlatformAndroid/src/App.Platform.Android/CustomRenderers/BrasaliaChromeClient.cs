@@ -4,7 +4,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Media;
-using Android.Opengl;
 using Android.OS;
 using Android.Views;
 using Android.Webkit;

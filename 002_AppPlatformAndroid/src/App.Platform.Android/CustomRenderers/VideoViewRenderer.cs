@@ -63,7 +63,7 @@ namespace App.Platform.Android.CustomRenderers
             
             if (activity is MainActivity mainActivity) {
                 mainActivity.BackButtonCallback = () => {
-                    if (mFullscreenContainer == null) return true;
+                    if (mFullscreenContainer == null) return false;
                     DisableFullscreen();
                     return true;
                 };
