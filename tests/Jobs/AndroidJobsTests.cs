@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -10,9 +11,9 @@ using Android.Views;
 using Android.Widget;
 using App.Platform.Android.CustomRenderers;
 using App.Platform.Commands.Navigation;
+using App.Platform.Forms;
 using App.Platform.Forms.Controls;
 using App.Platform.Forms.Effects;
-using App.Platform.Forms;
 using App.Platform.Ioc;
 using App.Platform.Providers;
 using AndroidHost;
@@ -101,21 +102,22 @@ namespace Tests.Jobs
 			{
 				var background = (BitmapDrawable)((IVisualElementRenderer)Platform.GetRenderer(row)).View.Background;
 				Assert.Equal(63 * 3, background.Bitmap.Height);
-				Assert.Equal(Math.Round(row.Width * 3), background.Bitmap.Width);
+				Assert.Equal((int)(row.Width * 3), background.Bitmap.Width);
 			});
 			Assert.Empty(phone.Looper.Errors);
 		}
 
 		[Fact]
-		public void SettingsRowArrowIsTheSvgIconRenderedBySvgHelperAtTheScreensDensity()
+		public async Task SettingsRowArrowIsTheSvgIconRenderedBySvgHelperAtTheScreensDensity()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
 			using var phone = AtSettings(server);
 
 			Assert.IsType<App.Platform.Android.Forms.FSS.Renderers.SvgHelper>(Resolver.Resolve<App.Platform.Forms.FSS.ISvgImageProvider>());
+			Assert.IsType<App.Platform.Android.Forms.Resources.ResourceMaterializer>(Resolver.Resolve<App.Platform.Forms.Resources.IResourceMaterializer>());
 			var arrow = (Image)phone.OnMain(() => ((SettingsPage)phone.TopPage).Descendants().OfType<Image>().First());
 			var source = Assert.IsType<StreamImageSource>(phone.OnMain(() => arrow.Source));
-			using var stream = source.Stream(default).Result;
+			using var stream = await source.Stream(default);
 			using var bitmap = SKBitmap.Decode(stream);
 			Assert.Equal(120, bitmap.Width);
 			Assert.Equal(120, bitmap.Height);
@@ -177,7 +179,7 @@ namespace Tests.Jobs
 		}
 
 		[Fact]
-		public void PauseResumePurchaseResultAndOpenedLinkReachTheApp()
+		public async Task PauseResumePurchaseResultAndOpenedLinkReachTheApp()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
 			using var phone = HomeJobsTests.SignedIn(server);
@@ -200,7 +202,7 @@ namespace Tests.Jobs
 			var purchase = InAppBillingImplementation.AwaitPurchaseResult();
 			phone.OnMain(() => new Instrumentation().CallActivityOnActivityResult(activity, InAppBillingImplementation.PurchaseRequestCode, Result.Ok, new Intent()));
 			Assert.True(purchase.IsCompleted);
-			Assert.False(purchase.Result);
+			Assert.False(await purchase);
 
 			var opened = new OpenedUrls();
 			Resolver.Resolve<IDependencyContainer>().Register<IOpenUrlHandler>(opened);
@@ -259,7 +261,7 @@ namespace Tests.Jobs
 		}
 
 		[Fact]
-		public void FullScreenVideoPlaysOnTheMediaPlayerAndBackLeavesFullScreenThenThePage()
+		public async Task FullScreenVideoPlaysOnTheMediaPlayerAndBackLeavesFullScreenThenThePage()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
 			using var phone = AtBilling(server);
@@ -270,7 +272,7 @@ namespace Tests.Jobs
 			Assert.True(video.IsPlayerReady);
 			Assert.Same(renderer, video.Playback);
 
-			video.PlayAsync("https://videos.torbetor.example/warm-up.mp4").Wait();
+			await video.PlayAsync("https://videos.torbetor.example/warm-up.mp4");
 			Assert.True(phone.WaitFor(() => playing == 1));
 			Assert.True(phone.WaitFor(() => video.Playback.CurrentTime > 0));
 			Assert.Equal(ScreenOrientation.FullSensor, phone.OnMain(() => phone.Activity.RequestedOrientation));
