@@ -133,7 +133,7 @@ namespace Android.OS
     using System;
     using System.Threading.Tasks;
 
-    // Posts work to the main thread's looper, at once or after a delay.
+    // Posts work to the main thread's looper after a delay.
     public class Handler : Java.Lang.Object
     {
         readonly Looper _looper = Looper.MainLooper;

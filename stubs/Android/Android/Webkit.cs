@@ -52,12 +52,6 @@ namespace Android.Webkit
             WebChromeClient.OnShowCustomView(FullscreenView, new CustomViewCallback(this));
         }
 
-        // The page leaves full screen (its exit button, or the video ends): the chrome client is told to hide the view.
-        public void ExitFullscreen()
-        {
-            if (FullscreenView != null) WebChromeClient?.OnHideCustomView();
-        }
-
         sealed class CustomViewCallback : Java.Lang.Object, WebChromeClient.ICustomViewCallback
         {
             readonly WebView _webView;
