@@ -26,13 +26,15 @@ namespace AndroidHost
 
 			using (var phone = Phone.Start(api, music: music))
 			{
-				Console.WriteLine("Commands: tap <text or id>, type <id or placeholder> <text>, back, menu, answer <button>, toggle <text beside a switch>, date <yyyy-mm-dd>, link <url>, swipe [text or id] [right], pick [file], scan <picture>, show, quit");
+				Console.WriteLine("Commands: tap <text or id>, type <id or placeholder> <text>, back, menu, pause, resume, answer <button>, toggle <text beside a switch>, date <yyyy-mm-dd>, link <url>, swipe [text or id] [right], pick [file], scan <picture>, show, quit");
 				while (true)
 				{
 					phone.Settle();
 					Console.Write(phone.Screen());
 					if (phone.DateDialog != null)
 						Console.WriteLine("date dialog " + phone.DateDialog.Date.ToString("yyyy-MM-dd") + ": date <yyyy-mm-dd>");
+					if (phone.Activity.IsInBackground)
+						Console.WriteLine("(the app is in the background: resume brings it back)");
 					foreach (var error in phone.Looper.Errors)
 						Console.WriteLine("error " + error);
 					while (sounds.TryDequeue(out var sound))
@@ -56,6 +58,8 @@ namespace AndroidHost
 								break;
 							case "back": phone.Back(); break;
 							case "menu": phone.OpenMenu(); break;
+							case "pause": phone.Pause(); break;
+							case "resume": phone.Resume(); break;
 							case "answer": phone.Answer(rest); break;
 							case "toggle": phone.Toggle(rest); break;
 							case "date": phone.PickDate(DateTime.ParseExact(rest, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture)); break;

@@ -407,6 +407,7 @@ namespace Xamarin.Forms
                 RemoveLogicalChild(_master);
                 _master = value;
                 AddLogicalChild(value);
+                UpdateChildrenLayout();
                 OnPropertyChanged();
             }
         }
