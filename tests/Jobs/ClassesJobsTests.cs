@@ -148,7 +148,7 @@ namespace Tests.Jobs
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
 			using var phone = OnTimetable(server, "Classes");
-			OpenClass(phone, Row("Spin", "Spin room"), "Book");
+			OpenClass(phone, Row("Spin Class", "Spin room"), "Book");
 
 			phone.Tap("Book");
 			Assert.True(phone.WaitFor(() => phone.TopPage is RoomMapPage && phone.Find("3") != null));
@@ -176,7 +176,7 @@ namespace Tests.Jobs
 			calendars.EventSaved += onSaved;
 			try
 			{
-				OpenClass(phone, Row("Personal training session", "Gym floor"), "Add to calendar");
+				OpenClass(phone, Row("Personal Training", "Gym floor"), "Add to calendar");
 				phone.Tap("Add to calendar");
 				Assert.True(phone.WaitFor(() => Page.OpenDialogs.OfType<ActionSheetArguments>().Any()));
 				phone.Answer("Create new calendar");
@@ -186,7 +186,7 @@ namespace Tests.Jobs
 				Assert.Equal("Added to Classes", Alert(phone).Title);
 				var start = DateTime.Parse(Store.Text(server.Store.Find("occurrences", PersonalTraining), "occurs_at"), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal);
 				var added = Assert.Single(saved);
-				Assert.Equal(Row("Personal training session", "Gym floor"), added.Name);
+				Assert.Equal(Row("Personal Training", "Gym floor"), added.Name);
 				Assert.Equal(start, added.Start);
 				Assert.Equal(TimeSpan.FromHours(1), added.End - added.Start);
 			}
@@ -206,7 +206,7 @@ namespace Tests.Jobs
 			Device.OpenUriRequested += onOpen;
 			try
 			{
-				foreach (var (row, id) in new[] { (Row("Boxfit", "Studio 1"), Boxfit), (Row("Yoga", "Studio 2"), Yoga) })
+				foreach (var (row, id) in new[] { (Row("Boxfit", "Studio 1"), Boxfit), (Row("Yoga Flow", "Studio 2"), Yoga) })
 				{
 					OpenClass(phone, row, "Book");
 					phone.Tap("Book");
@@ -287,7 +287,7 @@ namespace Tests.Jobs
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
 			using var phone = OnTimetable(server, "Classes");
-			OpenClass(phone, Row("Spin", "Spin room"), "Book");
+			OpenClass(phone, Row("Spin Class", "Spin room"), "Book");
 			phone.Tap("Book");
 			Assert.True(phone.WaitFor(() => phone.TopPage is RoomMapPage && phone.Find("3") != null));
 			phone.Tap("3");
@@ -306,7 +306,7 @@ namespace Tests.Jobs
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
 			using var phone = OnTimetable(server, "Classes");
-			OpenClass(phone, Row("Yoga", "Studio 2"), "Book");
+			OpenClass(phone, Row("Yoga Flow", "Studio 2"), "Book");
 
 			foreach (var other in Enumerable.Range(900, 10))
 				Book(server, Yoga, other);

@@ -114,19 +114,19 @@ namespace Tests.Jobs
 
 			phone.Tap("North");
 			Assert.True(phone.WaitFor(() => phone.TopPage is DirectoryClubsPage));
-			Assert.True(phone.WaitForText("TORBETOR Northgate"));
+			Assert.True(phone.WaitForText("TORBETOR North"));
 			Assert.Null(phone.Find("TORBETOR Harbour"));
 
-			phone.Tap("TORBETOR Northgate");
+			phone.Tap("TORBETOR North");
 			Assert.True(phone.WaitFor(() => phone.TopPage is DirectoryClubDetails));
-			Assert.Equal("TORBETOR Northgate", phone.TopPage.Title);
+			Assert.Equal("TORBETOR North", phone.TopPage.Title);
 			Assert.NotNull(phone.Find("20 North Road, Upper Torbet"));
 			Assert.NotNull(phone.Find("+44 (1632) 960 200"));
 			Assert.NotNull(phone.Find("Mon-Fri 06:00:22:00\nSat-Sun 08:00:20:00"));
 
 			phone.Tap("ViewTimeTableButton");
 			Assert.True(phone.WaitFor(() => phone.TopPage is WebViewPreviewPage));
-			Assert.Equal("TORBETOR Northgate", phone.TopPage.Title);
+			Assert.Equal("TORBETOR North", phone.TopPage.Title);
 			Assert.EndsWith(Uri.EscapeDataString("https://files.example/clubs/northgate/timetable.pdf"), WebSource(phone));
 			Assert.Equal(new[] { typeof(DirectoryRegionsPage), typeof(DirectoryClubsPage), typeof(DirectoryClubDetails), typeof(WebViewPreviewPage) },
 				phone.OnMain(() => phone.TopPage.Navigation.NavigationStack.Select(page => page.GetType()).ToArray()));

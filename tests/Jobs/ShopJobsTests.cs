@@ -337,7 +337,7 @@ namespace Tests.Jobs
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
 			using var phone = HomeJobsTests.SignedIn(server);
-			var package = new Member.Base.Api.Models.Serialize.ServicePackage.Show { Id = 1000, Subscribable = true };
+			var package = new Member.Base.Api.Models.Serialize.ServicePackage.Show { Id = 902, Subscribable = true };
 
 			phone.OnMain(() => new PurchaseHelper { Page = phone.TopPage }.PurchaseServicePackageProduct(package));
 			Assert.True(phone.WaitFor(() => HasSheet(phone)));

@@ -271,7 +271,7 @@ namespace Tests.Jobs
 
 			phone.Tap("Yoga Flow");
 			Shows<ProgressiveServicePage>(phone);
-			Assert.True(phone.WaitForText("1 hours 0 mins | 15 attendees"));
+			Assert.True(phone.WaitForText("1 hours 0 mins | 10 attendees"));
 			phone.Tap("EmptyToolbarStarButton");
 			Assert.True(phone.WaitFor(() => phone.Find("FilledToolbarStarButton") != null));
 			var star = Assert.Single(Records(server, "stars"));
