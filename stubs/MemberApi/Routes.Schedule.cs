@@ -1,4 +1,4 @@
-// Stands in for the club's member server: the class schedule (occurrences), bookings with their waiting lists, room-map spots and class credits.
+// Stands in for the club's member server: the class schedule (occurrences), bookings with their waiting lists, room-map spots and the credits they take.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,8 +14,9 @@ namespace MemberApi
 		/// <summary>
 		/// Occurrences are classes on the schedule (<c>occurrences</c>), each of a service, with a trainer, a location and
 		/// a size. A booking (<c>class_bookings</c>) is a member's place in one: joined, waiting or requested, with the spot
-		/// of a room map when the class has one. Joining takes a credit of the class's service category
-		/// (<c>class_credits</c>); cancelling before the service's cancellation window gives it back, a late cancel does not.
+		/// of a room map when the class has one. Joining needs one of the member's packages (<c>client_service_packages</c>)
+		/// that covers the class's service and takes a credit of it, unless it is a subscription; cancelling before the
+		/// service's cancellation window gives the credit back, a late cancel does not.
 		/// </summary>
 		partial void AddScheduleRoutes()
 		{
@@ -275,13 +276,22 @@ namespace MemberApi
 			});
 		}
 
-		/// <summary>The client's credits for the class's service category, or null without any.</summary>
-		private JsonObject CreditsFor(JsonObject occurrence, long clientId)
+		/// <summary>
+		/// The client's active package covering the class's service that pays for it: a subscription (no credit taken)
+		/// before one with a credit left; null without any.
+		/// </summary>
+		private JsonObject PackageFor(JsonObject occurrence, long clientId)
 		{
-			var category = Store.Number(ServiceOf(occurrence), "service_category_id");
+			return store.Records("client_service_packages")
+				.Where(package => Store.Number(package, "user_id") == clientId && StatusOf(package) == "active"
+					&& (PlanOf(package)?["service_package_services"] as JsonArray)?.OfType<JsonObject>().Any(line => Store.Number(line, "service_id") == Store.Number(occurrence, "service_id")) == true)
+				.OrderBy(package => Subscribed(package) ? 0 : 1)
+				.FirstOrDefault(package => Subscribed(package) || (Store.Number(package, "used_credits") ?? 0) < (Store.Number(package, "total_credits") ?? 0));
+		}
 
-			return store.Records("class_credits").FirstOrDefault(credits => Store.Number(credits, "user_id") == clientId
-				&& Store.Number(credits, "service_category_id") == category && (Store.Number(credits, "credits") ?? 0) > 0);
+		private bool Subscribed(JsonObject package)
+		{
+			return Store.Flag(PlanOf(package), "subscribable");
 		}
 
 		/// <summary>
@@ -305,7 +315,7 @@ namespace MemberApi
 				return Refused(occurrence, clientId, "occurrence", "taken");
 			}
 
-			if (CreditsFor(occurrence, clientId) == null)
+			if (PackageFor(occurrence, clientId) == null)
 			{
 				return Refused(occurrence, clientId, "client_id", "not_enough_credits");
 			}
@@ -327,10 +337,15 @@ namespace MemberApi
 					return Refused(occurrence, clientId, "room_map_spot_id", "presence");
 				}
 
-				var credits = CreditsFor(occurrence, clientId);
+				var package = PackageFor(occurrence, clientId);
+				var credited = Subscribed(package) ? null : package;
 
-				credits["credits"] = Store.Number(credits, "credits") - 1;
-				store.Add("class_bookings", new JsonObject { ["occurrence_id"] = Store.Id(occurrence), ["user_id"] = clientId, ["state"] = "joined", ["room_map_spot_id"] = spotId, ["credit_id"] = Store.Id(credits) });
+				if (credited != null)
+				{
+					credited["used_credits"] = (Store.Number(credited, "used_credits") ?? 0) + 1;
+				}
+
+				store.Add("class_bookings", new JsonObject { ["occurrence_id"] = Store.Id(occurrence), ["user_id"] = clientId, ["state"] = "joined", ["room_map_spot_id"] = spotId, ["client_service_package_id"] = Store.Id(credited) });
 				Changed(occurrence);
 			}
 
@@ -352,7 +367,7 @@ namespace MemberApi
 				return Refused(occurrence, clientId, "occurrence", "not_supported");
 			}
 
-			if (CreditsFor(occurrence, clientId) == null)
+			if (PackageFor(occurrence, clientId) == null)
 			{
 				return Refused(occurrence, clientId, "client_id", "not_enough_credits");
 			}
@@ -376,9 +391,9 @@ namespace MemberApi
 				return Refused(occurrence, clientId, "occurrence", booking == null ? "cancelled" : "is_incorrect");
 			}
 
-			if (action == "cancel" && store.Find("class_credits", Store.Number(booking, "credit_id") ?? -1) is JsonObject credits)
+			if (action == "cancel" && store.Find("client_service_packages", Store.Number(booking, "client_service_package_id") ?? -1) is JsonObject package)
 			{
-				credits["credits"] = Store.Number(credits, "credits") + 1;
+				package["used_credits"] = Store.Number(package, "used_credits") - 1;
 			}
 
 			store.Remove("class_bookings", booking);

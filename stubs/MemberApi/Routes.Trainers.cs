@@ -232,6 +232,11 @@ namespace MemberApi
 			return Store.Flag(package, "refunded") || Moment(package, "expires_at") < DateTime.UtcNow || spent ? "inactive" : "active";
 		}
 
+		private JsonObject PlanOf(JsonObject package)
+		{
+			return store.Find("service_packages", Store.Number(package, "service_package_id") ?? -1);
+		}
+
 		/// <summary>A client's package as the app reads it: with its service package, the dates of its coming instalments and whether a pause runs today.</summary>
 		private JsonObject PackageView(Call call, JsonObject package)
 		{
@@ -239,7 +244,7 @@ namespace MemberApi
 			var start = Day(Store.Text(package, "pause_start_on"));
 			var today = Today(call);
 
-			view["service_package"] = store.Find("service_packages", Store.Number(package, "service_package_id") ?? -1)?.DeepClone();
+			view["service_package"] = PlanOf(package)?.DeepClone();
 			view["paused"] = start <= today && today < Day(Store.Text(package, "pause_end_on"));
 			view["pause_allowance_used"] = Store.Number(package, "pause_allowance_used") ?? 0;
 			view["future_installment_dates"] = new JsonArray(InstallmentDates(call, package).Select(date => (JsonNode)date).ToArray());
@@ -249,7 +254,7 @@ namespace MemberApi
 		/// <summary>The next six monthly instalment dates of a package paid in instalments, on the day of the month it was bought.</summary>
 		private List<string> InstallmentDates(Call call, JsonObject package)
 		{
-			var plan = store.Find("service_packages", Store.Number(package, "service_package_id") ?? -1);
+			var plan = PlanOf(package);
 			var assigned = Moment(package, "assigned_at");
 			var dates = new List<string>();
 
@@ -275,7 +280,7 @@ namespace MemberApi
 		private Answer PauseInstallments(Call call)
 		{
 			var package = OwnPackage(call);
-			var plan = store.Find("service_packages", Store.Number(package, "service_package_id") ?? -1);
+			var plan = PlanOf(package);
 			var pause = call.Input["pause"] as JsonObject ?? new JsonObject();
 			var since = Store.Text(pause, "since");
 			var weeks = Store.Number(pause, "duration") ?? 0;

@@ -61,10 +61,14 @@ namespace Tests.Jobs
 				return server.Store.Records("class_bookings").FirstOrDefault(b => Store.Number(b, "occurrence_id") == occurrenceId && Store.Number(b, "user_id") == userId);
 		}
 
+		// The credits left on the member's class pass (the package that pays for the classes no subscription covers).
 		static long? Credits(RunningServer server)
 		{
 			lock (server.Store.Sync)
-				return Store.Number(server.Store.Find("class_credits", 1), "credits");
+			{
+				var pass = server.Store.Find("client_service_packages", 1);
+				return Store.Number(pass, "total_credits") - Store.Number(pass, "used_credits");
+			}
 		}
 
 		static void Book(RunningServer server, long occurrenceId, long userId, string state = "joined", long? spot = null)
@@ -90,7 +94,7 @@ namespace Tests.Jobs
 			phone.Tap("Book");
 			Assert.True(phone.WaitForText("Late cancel"));
 			Assert.Equal("joined", Store.Text(BookingOf(server, Boxfit), "state"));
-			Assert.Equal(9, Credits(server));
+			Assert.Equal(6, Credits(server));
 
 			phone.OpenMenu();
 			phone.Tap("timetable_id");
@@ -120,7 +124,7 @@ namespace Tests.Jobs
 			phone.Tap("Leave wait list");
 			Assert.True(phone.WaitForText("Join wait list"));
 			Assert.Null(BookingOf(server, Hiit));
-			Assert.Equal(10, Credits(server));
+			Assert.Equal(7, Credits(server));
 			Assert.Empty(phone.Looper.Errors);
 		}
 
@@ -135,7 +139,7 @@ namespace Tests.Jobs
 			phone.Tap("ActionButton");
 			Assert.True(phone.WaitForText("Book"));
 			Assert.Null(BookingOf(server, Pilates));
-			Assert.Equal(11, Credits(server));
+			Assert.Equal(8, Credits(server));
 
 			phone.Back();
 			Assert.True(phone.WaitFor(() => phone.TopPage is MySchedulePage));
@@ -234,7 +238,7 @@ namespace Tests.Jobs
 		}
 
 		[Fact]
-		public void WithoutCreditsForTheCategoryBookingOffersItsPackages()
+		public void WithoutAPackageForTheClassBookingOffersThePackages()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
 			using var phone = OnTimetable(server, "Swimming");
@@ -278,7 +282,7 @@ namespace Tests.Jobs
 			phone.Answer("OK");
 			Assert.True(phone.WaitForText("Pilates"));
 			Assert.Null(BookingOf(server, Boxfit));
-			Assert.Equal(9, Credits(server));
+			Assert.Equal(6, Credits(server));
 			Assert.Empty(phone.Looper.Errors);
 		}
 
@@ -298,7 +302,7 @@ namespace Tests.Jobs
 			Assert.Equal("This spot is no longer available. Please choose another one.", Alert(phone).Message);
 			phone.Answer("OK");
 			Assert.Null(BookingOf(server, Spin));
-			Assert.Equal(10, Credits(server));
+			Assert.Equal(7, Credits(server));
 		}
 
 		[Fact]
