@@ -111,8 +111,7 @@ namespace MemberApi
 		{
 			var wanted = call.Input["user"] as JsonObject ?? new JsonObject();
 			var id = Store.Number(wanted, "id");
-			var linked = (call.Member["linked_client_ids"] as JsonArray)?.Select(Store.Wire).ToList() ?? new List<string>();
-			var target = id == Store.Id(call.Member) ? call.Member : linked.Contains(id?.ToString()) ? store.Find("members", id.Value) : null;
+			var target = CanSee(call, id) ? store.Find("members", id.Value) : null;
 
 			if (target == null)
 			{

@@ -27,16 +27,13 @@ namespace MemberApi
 		private Answer Directories(Call call)
 		{
 			var filters = call.Input["unified_filters"] as JsonObject;
-			var regionIds = (filters?["region_ids"] is JsonArray many ? many.Select(Store.Wire) : new[] { Store.Wire(filters?["region_ids"]) })
-				.Where(id => !string.IsNullOrEmpty(id)).ToList();
 			var text = Store.Text(filters, "fulltext")?.Trim();
-			var clubId = Store.Id(call.Club);
 
 			var listed = store.Records("directories")
-				.Where(directory => Store.Number(directory, "club_id") == null || Store.Number(directory, "club_id") == clubId)
+				.Where(directory => SameClub(call, directory))
 				.Select(directory => (Directory: directory, Location: store.Find("locations", Store.Number(directory, "location_id") ?? -1)))
 				.Where(entry => Store.Flag(entry.Location, "directory_is_enabled"))
-				.Where(entry => regionIds.Count == 0 || regionIds.Contains(Store.Text(entry.Location, "region_id")))
+				.Where(entry => Matches(entry.Location["region_id"], filters?["region_ids"]))
 				.Where(entry => string.IsNullOrEmpty(text) || new[] { Store.Text(entry.Location, "name"), Store.Text(entry.Directory, "address"), Store.Text(entry.Directory, "description") }
 					.Any(field => field?.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0))
 				.OrderBy(entry => Store.Text(entry.Location, "name"), StringComparer.OrdinalIgnoreCase)

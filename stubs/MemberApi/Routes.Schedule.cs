@@ -9,8 +9,6 @@ namespace MemberApi
 {
 	public sealed partial class Api
 	{
-		private const string ServiceStars = "Heritage::Services::Service";
-
 		/// <summary>
 		/// Occurrences are classes on the schedule (<c>occurrences</c>), each of a service, with a trainer, a location and
 		/// a size. A booking (<c>class_bookings</c>) is a member's place in one: joined, waiting or requested, with the spot
@@ -89,9 +87,8 @@ namespace MemberApi
 		private long ClientOf(Call call)
 		{
 			var wanted = Store.Number(call.Input, "client_id");
-			var linked = (call.Member["linked_client_ids"] as JsonArray)?.Select(id => Store.Wire(id)).ToList() ?? new List<string>();
 
-			return wanted != null && linked.Contains(wanted.Value.ToString(CultureInfo.InvariantCulture)) ? wanted.Value : Store.Id(call.Member).Value;
+			return wanted != null && CanSee(call, wanted) ? wanted.Value : Store.Id(call.Member).Value;
 		}
 
 		/// <summary>The classes of the caller's club in a time range, by start, with the filters the schedule pages send.</summary>
@@ -102,7 +99,6 @@ namespace MemberApi
 			var since = Moment(filters["since"]);
 			var till = Moment(filters["till"]);
 			var bookedBy = Store.Number(filters, "client_id");
-			var locations = filters["location_id"] is JsonArray many ? many.Select(Store.Wire).ToList() : new[] { Store.Wire(filters["location_id"]) }.Where(id => id != null).ToList();
 			var records = store.Records("occurrences").Where(occurrence => SameClub(call, occurrence)).Where(occurrence =>
 			{
 				var start = Moment(occurrence["occurs_at"]);
@@ -110,11 +106,11 @@ namespace MemberApi
 
 				return (since == null || start >= since) && (till == null || start < till)
 					&& (bookedBy == null || BookingOf(occurrence, bookedBy.Value) != null)
-					&& (locations.Count == 0 || locations.Contains(Store.Wire(occurrence["location_id"])))
-					&& Same(filters, "service_id", Store.Number(occurrence, "service_id"))
-					&& Same(filters, "service_category_id", Store.Number(service, "service_category_id"))
-					&& Same(filters, "activity_category_id", Store.Number(service, "activity_category_id"))
-					&& Same(filters, "trainer_id", Store.Number(occurrence, "trainer_id"))
+					&& Matches(occurrence["location_id"], filters["location_id"])
+					&& Matches(occurrence["service_id"], filters["service_id"])
+					&& Matches(service?["service_category_id"], filters["service_category_id"])
+					&& Matches(service?["activity_category_id"], filters["activity_category_id"])
+					&& Matches(occurrence["trainer_id"], filters["trainer_id"])
 					&& (Store.Text(filters, "individual") == null || Store.Text(filters, "individual") == (Store.Flag(occurrence, "individual") ? "true" : "false"))
 					&& (Store.Text(filters, "visible_on_schedule") != "true" || Store.Text(occurrence, "visible_on_schedule") != "false")
 					&& (Store.Text(filters, "starred") != "true" || FindStar(call, ServiceStars, Store.Number(occurrence, "service_id")) != null);
@@ -130,11 +126,6 @@ namespace MemberApi
 				["occurrences"] = new JsonArray(page.Select(occurrence => (JsonNode)OccurrenceIndex(occurrence, clientId)).ToArray()),
 				["count"] = records.Count,
 			});
-		}
-
-		private static bool Same(JsonObject filters, string filter, long? value)
-		{
-			return Store.Text(filters, filter) == null || Store.Number(filters, filter) == value;
 		}
 
 		private JsonObject ServiceOf(JsonObject occurrence)

@@ -9,8 +9,6 @@ namespace MemberApi
 {
 	public sealed partial class Api
 	{
-		private const string ServiceStar = "Heritage::Services::Service";
-
 		partial void AddTrainerRoutes()
 		{
 			Route("GET", "services/trainer_activities", TrainerActivities);
@@ -73,7 +71,7 @@ namespace MemberApi
 			{
 				["id"] = Store.Id(activity),
 				["trainer"] = new JsonObject { ["id"] = Store.Id(trainer), ["name"] = Store.Text(trainer, "name"), ["image"] = trainer["image"]?.DeepClone() },
-				["service"] = WithStar(call, ServiceStar, service),
+				["service"] = WithStar(call, ServiceStars, service),
 				["location"] = store.Find("locations", Store.Number(activity, "location_id") ?? -1)?.DeepClone(),
 			};
 		}
@@ -109,7 +107,7 @@ namespace MemberApi
 
 						if (start >= since && start >= now && start < till && Booked(Store.Number(activity, "trainer_id"), start, end) == null)
 						{
-							slots.Add(new JsonObject { ["since"] = Iso(start), ["till"] = Iso(end), ["trainer_activity"] = view.DeepClone() });
+							slots.Add(new JsonObject { ["since"] = Instant(start), ["till"] = Instant(end), ["trainer_activity"] = view.DeepClone() });
 						}
 					}
 				}
@@ -161,8 +159,8 @@ namespace MemberApi
 					["trainer_activity_id"] = Store.Id(activity),
 					["service_id"] = Store.Number(activity, "service_id"),
 					["location_id"] = Store.Number(wanted, "location_id") ?? Store.Number(activity, "location_id"),
-					["starts_at"] = Iso(start.Value),
-					["ends_at"] = Iso(end),
+					["starts_at"] = Instant(start.Value),
+					["ends_at"] = Instant(end),
 				});
 			}
 
@@ -346,17 +344,12 @@ namespace MemberApi
 		/// <summary>A moment in UTC from its ISO text.</summary>
 		private static DateTime? Moment(JsonObject record, string field)
 		{
-			return DateTime.TryParse(Store.Text(record, field), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out var moment) ? moment : (DateTime?)null;
+			return Moment(record?[field])?.UtcDateTime;
 		}
 
 		private static DateTime? Day(string text)
 		{
 			return DateTime.TryParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var day) ? day : (DateTime?)null;
-		}
-
-		private static string Iso(DateTime moment)
-		{
-			return moment.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", CultureInfo.InvariantCulture);
 		}
 	}
 }

@@ -12,6 +12,9 @@ namespace MemberApi
 		/// <summary>Member fields the server keeps to itself.</summary>
 		private static readonly string[] Secrets = { "password" };
 
+		/// <summary>The <c>starrable_type</c> of services (classes), which members star.</summary>
+		private const string ServiceStars = "Heritage::Services::Service";
+
 		private void AddRoutes()
 		{
 			Route("POST", "sessions/auth", Auth, isPublic: true);
@@ -39,7 +42,7 @@ namespace MemberApi
 			Serve("lookups/countries", "countries", "countries");
 			Serve("services/service_categories", "service_categories", "service_categories");
 			Serve("services/activity_categories", "activity_categories", "activity_categories");
-			Serve("services/services", "services", "services", "service", starrable: "Heritage::Services::Service");
+			Serve("services/services", "services", "services", "service", starrable: ServiceStars);
 			Serve("services/service_packages", "service_packages", "service_packages", "service_package");
 			Serve("users/trainers", "trainers", "trainers", "trainer");
 
