@@ -151,7 +151,7 @@ namespace MemberApi
 
 			if (create)
 			{
-				store.Add("appointments", new JsonObject
+				var appointment = store.Add("appointments", new JsonObject
 				{
 					["user_id"] = Store.Id(call.Member),
 					["client_ids"] = wanted["client_ids"]?.DeepClone() ?? new JsonArray(Store.Id(call.Member)),
@@ -162,6 +162,15 @@ namespace MemberApi
 					["starts_at"] = Instant(start.Value),
 					["ends_at"] = Instant(end),
 				});
+
+				// On the schedule it is a one-to-one class its clients are booked in.
+				var occurrence = store.Add("occurrences", new JsonObject { ["club_id"] = Store.Id(call.Club), ["service_id"] = appointment["service_id"]?.DeepClone(), ["trainer_id"] = appointment["trainer_id"]?.DeepClone(),
+					["location_id"] = appointment["location_id"]?.DeepClone(), ["occurs_at"] = Instant(start.Value), ["individual"] = true });
+
+				foreach (var client in (JsonArray)appointment["client_ids"])
+				{
+					store.Add("class_bookings", new JsonObject { ["occurrence_id"] = Store.Id(occurrence), ["user_id"] = client?.DeepClone(), ["state"] = "joined" });
+				}
 			}
 
 			return Ok(new JsonObject { ["appointment"] = new JsonObject { ["errors"] = new JsonArray() } });

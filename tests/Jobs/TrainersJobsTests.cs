@@ -134,6 +134,9 @@ namespace Tests.Jobs
 			var booked = Assert.Single(Records(server, "appointments"));
 			Assert.Equal(new long?[] { 1, 901, 1 }, new[] { Store.Number(booked, "user_id"), Store.Number(booked, "trainer_id"), Store.Number(booked, "trainer_activity_id") });
 			Assert.Equal(Iso(slot.Since), Store.Text(booked, "starts_at"));
+			// My schedule lists the appointment in its week
+			phone.Tap("NextPeriod");
+			Assert.True(phone.WaitForText("Personal Training at TORBETOR Central"), phone.Screen());
 
 			slots = TrainerSlots(phone, "Sam Carter", "Personal Training");
 			Assert.True(phone.WaitFor(() => Slots(phone, slots).Count == 7 * 4 - 1), phone.Screen());
