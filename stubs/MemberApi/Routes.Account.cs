@@ -1,11 +1,9 @@
 // Stands in for the club's member server: the account's routes — notification settings, calendar subscription,
-// booking permissions between linked accounts, questionnaire answers (benchmarks) and uploaded photos.
+// booking permissions between linked accounts and questionnaire answers (benchmarks).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
-using Microsoft.AspNetCore.Http;
 
 namespace MemberApi
 {
@@ -18,7 +16,6 @@ namespace MemberApi
 			Route("PUT", "users/profile/subscribe_calendar", SubscribeCalendar);
 			Route("PUT", "users/profile/permissions", UpdatePermissions);
 			Route("POST", "benchmarks/benchmarks", CreateBenchmark);
-			Route("GET", "attachments/{id}", ShowAttachment, isPublic: true);
 		}
 
 		/// <summary>The member's notification settings; a member without any gets a copy of the club's defaults (the set with no member).</summary>
@@ -161,35 +158,6 @@ namespace MemberApi
 			record.Remove("id");
 			store.Add("benchmarks", record);
 			return Ok(new JsonObject { ["benchmark"] = new JsonObject { ["id"] = Store.Id(record), ["errors"] = new JsonArray() } });
-		}
-
-		/// <summary>An uploaded file, as it was sent.</summary>
-		private Answer ShowAttachment(Call call)
-		{
-			var attachment = store.Find("attachments", call.Id.Value);
-
-			return attachment == null
-				? NotFound("id")
-				: new Answer(200, null) { File = Convert.FromBase64String(Store.Text(attachment, "data")), ContentType = Store.Text(attachment, "content_type") };
-		}
-
-		/// <summary>Keeps an uploaded file; the field holding it then reads <c>{ "url": … }</c> where it is served.</summary>
-		private JsonObject Attach(Call call, IFormFile file)
-		{
-			using (var data = new MemoryStream())
-			{
-				file.CopyTo(data);
-
-				var attachment = store.Add("attachments", new JsonObject
-				{
-					["user_id"] = Store.Id(call.Member),
-					["name"] = Path.GetFileName(file.FileName),
-					["content_type"] = file.ContentType,
-					["data"] = Convert.ToBase64String(data.ToArray()),
-				});
-
-				return new JsonObject { ["url"] = call.Http.Request.Scheme + "://" + call.Http.Request.Host + "/api/unified/attachments/" + Store.Id(attachment) };
-			}
 		}
 	}
 }

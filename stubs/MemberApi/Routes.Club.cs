@@ -1,7 +1,6 @@
 // Stands in for the club's member server: the club directory, members' feedback to the club or a trainer, and gate unlocking.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -45,7 +44,7 @@ namespace MemberApi
 
 		/// <summary>
 		/// A message to the club, or to one of its trainers (<c>send_to_user_id</c>), with a photo or video sent along as a
-		/// multipart file; the file is kept with the message. An empty or too long message, an unknown trainer or a file
+		/// multipart file; the file is kept with the server's files and the message names where. An empty or too long message, an unknown trainer or a file
 		/// that is neither a picture nor a video is refused.
 		/// </summary>
 		private Answer SendFeedback(Call call)
@@ -80,29 +79,12 @@ namespace MemberApi
 				return new Answer(422, new JsonObject { ["feedback"] = new JsonObject { ["errors"] = Errors(errors) } });
 			}
 
-			JsonObject attachment = null;
-
-			if (file != null)
-			{
-				using (var bytes = new MemoryStream())
-				{
-					file.CopyTo(bytes);
-					attachment = new JsonObject
-					{
-						["name"] = file.FileName,
-						["content_type"] = file.ContentType,
-						["size"] = bytes.Length,
-						["data"] = Convert.ToBase64String(bytes.ToArray()),
-					};
-				}
-			}
-
 			store.Add("feedbacks", new JsonObject
 			{
 				["user_id"] = Store.Id(call.Member),
 				["text"] = text,
 				["send_to_user_id"] = trainerId,
-				["attachment"] = attachment,
+				["attachment"] = file == null ? null : Attach(call, file),
 			});
 
 			return Ok(new JsonObject { ["feedback"] = new JsonObject { ["text"] = text, ["send_to_user_id"] = trainerId, ["errors"] = new JsonArray() } });

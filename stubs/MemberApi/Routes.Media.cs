@@ -1,13 +1,16 @@
-// Stands in for the club's member server: workouts, announcements and the media files they show.
+// Stands in for the club's member server: workouts, announcements and the files the server keeps (the media records' images
+// and documents, and the members' uploads).
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Http;
 
 namespace MemberApi
 {
 	public sealed partial class Api
 	{
-		/// <summary>Where the server keeps the files media records name (images, documents); seed records name them by this path.</summary>
+		/// <summary>Where the server serves its files (<c>media_files</c>) by id; seed records name them by this path.</summary>
 		private const string MediaFiles = "/api/unified/media/files/";
 
 		partial void AddMediaRoutes()
@@ -22,20 +25,37 @@ namespace MemberApi
 			Route("GET", announcementCategories.Path, call => WithFileUrls(call, Index(OwnClubUnlessNamed(call), announcementCategories)));
 			Route("GET", announcements.Path, call => WithFileUrls(call, Index(call, announcements)));
 
-			foreach (var record in store.Records(workouts.Collection).Concat(store.Records(announcements.Collection)).ToList())
+			Route("GET", workouts.Path + "/{id}", call => WithFileUrls(call, Show(call, workouts, call.Id.Value)));
+			Route("GET", announcements.Path + "/{id}", call => WithFileUrls(call, Show(call, announcements, call.Id.Value)));
+			Route("GET", "media/files/{id}", ShowFile, isPublic: true);
+		}
+
+		/// <summary>A kept file, as it was seeded or sent.</summary>
+		private Answer ShowFile(Call call)
+		{
+			var file = store.Find("media_files", call.Id.Value);
+
+			return file == null
+				? NotFound("id")
+				: new Answer(200, null) { File = Convert.FromBase64String(Store.Text(file, "base64")), ContentType = Store.Text(file, "content_type") };
+		}
+
+		/// <summary>Keeps an uploaded file; the field holding it then reads <c>{ "url": … }</c> where it is served.</summary>
+		private JsonObject Attach(Call call, IFormFile file)
+		{
+			using (var data = new MemoryStream())
 			{
-				var resource = store.Records(workouts.Collection).Contains(record) ? workouts : announcements;
-				var id = Store.Id(record);
+				file.CopyTo(data);
 
-				Route("GET", resource.Path + "/" + id, call => WithFileUrls(call, Show(call, resource, id.Value)));
-			}
+				var kept = store.Add("media_files", new JsonObject
+				{
+					["user_id"] = Store.Id(call.Member),
+					["name"] = Path.GetFileName(file.FileName),
+					["content_type"] = file.ContentType,
+					["base64"] = Convert.ToBase64String(data.ToArray()),
+				});
 
-			foreach (var file in store.Records("media_files").ToList())
-			{
-				var bytes = Convert.FromBase64String(Store.Text(file, "base64"));
-				var type = Store.Text(file, "content_type");
-
-				Route("GET", (MediaFiles + Store.Text(file, "name")).Substring("/api/unified/".Length), call => new Answer(200, null) { File = bytes, ContentType = type }, isPublic: true);
+				return new JsonObject { ["url"] = call.Http.Request.Scheme + "://" + call.Http.Request.Host + MediaFiles + Store.Id(kept) };
 			}
 		}
 

@@ -172,8 +172,10 @@ namespace Tests.Jobs
 				var sent = Assert.Single(server.Store.Records("feedbacks"));
 				Assert.Equal(1, Store.Number(sent, "user_id"));
 				Assert.Equal("The rowing machine in studio 2 squeaks.", Store.Text(sent, "text"));
-				Assert.Equal("image/png", Store.Text(sent["attachment"] as JsonObject, "content_type"));
-				Assert.Equal(Convert.ToBase64String(File.ReadAllBytes(photo)), Store.Text(sent["attachment"] as JsonObject, "data"));
+				var url = Store.Text(sent["attachment"] as JsonObject, "url");
+				var file = server.Store.Records("media_files").Single(kept => url == server.Address + "/api/unified/media/files/" + Store.Id(kept));
+				Assert.Equal("image/png", Store.Text(file, "content_type"));
+				Assert.Equal(Convert.ToBase64String(File.ReadAllBytes(photo)), Store.Text(file, "base64"));
 			}
 			Assert.Empty(phone.Looper.Errors);
 		}

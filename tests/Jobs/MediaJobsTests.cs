@@ -219,7 +219,7 @@ namespace Tests.Jobs
 			TapWhenShown(phone, "Summer timetable");
 			Assert.True(phone.WaitFor(() => phone.TopPage is WebViewPreviewPage));
 			var source = phone.OnMain(() => ((UrlWebViewSource)((WebView)((StackLayout)((ContentPage)phone.TopPage).Content).Children[0]).Source).Url);
-			Assert.EndsWith(Uri.EscapeDataString(server.Address + "/api/unified/media/files/summer-timetable.pdf"), source);
+			Assert.EndsWith(Uri.EscapeDataString(server.Address + "/api/unified/media/files/8"), source);
 
 			phone.Tap("EmptyToolbarStarButton");
 			Assert.True(phone.WaitFor(() => Starred(server, "Heritage::Media::Announcement", 1)));
