@@ -15,6 +15,7 @@ using Xamarin.Forms.Internals;
 using Xunit;
 using HomePage = Member.TORBETOR.Pages.Home.ProgressiveHomePage;
 using LoginPage = Member.Base.Pages.Auth.LoginPage;
+using static Tests.Jobs.HomeJobsTests;
 
 namespace Tests.Jobs
 {
@@ -22,24 +23,9 @@ namespace Tests.Jobs
 	{
 		const string Site = "https://members.example/";
 
-		// A fresh install, signing in as the given member.
-		static Phone SignIn(RunningServer server, string email, string password = "secret123")
-		{
-			Phone.ClearData();
-			var phone = Phone.Start(server.Address);
-			phone.Tap("StartedId");
-			Assert.True(phone.WaitFor(() => phone.TopPage is LoginPage));
-			phone.Type("LoginEntryId", email);
-			phone.Type("PassEntryId", password);
-			phone.Tap("LoginButtonId");
-			return phone;
-		}
-
 		static bool AtHome(Phone phone) => Phone.App.MainPage is MasterDetailPage && phone.TopPage is HomePage;
 
 		static string Welcome(Phone phone) => phone.OnMain(() => ((Label)phone.Find("Welcome")).Text);
-
-		static string OpenAlert(Phone phone) => phone.Dialogs.OfType<AlertArguments>().Select(alert => alert.Message).FirstOrDefault();
 
 		static JsonObject Member(RunningServer server, long id)
 		{
@@ -113,7 +99,7 @@ namespace Tests.Jobs
 			phone.Type("Re-enter the new password", "fresh-start");
 			phone.Tap("Accept");
 			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
-			Assert.Equal("Your current password is incorrect.", OpenAlert(phone));
+			Assert.Equal("Your current password is incorrect.", AlertText(phone));
 			phone.Answer("OK");
 			Assert.Equal("tmp-4711", Store.Text(Member(server, 1207), "password"));
 
@@ -240,7 +226,7 @@ namespace Tests.Jobs
 				phone.Type("Your name", "");
 				phone.Tap("Save");
 				Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
-				Assert.Equal("Please enter your name.", OpenAlert(phone));
+				Assert.Equal("Please enter your name.", AlertText(phone));
 				phone.Answer("OK");
 				Assert.Equal("Alex Morgan", Store.Text(Member(server, 1), "name"));
 
@@ -256,7 +242,7 @@ namespace Tests.Jobs
 				phone.Tap("Save");
 
 				Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
-				Assert.Equal("Your profile has been updated.", OpenAlert(phone));
+				Assert.Equal("Your profile has been updated.", AlertText(phone));
 				var member = Member(server, 1);
 				Assert.Equal("Alex Morgan-Reed", Store.Text(member, "name"));
 				Assert.Equal("01632 960123", Store.Text(member, "phone_no"));
@@ -317,7 +303,7 @@ namespace Tests.Jobs
 
 			phone.Toggle("Email");
 			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
-			Assert.Equal("At least one notification method must stay on.", OpenAlert(phone));
+			Assert.Equal("At least one notification method must stay on.", AlertText(phone));
 			phone.Answer("OK");
 			Assert.True(phone.OnMain(() => SwitchBeside(phone, "Email").IsToggled));
 
@@ -381,14 +367,14 @@ namespace Tests.Jobs
 			phone.Type("Re-enter the new password", "newpass1");
 			phone.Tap("Save");
 			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
-			Assert.Equal("Your current password is incorrect.", OpenAlert(phone));
+			Assert.Equal("Your current password is incorrect.", AlertText(phone));
 			phone.Answer("OK");
 			Assert.Equal("secret123", Store.Text(Member(server, 1), "password"));
 
 			phone.Type("Enter your current password", "secret123");
 			phone.Tap("Save");
 			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
-			Assert.Equal("Your password has been changed.", OpenAlert(phone));
+			Assert.Equal("Your password has been changed.", AlertText(phone));
 			Assert.Equal("newpass1", Store.Text(Member(server, 1), "password"));
 		}
 
@@ -462,7 +448,7 @@ namespace Tests.Jobs
 				phone.Tap("StartedId");
 
 				Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
-				Assert.Equal("This version of the app is no longer supported. Please update to the latest version.", OpenAlert(phone));
+				Assert.Equal("This version of the app is no longer supported. Please update to the latest version.", AlertText(phone));
 				phone.Answer("Update");
 				Assert.True(phone.WaitFor(() => opened.Count == 1));
 

@@ -32,6 +32,7 @@ using ViewCell = Xamarin.Forms.ViewCell;
 using HomePage = Member.TORBETOR.Pages.Home.ProgressiveHomePage;
 using MainActivity = App.Platform.Android.Platform.MainActivity;
 using Platform = Xamarin.Forms.Platform.Android.Platform;
+using static Tests.Jobs.HomeJobsTests;
 
 namespace Tests.Jobs
 {
@@ -209,14 +210,6 @@ namespace Tests.Jobs
 			phone.OnMain(() => new Instrumentation().CallActivityOnNewIntent(activity, new Intent(Intent.ActionView, Android.Net.Uri.Parse("https://torbetor.example/offers"))));
 			Assert.Equal(new[] { "https://torbetor.example/offers" }, opened.Urls);
 			Assert.Empty(phone.Looper.Errors);
-		}
-
-		static Phone AtBilling(RunningServer server)
-		{
-			var phone = AtSettings(server);
-			phone.Tap("BILLING");
-			Assert.True(phone.WaitFor(() => phone.TopPage is SettingsBillingPage));
-			return phone;
 		}
 
 		[Fact]

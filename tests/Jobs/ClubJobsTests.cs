@@ -24,16 +24,12 @@ using SkiaSharp;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xunit;
+using static Tests.Jobs.HomeJobsTests;
 
 namespace Tests.Jobs
 {
 	public class ClubJobsTests
 	{
-		static string AlertText(Phone phone) =>
-			phone.Dialogs.OfType<AlertArguments>().Select(alert => alert.Message).FirstOrDefault();
-
-		static string Shown(Phone phone, string id) => phone.OnMain(() => (phone.Find(id) as Label)?.Text);
-
 		static string WebSource(Phone phone) => phone.OnMain(() =>
 		{
 			var web = ((Xamarin.Forms.ContentPage)phone.TopPage).Content.Descendants().OfType<WebView>().First();

@@ -1,10 +1,14 @@
 using System;
+using System.Linq;
+using System.Text.Json.Nodes;
 using AndroidHost;
 using Member.Base.Pages.Auth;
 using Member.Base.Pages.Feedback;
 using Member.Base.Pages.Menu;
+using Member.Base.Pages.Settings;
 using MemberApi;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xunit;
 using HomePage = Member.TORBETOR.Pages.Home.ProgressiveHomePage;
 using LoginPage = Member.Base.Pages.Auth.LoginPage;
@@ -16,15 +20,46 @@ namespace Tests.Jobs
 		// A fresh install with the seed member signed in, on the gym's home page.
 		internal static Phone SignedIn(RunningServer server)
 		{
+			var phone = SignIn(server, "member@example.org");
+			Assert.True(phone.WaitFor(() => Phone.App.MainPage is MasterDetailPage));
+			return phone;
+		}
+
+		// Signed in, then the menu's Settings and its BILLING page, the member's billing address shown.
+		internal static Phone AtBilling(RunningServer server)
+		{
+			var phone = SignedIn(server);
+			phone.OpenMenu();
+			phone.Tap("Settings");
+			phone.Tap("BILLING");
+			Assert.True(phone.WaitFor(() => phone.TopPage is SettingsBillingPage && phone.Find("12 Park Road") != null));
+			return phone;
+		}
+
+		// A fresh install, signing in as the given member.
+		internal static Phone SignIn(RunningServer server, string email, string password = "secret123")
+		{
 			Phone.ClearData();
 			var phone = Phone.Start(server.Address);
 			phone.Tap("StartedId");
 			Assert.True(phone.WaitFor(() => phone.TopPage is LoginPage));
-			phone.Type("LoginEntryId", "member@example.org");
-			phone.Type("PassEntryId", "secret123");
+			phone.Type("LoginEntryId", email);
+			phone.Type("PassEntryId", password);
 			phone.Tap("LoginButtonId");
-			Assert.True(phone.WaitFor(() => Phone.App.MainPage is MasterDetailPage));
 			return phone;
+		}
+
+		// The message of the alert open on screen, if any.
+		internal static string AlertText(Phone phone) => phone.Dialogs.OfType<AlertArguments>().Select(alert => alert.Message).FirstOrDefault();
+
+		// The pages on the navigation stack, by type name.
+		internal static string[] Stack(Phone phone) => phone.OnMain(() => phone.TopPage.Navigation.NavigationStack.Select(page => page.GetType().Name).ToArray());
+
+		// A copy of the server's records of a collection.
+		internal static JsonObject[] Records(RunningServer server, string collection)
+		{
+			lock (server.Store.Sync)
+				return server.Store.Records(collection).Select(record => (JsonObject)record.DeepClone()).ToArray();
 		}
 
 		[Fact]

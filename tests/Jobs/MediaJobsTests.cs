@@ -16,6 +16,7 @@ using Member.Base.Pages.Workouts;
 using MemberApi;
 using Xamarin.Forms;
 using Xunit;
+using static Tests.Jobs.HomeJobsTests;
 
 namespace Tests.Jobs
 {
@@ -68,8 +69,6 @@ namespace Tests.Jobs
 			TapWhenShown(phone, "Start workout");
 			Assert.True(phone.WaitFor(() => phone.TopPage is EscapeWorkoutPage && ((EscapeWorkoutPage)phone.TopPage).Model != null));
 		}
-
-		static string[] Stack(Phone phone) => phone.OnMain(() => phone.TopPage.Navigation.NavigationStack.Select(page => page.GetType().Name).ToArray());
 
 		static List<JsonObject> Ticks(RunningServer server, string operation)
 		{

@@ -17,6 +17,7 @@ using MemberApi;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xunit;
+using static Tests.Jobs.HomeJobsTests;
 
 namespace Tests.Jobs
 {
@@ -24,15 +25,7 @@ namespace Tests.Jobs
 	{
 		static Localization Texts => Resolver.Resolve<Localization>();
 
-		static JsonObject[] Records(RunningServer server, string collection)
-		{
-			lock (server.Store.Sync)
-				return server.Store.Records(collection).Select(record => (JsonObject)record.DeepClone()).ToArray();
-		}
-
 		static string Text(JsonNode node, string field) => Store.Text(node as JsonObject, field);
-
-		static string Alert(Phone phone) => phone.Dialogs.OfType<AlertArguments>().Select(alert => alert.Message).FirstOrDefault();
 
 		static bool HasSheet(Phone phone) => phone.Dialogs.OfType<ActionSheetArguments>().Any();
 
@@ -117,16 +110,6 @@ namespace Tests.Jobs
 			return phone;
 		}
 
-		static Phone AtBilling(RunningServer server)
-		{
-			var phone = HomeJobsTests.SignedIn(server);
-			phone.OpenMenu();
-			phone.Tap("Settings");
-			phone.Tap(Texts.SettingsPage.Billing.ToUpper());
-			Assert.True(phone.WaitFor(() => phone.TopPage is SettingsBillingPage && phone.Find("12 Park Road") != null));
-			return phone;
-		}
-
 		[Fact]
 		public void BrowseToAProductAndStarIt()
 		{
@@ -187,7 +170,7 @@ namespace Tests.Jobs
 			Billing.MarkPaid(server.Store, orderId);
 			phone.Tap("Buy");
 
-			Assert.True(phone.WaitFor(() => Alert(phone) == Texts.CreditCardPage.CheckoutSuccessfullAlertText));
+			Assert.True(phone.WaitFor(() => AlertText(phone) == Texts.CreditCardPage.CheckoutSuccessfullAlertText));
 			phone.Answer(Texts.SettingsEditBillingAddressPage.Ok);
 			Assert.True(phone.WaitFor(() => phone.TopPage is ShopCategoriesPage));
 			Assert.Equal(0, phone.OnMain(() => BaseShopPage.ShopIntent.Goods.Count));
@@ -207,7 +190,7 @@ namespace Tests.Jobs
 			phone.Type("Address 1 Cell", "3 Mill Lane");
 			phone.Type("Postcode Cell", "TB2 9XY");
 			phone.Tap("Save");
-			Assert.True(phone.WaitFor(() => Alert(phone) == Texts.SettingsEditBillingAddressPage.SuccessMessage));
+			Assert.True(phone.WaitFor(() => AlertText(phone) == Texts.SettingsEditBillingAddressPage.SuccessMessage));
 			phone.Answer(Texts.SettingsEditBillingAddressPage.Ok);
 			phone.Back();
 
@@ -273,7 +256,7 @@ namespace Tests.Jobs
 			phone.Type("Town Cell", "");
 			phone.Tap("Save");
 
-			Assert.True(phone.WaitFor(() => Alert(phone) == Texts.SettingsProfilePage.Errors["town"][Member.Base.Api.Models.Serialize.Error.Index.TypeEnum.Presence]));
+			Assert.True(phone.WaitFor(() => AlertText(phone) == Texts.SettingsProfilePage.Errors["town"][Member.Base.Api.Models.Serialize.Error.Index.TypeEnum.Presence]));
 			Assert.Equal("Torbet", Text(Records(server, "members")[0], "town"));
 			Assert.Null(Records(server, "members")[0]["shipping_address"]);
 			Assert.Empty(phone.Looper.Errors);
@@ -315,7 +298,7 @@ namespace Tests.Jobs
 			CheckOut(phone, "£21.50");
 
 			phone.Tap("BuyButton");
-			Assert.True(phone.WaitFor(() => Alert(phone) == Texts.ServicePackagePage.ErrorPurchaseAsyncFailed));
+			Assert.True(phone.WaitFor(() => AlertText(phone) == Texts.ServicePackagePage.ErrorPurchaseAsyncFailed));
 			phone.Answer(Texts.SettingsEditBillingAddressPage.Ok);
 
 			var store = (IAPManager)phone.OnMain(() => Resolver.Resolve<IIAPManager>());
@@ -370,11 +353,11 @@ namespace Tests.Jobs
 
 			TypeCard(phone, "4242424242424241");
 			phone.Tap("Save");
-			Assert.True(phone.WaitFor(() => Alert(phone) == Texts.CreditCardPage.ErrorFailedToCreateStripeToken));
+			Assert.True(phone.WaitFor(() => AlertText(phone) == Texts.CreditCardPage.ErrorFailedToCreateStripeToken));
 			phone.Answer(Texts.EditCreditCardPage.Ok);
 			TypeCard(phone, "5555555555554444", "01", "29");
 			phone.Tap("Save");
-			Assert.True(phone.WaitFor(() => Alert(phone) == Texts.EditCreditCardPage.UpdateSuccessfullAlertText));
+			Assert.True(phone.WaitFor(() => AlertText(phone) == Texts.EditCreditCardPage.UpdateSuccessfullAlertText));
 			phone.Answer(Texts.EditCreditCardPage.Ok);
 			var card = Records(server, "members")[0]["credit_card"];
 			Assert.Equal("Mastercard 4444", Text(card, "title"));
@@ -394,13 +377,13 @@ namespace Tests.Jobs
 			Assert.True(phone.WaitFor(() => Records(server, "orders").Any(order => Text(order, "attempts") == "1")));
 
 			phone.Tap("EditCardButton");
-			Assert.True(phone.WaitFor(() => Alert(phone) == Texts.CreditCardPage.EditCardMessage));
+			Assert.True(phone.WaitFor(() => AlertText(phone) == Texts.CreditCardPage.EditCardMessage));
 			phone.Answer(Texts.CreditCardPage.EditCardYes);
 			Assert.True(phone.WaitFor(() => phone.TopPage is EditCreditCardPage));
 			TypeCard(phone, "4000056655665556");
 			phone.Tap("Update");
 
-			Assert.True(phone.WaitFor(() => Alert(phone) == Texts.EditCreditCardPage.ErrorDuringUpate));
+			Assert.True(phone.WaitFor(() => AlertText(phone) == Texts.EditCreditCardPage.ErrorDuringUpate));
 			Assert.Equal("2", Text(Records(server, "orders").Single(), "attempts"));
 			Assert.Equal("false", Text(Records(server, "orders").Single(), "paid"));
 			Assert.Equal("Mastercard 4444", Text(Records(server, "members")[0]["credit_card"], "title"));

@@ -7,6 +7,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xunit;
 using LoginPage = Member.Base.Pages.Auth.LoginPage;
+using static Tests.Jobs.HomeJobsTests;
 
 namespace Tests.Jobs
 {
@@ -39,9 +40,6 @@ namespace Tests.Jobs
 			Assert.True(first.WaitFor(() => Phone.App.MainPage is MasterDetailPage));
 		}
 
-		static string OpenAlertText(Phone phone) =>
-			phone.Dialogs.OfType<AlertArguments>().Select(alert => alert.Message).FirstOrDefault();
-
 		[Fact]
 		public void GettingStartedLeadsToTheGymsLoginPage()
 		{
@@ -68,7 +66,7 @@ namespace Tests.Jobs
 				LogIn(phone, email, password);
 
 				Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
-				Assert.Equal(invalid.Text, OpenAlertText(phone));
+				Assert.Equal(invalid.Text, AlertText(phone));
 				phone.Answer(invalid.ConfirmButton);
 				Assert.IsAssignableFrom<LoginPage>(phone.TopPage);
 			}
@@ -118,13 +116,13 @@ namespace Tests.Jobs
 
 			phone.Tap("ForgotButton");
 			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
-			Assert.Equal(phone.OnMain(() => Texts.LoginPage.NoEmailForPasswordResetAlert.Text), OpenAlertText(phone));
+			Assert.Equal(phone.OnMain(() => Texts.LoginPage.NoEmailForPasswordResetAlert.Text), AlertText(phone));
 			phone.Answer("OK");
 
 			phone.Type("LoginEntryId", "member@example.org");
 			phone.Tap("ForgotButton");
 			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
-			Assert.Equal(phone.OnMain(() => Texts.LoginPage.SuccessfullPasswordResetAlert.Text), OpenAlertText(phone));
+			Assert.Equal(phone.OnMain(() => Texts.LoginPage.SuccessfullPasswordResetAlert.Text), AlertText(phone));
 			lock (server.Store.Sync)
 				Assert.Contains(server.Store.Records("mails"), mail => Store.Text(mail, "kind") == "restore_password");
 		}
@@ -144,7 +142,7 @@ namespace Tests.Jobs
 			phone.Type("EmailEntry", "ann.example.org");
 			phone.Tap("Join");
 			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
-			Assert.Equal(phone.OnMain(() => Texts.JoinPage.FailureAlert.Text), OpenAlertText(phone));
+			Assert.Equal(phone.OnMain(() => Texts.JoinPage.FailureAlert.Text), AlertText(phone));
 			phone.Answer("OK");
 
 			phone.Type("EmailEntry", "ann@example.org");

@@ -19,6 +19,7 @@ using Xunit;
 using BookTimeslotPage = Member.TORBETOR.Pages.Trainers.BookTimeslotPage;
 using ErrorType = Member.Base.Api.Models.Serialize.Error.Index.TypeEnum;
 using TimeSlot = Member.Base.Api.Models.Serialize.TimeSlot.Index;
+using static Tests.Jobs.HomeJobsTests;
 
 namespace Tests.Jobs
 {
@@ -32,18 +33,10 @@ namespace Tests.Jobs
 			return (T)phone.TopPage;
 		}
 
-		static string[] Stack(Phone phone) => phone.OnMain(() => phone.TopPage.Navigation.NavigationStack.Select(page => page.GetType().Name).ToArray());
-
 		static string Alert(Phone phone)
 		{
 			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0), phone.Screen());
 			return phone.Dialogs.OfType<AlertArguments>().Select(alert => alert.Message).Single();
-		}
-
-		static JsonObject[] Records(RunningServer server, string collection)
-		{
-			lock (server.Store.Sync)
-				return server.Store.Records(collection).Select(record => (JsonObject)record.DeepClone()).ToArray();
 		}
 
 		// Menu, Trainers, a trainer, Book, an activity: the trainer's free slots of next week.
