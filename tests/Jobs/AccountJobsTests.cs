@@ -184,6 +184,8 @@ namespace Tests.Jobs
 			Assert.Contains("Robin Taylor", Welcome(phone));
 			lock (server.Store.Sync)
 				Assert.Equal(1212, Store.Number(server.Store.Records("sessions").Single(), "user_id"));
+			// the sign-in as the account picked ends as a sign-in does
+			Assert.True(phone.WaitFor(() => SignInEnded(phone, server, 1)));
 		}
 
 		[Fact]
@@ -251,9 +253,12 @@ namespace Tests.Jobs
 				Assert.Empty(phone.Looper.Errors);
 			}
 
+			var opens = Opens(server);
 			using var again = Phone.Start(server.Address);
 			Assert.True(again.WaitFor(() => AtHome(again)));
 			Assert.Contains("Alex Morgan-Reed", Welcome(again));
+			// the remembered sign-in ends as a sign-in does
+			Assert.True(again.WaitFor(() => SignInEnded(again, server, opens + 1)));
 		}
 
 		[Fact]
@@ -341,15 +346,14 @@ namespace Tests.Jobs
 			phone.Tap("Settings");
 			phone.Tap("PERMISSIONS");
 			Assert.True(phone.WaitFor(() => phone.TopPage is SettingsPermissionsPage && phone.Find("Who I can book for") != null));
-			int Opens() { lock (server.Store.Sync) return server.Store.Records("stats").Count; }
-			var opens = Opens();
+			var opens = Opens(server);
 
 			phone.Toggle("Jo Morgan");
 
 			var bookFor = Wait(phone, () => Member(server, 1)["hashed_permissions"]["book_for"].AsArray().Select(Store.Wire).ToList(), ids => ids.Contains("1202"));
 			Assert.Equal(new[] { "1201", "1202" }, bookFor);
 			// then the app signs in again in the background, ending as a sign-in does
-			Assert.True(Wait(phone, Opens, count => count > opens) > opens);
+			Assert.True(Wait(phone, () => Opens(server), count => count > opens) > opens);
 			Assert.Empty(Member(server, 1202)["hashed_permissions"]["book_for"].AsArray());
 			Assert.Empty(phone.Looper.Errors);
 		}
@@ -416,6 +420,8 @@ namespace Tests.Jobs
 			{
 				Assert.True(phone.WaitFor(() => phone.TopPage is FeedbackPage));
 				Assert.Equal(2, phone.OnMain(() => ((MasterDetailPage)Phone.App.MainPage).Detail.Navigation.NavigationStack.Count));
+				// the remembered sign-in ends as a sign-in does
+				Assert.True(phone.WaitFor(() => SignInEnded(phone, server, 2)));
 			}
 
 			Phone.ClearData();

@@ -2,6 +2,9 @@ using System;
 using System.Linq;
 using System.Text.Json.Nodes;
 using AndroidHost;
+using App.Platform.Ioc;
+using App.Platform.Persistence;
+using Member.Base.Models.Settings;
 using Member.Base.Pages.Auth;
 using Member.Base.Pages.Feedback;
 using Member.Base.Pages.Menu;
@@ -17,11 +20,12 @@ namespace Tests.Jobs
 {
 	public class HomeJobsTests
 	{
-		// A fresh install with the seed member signed in, on the gym's home page.
+		// A fresh install with the seed member signed in, on the gym's home page, the sign-in ended.
 		internal static Phone SignedIn(RunningServer server)
 		{
+			var opens = Opens(server);
 			var phone = SignIn(server, "member@example.org");
-			Assert.True(phone.WaitFor(() => Phone.App.MainPage is MasterDetailPage));
+			Assert.True(phone.WaitFor(() => Phone.App.MainPage is MasterDetailPage && SignInEnded(phone, server, opens + 1)));
 			return phone;
 		}
 
@@ -54,6 +58,18 @@ namespace Tests.Jobs
 
 		// The pages on the navigation stack, by type name.
 		internal static string[] Stack(Phone phone) => phone.OnMain(() => phone.TopPage.Navigation.NavigationStack.Select(page => page.GetType().Name).ToArray());
+
+		// The app-open ticks the server has had: a sign-in sends one as it keeps its settings on the phone.
+		internal static int Opens(RunningServer server)
+		{
+			lock (server.Store.Sync)
+				return server.Store.Records("stats").Count(stat => Store.Text(stat["tick"] as JsonObject, "operation_name") == "Open");
+		}
+
+		// Whether the server has had the given number of app-open ticks and the phone keeps the account's settings marked as past
+		// its commitments: what a sign-in does last.
+		internal static bool SignInEnded(Phone phone, RunningServer server, int opens) => Opens(server) >= opens && phone.OnMain(() =>
+			Resolver.Resolve<SqliteStorage>().SynchronousConnection.Table<AutoLoginSettings>().ToList().Any(settings => settings.CommitmentsAndTutorialsShown));
 
 		// A copy of the server's records of a collection.
 		internal static JsonObject[] Records(RunningServer server, string collection)

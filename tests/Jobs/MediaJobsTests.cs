@@ -84,6 +84,11 @@ namespace Tests.Jobs
 
 		static string Text(Phone phone, string id) => phone.OnMain(() => (phone.Find(id) as Label)?.Text);
 
+		// Every workout the pages on the stack list has its details and files on the device, as its cell fetches them when it shows it.
+		static bool Downloaded(Phone phone) => phone.OnMain(() => phone.TopPage.Navigation.NavigationStack.OfType<ContentPage>()
+			.SelectMany(page => page.Content?.Descendants() ?? Enumerable.Empty<Element>()).OfType<Member.Base.Views.EscapeWorkoutCell>()
+			.All(cell => !(cell.Model is Member.Base.Api.Models.Serialize.Workout.Index workout) || workout.ContentDownloaded().Result));
+
 		[Fact]
 		public void WorkoutRunsToItsEndWithItsSoundsAndTheFinishIsTracked()
 		{
@@ -195,6 +200,7 @@ namespace Tests.Jobs
 			phone.Tap("EmptyToolbarStarButton");
 			Assert.True(phone.WaitFor(() => phone.Find("Tabata core") == null && phone.Find("Quick burn") != null));
 			Assert.NotNull(phone.Find("Filled Star Button"));
+			Assert.True(phone.WaitFor(() => Downloaded(phone)));
 			Assert.Empty(phone.Looper.Errors);
 		}
 
@@ -336,6 +342,7 @@ namespace Tests.Jobs
 			Assert.True(phone.WaitFor(() => phone.TopPage is EscapeWorkoutLandingPage));
 			Assert.True(phone.WaitForText("A gentle flow to start the day."));
 			Assert.Equal(new[] { "EscapeWorkoutCategoriesPage", "EscapeWorkoutsPage", "EscapeWorkoutLandingPage" }, Stack(phone).Skip(1));
+			Assert.True(phone.WaitFor(() => Downloaded(phone)));
 			Assert.Empty(phone.Looper.Errors);
 		}
 	}

@@ -86,6 +86,8 @@ namespace Tests.Jobs
 
 			Assert.True(phone.WaitFor(() => Phone.App.MainPage is MasterDetailPage));
 			Assert.IsAssignableFrom<Member.Base.Pages.Home.HomePage>(phone.TopPage);
+			// the remembered sign-in ends as a sign-in does
+			Assert.True(phone.WaitFor(() => SignInEnded(phone, server, 2)));
 			Assert.Empty(phone.Looper.Errors);
 			lock (server.Store.Sync)
 				Assert.Equal(2, server.Store.Records("sessions").Count);
