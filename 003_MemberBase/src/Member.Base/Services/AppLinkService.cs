@@ -69,11 +69,11 @@ namespace Member.Base.Services.AppLinkService
                 var directoriesPattern =
                     Regex.Match(link.Fragment, @"#/home/(directories/overview|directories/regions|directories)/?([0-9]+|)");
                 var settingsPattern = Regex.Match(link.Fragment, @"#/home/settings/?(permissions|notifications|connections|packages|)/?([0-9]+|)");
-                var transactionsPattern = Regex.Match(link.Fragment, @"#/home/settings/transactions/?([0-9]+)");
+                var transactionsPattern = Regex.Match(link.Fragment, @"#/home/settings/transactions/?([0-9]+|)");
                 var profilePattern = Regex.Match(link.Fragment, @"#/home/settings/profile/(edit|password)");
                 var productChannels = Regex.Match(link.Fragment, @"#/home/settings/product-channels/overview/([0-9]+)");
                 var settingsBilling = Regex.Match(link.Fragment, @"#/home/settings/billing/?(edit|billing-address|shipping-address|)");
-                var workoutPattern = Regex.Match(link.Fragment, @"#/home/my-development/workouts/?(index/workout/|index|index/all|index/my|)([0-9]+|)/?(show|)");
+                var workoutPattern = Regex.Match(link.Fragment, @"#/home/my-development/workouts/?(index/workout/|index/all|index/my|index|)([0-9]+|)/?(show|)");
                 var workoutCategoryPattern = Regex.Match(link.Fragment, @"#/home/my-development/workout-categories/?(index/edit/|)([0-9]+)?/?(my|)");
                 var announcementCategoryPattern = Regex.Match(link.Fragment, @"#/home/my-development/announcement-categories/?(overview/|)([0-9]+|)/?(announcements/index/show|announcements|)/?([0-9]+|)");
                 var occurrenceDetailsPage  = Regex.Match(link.Fragment, @"#/home/schedule/occurrences/([0-9]+)");
@@ -959,9 +959,9 @@ namespace Member.Base.Services.AppLinkService
                         case "cart":
                             Lambda = page =>
                             {
-                                if(page is ShopProductDetailPage shPP)
+                                if(page is CartPage cP)
                                 {
-                                    shPP.SetIntent(new ShopIntent());
+                                    cP.SetIntent(new ShopIntent());
                                 }
                             };
 
