@@ -21,7 +21,7 @@ namespace MemberApi
 			var announcements = new Resource { Path = "media/announcements", Collection = "announcements", ListKey = "announcements", ItemKey = "announcement", Starrable = "Heritage::Media::Announcement" };
 
 			Route("GET", workoutCategories.Path, call => WithFileUrls(call, Index(call, workoutCategories)));
-			Route("GET", workouts.Path, call => WithFileUrls(call, Index(call, workouts)));
+			Route("GET", workouts.Path, call => WithFileUrls(call, Index(AnyCategoryForNone(call), workouts)));
 			Route("GET", announcementCategories.Path, call => WithFileUrls(call, Index(OwnClubUnlessNamed(call), announcementCategories)));
 			Route("GET", announcements.Path, call => WithFileUrls(call, Index(call, announcements)));
 
@@ -70,6 +70,17 @@ namespace MemberApi
 			}
 
 			call.Input["unified_filters"] = filters;
+			return call;
+		}
+
+		/// <summary>Category 0 (the app's list with no category, e.g. the member's own workouts) names none: every category's records.</summary>
+		private static Call AnyCategoryForNone(Call call)
+		{
+			if (call.Input["unified_filters"] is JsonObject filters && Store.Number(filters, "category_ids") == 0)
+			{
+				filters.Remove("category_ids");
+			}
+
 			return call;
 		}
 
