@@ -3,11 +3,20 @@ using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using AndroidHost;
+using App.Platform.Forms.Pages.Documents;
+using Member.Base.Pages.Announcement;
 using Member.Base.Pages.Auth;
+using Member.Base.Pages.Club;
 using Member.Base.Pages.Commitment;
 using Member.Base.Pages.Feedback;
+using Member.Base.Pages.Schedule;
+using Member.Base.Pages.ServicePackage;
+using Member.Base.Pages.Services;
 using Member.Base.Pages.Settings;
+using Member.Base.Pages.Shop;
 using Member.Base.Pages.Stopwatch;
+using Member.Base.Pages.Trainers;
+using Member.Base.Pages.Workouts;
 using MemberApi;
 using SkiaSharp;
 using Xamarin.Forms;
@@ -387,6 +396,8 @@ namespace Tests.Jobs
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
 			using var phone = HomeJobsTests.SignedIn(server);
+			var zone = TimeZoneInfo.FindSystemTimeZoneById("Europe/London");
+			var slot = TimeZoneInfo.ConvertTimeToUtc(TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, zone).Date.AddDays(2).AddHours(9), zone);
 
 			foreach (var (link, page) in new[]
 			{
@@ -394,6 +405,42 @@ namespace Tests.Jobs
 				("#/home/settings/notifications", typeof(Member.TORBETOR.Pages.Settings.SettingsPreferencesPage)),
 				("#/home/settings/permissions", typeof(SettingsPermissionsPage)),
 				("#/home/settings/profile/edit", typeof(SettingsProfilePage)),
+				("#/home/settings/profile/password", typeof(SettingsChangePasswordPage)),
+				("#/home/settings/billing", typeof(SettingsBillingPage)),
+				("#/home/settings/billing/billing-address", typeof(SettingsEditBillingAddressPage)),
+				("#/home/settings/transactions", typeof(TransactionsHistoryPage)),
+				("#/home/settings/transactions/1", typeof(PreviewPage)),
+				("#/home/settings/packages", typeof(ClientServicePackagesPage)),
+				("#/home/settings/packages/1", typeof(ClientServicePackagePage)),
+				("#/home/settings/product-channels/overview/1", typeof(ShopProductsPage)),
+				("#/home/schedule?service_ids[]=902", typeof(ClubSchedulePage)),
+				("#/home/schedule/my_schedule", typeof(MySchedulePage)),
+				("#/home/schedule/occurrences/2", typeof(OccurrencePage)),
+				("#/home/schedule/timeslot?trainer_activity_id=1&since=" + slot.ToString("yyyy-MM-ddTHH:mm:ssZ"), typeof(BookTimeslotPage)),
+				("#/home/service-categories/overview/2/trainers", typeof(TrainersPage)),
+				("#/home/service-categories/overview/2/trainer/901", typeof(TrainerPage)),
+				("#/home/service-categories/overview/2/trainer/901/services", typeof(TrainerActivitiesPage)),
+				("#/home/service-categories/overview/2/trainer/901/packages", typeof(TrainerServicePackagesPage)),
+				("#/home/service-categories/overview/2/trainer/901/packages?package_id=903", typeof(ServicePackagePage)),
+				("#/home/service-categories/overview/2/trainer/901/communicate", typeof(FeedbackPage)),
+				("#/home/service-categories/overview/1/services", typeof(ServicesPage)),
+				("#/home/service-categories/overview/1/service-packages", typeof(ServicePackagesPage)),
+				("#/home/service-categories/overview/1/products/show/1", typeof(ShopProductDetailPage)),
+				("#/home/cart", typeof(CartPage)),
+				("#/home/shop/merchandise", typeof(ShopCategoriesPage)),
+				("#/home/directories", typeof(DirectoryClubsPage)),
+				("#/home/directories/regions", typeof(DirectoryRegionsPage)),
+				("#/home/directories/overview/1", typeof(DirectoryClubDetails)),
+				("#/home/my-development/workouts/index/my", typeof(WorkoutsPage)),
+				("#/home/my-development/workouts", typeof(WorkoutCategoriesPage)),
+				("#/home/my-development/workouts/index/workout/1", typeof(WorkoutLandingPage)),
+				("#/home/my-development/workouts/index/workout/2", typeof(VideoWorkoutPage)),
+				("#/home/my-development/workout-categories/2", typeof(WorkoutsPage)),
+				("#/home/my-development/announcement-categories", typeof(AnnouncementCategoriesPage)),
+				("#/home/my-development/announcement-categories/overview/1/announcements", typeof(AnnouncementCategoryPage)),
+				("#/home/my-development/announcement-categories/overview/1/announcements/1101", typeof(AnnouncementsPage)),
+				("#/home/my-development/announcement-categories/overview/1/announcements/index/show/2", typeof(AnnouncementPage)),
+				("#/home/my-development/announcement-categories/overview/1/announcements/index/show/1", typeof(PreviewPage)),
 				("#/home/feedback", typeof(FeedbackPage)),
 				("#/home/stopwatch", typeof(StopwatchPage)),
 				("#/home", typeof(HomePage)),
@@ -401,6 +448,7 @@ namespace Tests.Jobs
 			{
 				phone.Link(Site + link);
 				Assert.True(phone.WaitFor(() => page.IsInstanceOfType(phone.TopPage)), link);
+				phone.Settle();
 				Assert.Null(phone.Find("We couldn't load your data."));
 			}
 
