@@ -65,8 +65,7 @@ namespace Tests.Jobs
 			{
 				LogIn(phone, email, password);
 
-				Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
-				Assert.Equal(invalid.Text, AlertText(phone));
+				Assert.True(phone.WaitFor(() => AlertText(phone) == invalid.Text));
 				phone.Answer(invalid.ConfirmButton);
 				Assert.IsAssignableFrom<LoginPage>(phone.TopPage);
 			}
