@@ -295,6 +295,7 @@ namespace MemberApi
 			var booking = BookingOf(occurrence, clientId);
 			var spotId = Store.Number(call.Input, "room_map_spot_id");
 			var spot = spotId == null ? null : store.Records("room_map_spots").FirstOrDefault(candidate => Store.Id(candidate) == spotId && Store.Number(candidate, "room_map_id") == Store.Number(occurrence, "room_map_id"));
+			var package = PackageFor(occurrence, clientId);
 
 			if (Moment(occurrence["occurs_at"]) <= DateTimeOffset.UtcNow)
 			{
@@ -306,7 +307,7 @@ namespace MemberApi
 				return Refused(occurrence, clientId, "occurrence", "taken");
 			}
 
-			if (PackageFor(occurrence, clientId) == null)
+			if (package == null)
 			{
 				return Refused(occurrence, clientId, "client_id", "not_enough_credits");
 			}
@@ -328,7 +329,6 @@ namespace MemberApi
 					return Refused(occurrence, clientId, "room_map_spot_id", "presence");
 				}
 
-				var package = PackageFor(occurrence, clientId);
 				var credited = Subscribed(package) ? null : package;
 
 				if (credited != null)

@@ -133,7 +133,7 @@ namespace Tests.Jobs
 
 			Assert.True(phone.WaitFor(() => Records(server, "stars").Any(star => Text(star, "starrable_type") == "Heritage::Shop::ContentProviderProduct" && Text(star, "starrable_id") == "5")));
 			Assert.Contains(Records(server, "stars"), star => Text(star, "starrable_type") == "Heritage::Shop::ContentProviderCategory" && Text(star, "starrable_id") == "2");
-			Assert.Equal(new[] { "ShopCategoriesPage", "ShopProductsPage", "ShopProductDetailPage" }, phone.OnMain(() => phone.TopPage.Navigation.NavigationStack.Select(page => page.GetType().Name).ToArray()));
+			Assert.Equal(new[] { "ShopCategoriesPage", "ShopProductsPage", "ShopProductDetailPage" }, Stack(phone));
 			Assert.Empty(phone.Looper.Errors);
 		}
 
