@@ -84,7 +84,7 @@ namespace MemberApi
 				errors.Add(Error("purchases", "presence"));
 			}
 
-			if (targetId != Store.Id(call.Member) && (call.Member["linked_client_ids"] as JsonArray)?.Any(id => Store.Wire(id) == targetId.ToString()) != true)
+			if (!CanSee(call, targetId))
 			{
 				errors.Add(Error("target_user_id", "invalid"));
 			}

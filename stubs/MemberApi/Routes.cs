@@ -352,8 +352,7 @@ namespace MemberApi
 		/// <summary>The member (with include_self) and the members whose accounts they manage (<c>linked_client_ids</c>).</summary>
 		private Answer LinkedClients(Call call)
 		{
-			var ids = (call.Member["linked_client_ids"] as JsonArray)?.Select(id => id?.GetValue<long>()).ToList() ?? new List<long?>();
-			var clients = store.Records("members").Where(member => ids.Contains(Store.Id(member))).ToList();
+			var clients = LinkedClientsOf(call.Member).ToList();
 
 			if (Store.Wire(call.Input["include_self"]) == "true")
 			{
@@ -430,11 +429,15 @@ namespace MemberApi
 			var profile = Public(member);
 
 			profile["hashed_permissions"] = profile["hashed_permissions"] ?? new JsonObject { ["book_for"] = new JsonArray(), ["email_redirection_for"] = new JsonArray() };
-			profile["linked_clients"] = new JsonArray(store.Records("members")
-				.Where(other => (member["linked_client_ids"] as JsonArray)?.Any(id => id?.GetValue<long>() == Store.Id(other)) == true)
-				.Select(other => (JsonNode)Public(other)).ToArray());
+			profile["linked_clients"] = new JsonArray(LinkedClientsOf(member).Select(other => (JsonNode)Public(other)).ToArray());
 			profile["gocardless_mandates"] = MandatesOf(member);
 			return profile;
+		}
+
+		/// <summary>The members whose accounts the member manages (<c>linked_client_ids</c>).</summary>
+		private IEnumerable<JsonObject> LinkedClientsOf(JsonObject member)
+		{
+			return store.Records("members").Where(other => (member["linked_client_ids"] as JsonArray)?.Any(id => id?.GetValue<long>() == Store.Id(other)) == true);
 		}
 
 		/// <summary>A member's record without what the server keeps to itself.</summary>
