@@ -124,8 +124,7 @@ namespace Tests.Jobs
 			Assert.True(phone.WaitFor(() => phone.TopPage is WebViewPreviewPage));
 			Assert.Equal("TORBETOR North", phone.TopPage.Title);
 			Assert.EndsWith(Uri.EscapeDataString("https://files.example/clubs/northgate/timetable.pdf"), WebSource(phone));
-			Assert.Equal(new[] { typeof(DirectoryRegionsPage), typeof(DirectoryClubsPage), typeof(DirectoryClubDetails), typeof(WebViewPreviewPage) },
-				phone.OnMain(() => phone.TopPage.Navigation.NavigationStack.Select(page => page.GetType()).ToArray()));
+			Assert.Equal(new[] { "DirectoryRegionsPage", "DirectoryClubsPage", "DirectoryClubDetails", "WebViewPreviewPage" }, Stack(phone));
 			Assert.Empty(phone.Looper.Errors);
 		}
 
