@@ -182,6 +182,8 @@ namespace AndroidHost
 				case ToolbarItem item: return item.Text;
 				case Page page: return page.Title;
 				case WebView web: return (web.Source as UrlWebViewSource)?.Url ?? (web.Source as HtmlWebViewSource)?.Html;
+				case App.Platform.Forms.SmartVideoView video: return video.Url;
+				case Picker picker: return picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : picker.Title;
 				default: return null;
 			}
 		}
@@ -215,10 +217,17 @@ namespace AndroidHost
 					yield return descendant;
 		}
 
-		// The element on screen whose text, placeholder or id is the given one.
-		public object Find(string target) => OnMain(() => Layers().SelectMany(All).FirstOrDefault(node =>
-			Text(node) == target || Placeholder(node) == target ||
-			node is Element e && (e.StyleId == target || e.AutomationId == target || (e.ClassId ?? "").Split(' ').Contains(target))));
+		// The element on screen whose text, placeholder or id is the given one; "text#2" is the second of several that show it.
+		public object Find(string target) => OnMain(() =>
+		{
+			var nth = System.Text.RegularExpressions.Regex.Match(target, @"^(.+)#(\d+)$");
+			var shown = Layers().SelectMany(All).ToList();
+			return shown.FirstOrDefault(node => Shows(node, target))
+				?? (nth.Success ? shown.Where(node => Shows(node, nth.Groups[1].Value)).Skip(int.Parse(nth.Groups[2].Value) - 1).FirstOrDefault() : null);
+		});
+
+		static bool Shows(object node, string target) => Text(node) == target || Placeholder(node) == target ||
+			node is Element e && (e.StyleId == target || e.AutomationId == target || (e.ClassId ?? "").Split(' ').Contains(target));
 
 		object Need(string target) => Find(target) ?? throw new InvalidOperationException($"Nothing on screen is \"{target}\":\n{Screen()}");
 
@@ -229,10 +238,12 @@ namespace AndroidHost
 			OnMain(() => TapOn(node));
 		}
 
+		// A tap on a view that takes no input (InputTransparent) reaches the nearest view under it that takes taps.
 		static void TapOn(object node)
 		{
-			switch (node)
+			switch (node is VisualElement { InputTransparent: true } ? null : node)
 			{
+				case Picker picker: picker.Focus(); return;
 				case Button button: button.SendClicked(); return;
 				case ToolbarItem item: item.Activate(); return;
 				case Cell cell when cell.Parent is Xamarin.Forms.ListView list: list.NotifyRowTapped(cell); return;
@@ -321,6 +332,11 @@ namespace AndroidHost
 				picker.Unfocus();
 			});
 		}
+
+		// The list dialog of a picker: open while the picker (a hidden one too) has the focus.
+		public Picker PickerDialog => OnMain(OpenPicker);
+
+		static Picker OpenPicker() => Every(Shown(App?.MainPage)).OfType<Picker>().FirstOrDefault(picker => picker.IsFocused);
 
 		// A link opened from outside the app (a web page, a notification): handed to the running activity as a new intent.
 		public void Link(string url) => OnMain(() => new Instrumentation().CallActivityOnNewIntent(Activity, new Intent(Intent.ActionView).PutExtra("applink", url)));
@@ -416,6 +432,13 @@ namespace AndroidHost
 						prompt.SetResult(button);
 						return;
 				}
+			}
+			// An item of the open picker dialog: it becomes the picker's selected item and the dialog closes.
+			if (OpenPicker() is Picker picker && picker.Items.Contains(button))
+			{
+				picker.SelectedIndex = picker.Items.IndexOf(button);
+				picker.Unfocus();
+				return;
 			}
 			throw new InvalidOperationException($"No open dialog has \"{button}\".");
 		});

@@ -26,13 +26,15 @@ namespace AndroidHost
 
 			using (var phone = Phone.Start(api, music: music))
 			{
-				Console.WriteLine("Commands: tap <text or id>, type <id or placeholder> <text>, back, menu, pause, resume, answer <button>, toggle <text beside a switch>, date <yyyy-mm-dd>, link <url>, swipe [text or id] [right], pick [file], scan <picture>, show, quit");
+				Console.WriteLine("Commands: tap <text or id>[#n], type <id or placeholder> <text>, back, menu, pause, resume, answer <button or item>, toggle <text beside a switch>, date <yyyy-mm-dd>, link <url>, swipe [text or id] [right], pick [file], scan <picture>, show, quit");
 				while (true)
 				{
 					phone.Settle();
 					Console.Write(phone.Screen());
 					if (phone.DateDialog != null)
 						Console.WriteLine("date dialog " + phone.DateDialog.Date.ToString("yyyy-MM-dd") + ": date <yyyy-mm-dd>");
+					if (phone.PickerDialog is Picker picker)
+						Console.WriteLine($"picker dialog \"{picker.Title}\" [{string.Join("] [", picker.Items)}]: answer <item>");
 					if (phone.Activity.IsInBackground)
 						Console.WriteLine("(the app is in the background: resume brings it back)");
 					foreach (var error in phone.Looper.Errors)
