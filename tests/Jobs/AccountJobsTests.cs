@@ -342,7 +342,7 @@ namespace Tests.Jobs
 			phone.Tap("TORBETOR North");
 			phone.Tap("Done");
 
-			Assert.True(phone.WaitFor(() => phone.TopPage is SettingsPreferencesPage && phone.Find("TORBETOR North") != null));
+			Assert.True(phone.WaitFor(() => phone.TopPage is SettingsPreferencesPage && phone.Find("NOR") != null));
 			Assert.Equal(1200, Wait(phone, () => Store.Number(Member(server, 1), "default_location_id"), id => id == 1200));
 		}
 

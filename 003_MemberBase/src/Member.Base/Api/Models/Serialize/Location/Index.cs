@@ -17,7 +17,8 @@ namespace Member.Base.Api.Models.Serialize.Location
         public string ShortCode { get; set; }
 
         [DataMember(Name = "name_code", EmitDefaultValue = false)]
-        public string NameCode { get; set; }
+        public string NameCode { get => _nameCode ?? ShortCode; set => _nameCode = value; }
+        private string _nameCode;
 
         [DataMember(Name = "parent_id", EmitDefaultValue = false)]
         public long? ParentId { get; set; }
