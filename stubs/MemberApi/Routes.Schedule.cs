@@ -91,6 +91,14 @@ namespace MemberApi
 			return wanted != null && CanSee(call, wanted) ? wanted.Value : Store.Id(call.Member).Value;
 		}
 
+		/// <summary>Whether the member may book for the client: themself, or one their permissions name (<c>book_for</c>).</summary>
+		private static bool MayBookFor(Call call, JsonNode clientId)
+		{
+			var client = Store.Wire(clientId);
+
+			return client == Store.Wire(call.Member["id"]) || (call.Member["hashed_permissions"]?["book_for"] as JsonArray)?.Any(id => Store.Wire(id) == client) == true;
+		}
+
 		/// <summary>The classes of the caller's club in a time range, by start, with the filters the schedule pages send.</summary>
 		private Answer ListOccurrences(Call call)
 		{
@@ -287,7 +295,7 @@ namespace MemberApi
 
 		/// <summary>
 		/// Books the client a place (and the chosen room-map spot) for a credit; a precheck only answers whether it would.
-		/// Refused: a class begun, a second booking, no credits, a full class (the app then waits), a spot taken or disabled.
+		/// Refused: a client the member may not book for, a class begun, a second booking, no credits, a full class (the app then waits), a spot taken or disabled.
 		/// </summary>
 		private Answer Join(Call call, JsonObject occurrence, bool precheck)
 		{
@@ -296,6 +304,11 @@ namespace MemberApi
 			var spotId = Store.Number(call.Input, "room_map_spot_id");
 			var spot = spotId == null ? null : store.Records("room_map_spots").FirstOrDefault(candidate => Store.Id(candidate) == spotId && Store.Number(candidate, "room_map_id") == Store.Number(occurrence, "room_map_id"));
 			var package = PackageFor(occurrence, clientId);
+
+			if (!MayBookFor(call, clientId))
+			{
+				return Refused(occurrence, clientId, "client_id", "invalid");
+			}
 
 			if (Moment(occurrence["occurs_at"]) <= DateTimeOffset.UtcNow)
 			{
@@ -347,6 +360,11 @@ namespace MemberApi
 		private Answer Wait(Call call, JsonObject occurrence)
 		{
 			var clientId = ClientOf(call);
+
+			if (!MayBookFor(call, clientId))
+			{
+				return Refused(occurrence, clientId, "client_id", "invalid");
+			}
 
 			if (BookingOf(occurrence, clientId) != null)
 			{

@@ -117,7 +117,7 @@ namespace MemberApi
 		}
 
 		/// <summary>
-		/// Books a single appointment (a precheck only checks): the activity must be bookable, the start one of its hours from now on,
+		/// Books a single appointment (a precheck only checks) for clients the member may book for: the activity must be bookable, the start one of its hours from now on,
 		/// and its trainer free for the service's length; a trainer booked meanwhile is <c>trainer_unavailable</c>.
 		/// </summary>
 		private Answer Book(Call call, bool create)
@@ -130,6 +130,11 @@ namespace MemberApi
 			if (view == null)
 			{
 				return Unbooked("trainer_activity_id", "invalid");
+			}
+
+			if ((wanted["client_ids"] as JsonArray)?.Any(client => !MayBookFor(call, client)) == true)
+			{
+				return Unbooked("client_ids", "invalid");
 			}
 
 			if (start == null || start < DateTime.UtcNow)

@@ -8,7 +8,6 @@ using Member.Base.Models.Settings;
 using Member.Base.Pages.Schedule;
 using Member.Base.Pages.Services;
 using Member.Base.Pages.ServicePackage;
-using Member.Base.Views.BottomToolbars;
 using MemberApi;
 using Plugin.Calendars;
 using Plugin.Calendars.Abstractions;
@@ -106,6 +105,57 @@ namespace Tests.Jobs
 			phone.Tap("home_id");
 			Assert.True(phone.WaitFor(() => phone.TopPage is HomePage && phone.Find("Boxfit") != null));
 			Assert.Empty(phone.Looper.Errors);
+		}
+
+		[Fact]
+		public void TheLocationRollerShowsTheChosenClubsClassesOrEveryClubs()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			using var phone = OnTimetable(server, "Classes");
+			const string harbour = "Yoga Flow at TORBETOR Harbour (Quay studio)";
+			ShowRow(phone, Row("Boxfit", "Studio 1"));
+			Assert.Null(phone.Find(harbour));
+
+			HomeJobsTests.Choose(phone, "CEN", "TORBETOR Harbour");
+			ShowRow(phone, harbour);
+			Assert.True(phone.WaitFor(() => phone.Find("HAR") != null && RowsShown(phone, occurrence => occurrence.LocationName).All(club => club == "TORBETOR Harbour")), phone.Screen());
+
+			HomeJobsTests.Choose(phone, "HAR", "All locations");
+			Assert.True(phone.WaitFor(() => phone.Find(Row("Boxfit", "Studio 1")) != null && phone.Find(harbour) != null), phone.Screen());
+			Assert.Empty(phone.Looper.Errors);
+		}
+
+		[Fact]
+		public void BookingForALinkedMemberBooksThemOnlyWhenTheMemberMayBookForThem()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			using var phone = OnTimetable(server, "Classes");
+			const long sam = 1201, jo = 1202;
+
+			HomeJobsTests.Choose(phone, "AM", "Sam Morgan");
+			// Sam's schedule: the member's Pilates booking is not Sam's
+			ShowRow(phone, Row("Pilates", "Studio 2"));
+			Assert.True(phone.WaitFor(() => phone.Find("SM") != null && phone.Find("Booked") == null), phone.Screen());
+			OpenClass(phone, Row("Boxfit", "Studio 1"), "Book");
+			phone.Tap("Book");
+			Assert.True(phone.WaitForText("Late cancel"));
+			Assert.Equal("joined", Store.Text(BookingOf(server, Boxfit, sam), "state"));
+			Assert.Null(BookingOf(server, Boxfit));
+
+			phone.OpenMenu();
+			phone.Tap("timetable_id");
+			phone.Tap("my_schedule_id");
+			Assert.True(phone.WaitFor(() => phone.TopPage is MySchedulePage));
+			ShowRow(phone, Row("Boxfit", "Studio 1"));
+
+			HomeJobsTests.Choose(phone, "SM", "Jo Morgan");
+			phone.OpenMenu();
+			phone.Tap("timetable_id");
+			phone.Tap("Classes");
+			OpenClass(phone, Row("Yoga Flow", "Studio 2"), "Book");
+			phone.Tap("Book");
+			Assert.Equal("You can't book this class right now.", Alert(phone).Message);
+			Assert.Null(BookingOf(server, Yoga, jo));
 		}
 
 		[Fact]
@@ -325,7 +375,7 @@ namespace Tests.Jobs
 		}
 
 		[Fact]
-		public void PeriodsMoveByWeeksAndTheActivityFilterNarrowsTheWeek()
+		public void PeriodsMoveByWeeksAndTheActivityFilterNarrowsTheWeekUntilCleared()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
 			using var phone = OnTimetable(server, "Classes");
@@ -338,12 +388,17 @@ namespace Tests.Jobs
 			Assert.NotNull(phone.Find("PreviousPeriod"));
 			Assert.True(phone.WaitFor(() => RowsShown(phone).SequenceEqual(ClassesIn(server, thisWeek.AddDays(7), null))), phone.Screen());
 
-			var activities = phone.OnMain(() => ((Grid)((RollersBottomToolbar)schedule.BottomToolbar).Children[0]).Children.OfType<Button>().ElementAt(2));
-			phone.OnMain(() => activities.SendClicked());
+			// The bar shows All for the trainers, then for the activity categories.
+			phone.Tap("All#2");
 			Assert.True(phone.WaitFor(() => phone.TopPage is ActivityCategoriesFilterPage && phone.Find("Mind and body") != null));
 			phone.Tap("Mind and body");
 			Assert.True(phone.WaitFor(() => phone.TopPage == schedule));
 			Assert.True(phone.WaitFor(() => RowsShown(phone).SequenceEqual(ClassesIn(server, thisWeek.AddDays(7), 2))), phone.Screen());
+
+			phone.Tap("MAB");
+			Assert.True(phone.WaitFor(() => phone.TopPage is ActivityCategoriesFilterPage));
+			phone.Tap("Clear");
+			Assert.True(phone.WaitFor(() => phone.TopPage == schedule && RowsShown(phone).SequenceEqual(ClassesIn(server, thisWeek.AddDays(7), null))), phone.Screen());
 
 			phone.Tap("TodayButton");
 			Assert.True(phone.WaitFor(() => WeekShown(phone) == thisWeek && phone.Find("PreviousPeriod") == null));
@@ -353,11 +408,12 @@ namespace Tests.Jobs
 		static DateTime WeekShown(Phone phone) =>
 			DateTime.ParseExact(((Label)phone.Find("Next")).Text.Replace("Week of ", ""), "dd/MM/yyyy", CultureInfo.InvariantCulture);
 
-		static List<string> RowsShown(Phone phone) => phone.OnMain(() =>
+		// The classes the schedule lists: their service titles, or what the selector reads of them.
+		static List<string> RowsShown(Phone phone, Func<Member.Base.Api.Models.Serialize.Occurrence.Index, string> read = null) => phone.OnMain(() =>
 			((BaseSchedulePage)phone.TopPage).ListView.TemplatedItems.OfType<Member.Base.Cells.OccurrenceCell>()
-				.Select(cell => ((Member.Base.Api.Models.Serialize.Occurrence.Index)((App.Platform.ViewModels.ElementViewModel)cell.BindingContext).Model).ServiceTitle).ToList());
+				.Select(cell => (Member.Base.Api.Models.Serialize.Occurrence.Index)((App.Platform.ViewModels.ElementViewModel)cell.BindingContext).Model).Select(read ?? (occurrence => occurrence.ServiceTitle)).ToList());
 
-		// The group classes of the club's week from its Monday, by start, as the store holds them.
+		// The group classes at TORBETOR Central in the club's week from its Monday, by start, as the store holds them.
 		static List<string> ClassesIn(RunningServer server, DateTime monday, long? activityCategory)
 		{
 			var zone = TimeZoneInfo.FindSystemTimeZoneById("Europe/London");
@@ -366,7 +422,7 @@ namespace Tests.Jobs
 			lock (server.Store.Sync)
 				return server.Store.Records("occurrences")
 					.Select(o => (Start: DateTime.Parse(Store.Text(o, "occurs_at"), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal), Occurrence: o, Service: server.Store.Find("services", Store.Number(o, "service_id").Value)))
-					.Where(c => c.Start >= since && c.Start < till && c.Start > DateTime.UtcNow && !Store.Flag(c.Occurrence, "individual")
+					.Where(c => c.Start >= since && c.Start < till && c.Start > DateTime.UtcNow && !Store.Flag(c.Occurrence, "individual") && Store.Number(c.Occurrence, "location_id") == 1
 						&& Store.Number(c.Service, "service_category_id") == 1 && (activityCategory == null || Store.Number(c.Service, "activity_category_id") == activityCategory))
 					.OrderBy(c => c.Start).ThenBy(c => Store.Id(c.Occurrence))
 					.Select(c => Store.Text(c.Service, "service_title")).ToList();

@@ -56,6 +56,14 @@ namespace Tests.Jobs
 		// The message of the alert open on screen, if any.
 		internal static string AlertText(Phone phone) => phone.Dialogs.OfType<AlertArguments>().Select(alert => alert.Message).FirstOrDefault();
 
+		// A roller of the bottom bar opens its list dialog; the item chosen there becomes its value.
+		internal static void Choose(Phone phone, string roller, string item)
+		{
+			phone.Tap(roller);
+			Assert.True(phone.WaitFor(() => phone.PickerDialog?.Items.Contains(item) == true), phone.Screen());
+			phone.Answer(item);
+		}
+
 		// The pages on the navigation stack, by type name.
 		internal static string[] Stack(Phone phone) => phone.OnMain(() => phone.TopPage.Navigation.NavigationStack.Select(page => page.GetType().Name).ToArray());
 

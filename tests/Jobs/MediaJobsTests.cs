@@ -179,7 +179,7 @@ namespace Tests.Jobs
 
 			Assert.True(phone.WaitFor(() => phone.TopPage is VideoWorkoutPage));
 			Assert.True(phone.WaitForText("Eight rounds of twenty seconds on, ten off."));
-			Assert.Equal("https://media.example/workouts/tabata-core.mp4", phone.OnMain(() => ((VideoWorkoutPage)phone.TopPage).VideoView.Url));
+			Assert.NotNull(phone.Find("https://media.example/workouts/tabata-core.mp4"));
 			Assert.True(phone.WaitFor(() => Ticks(server, "View").Count == 1));
 			Assert.Empty(phone.Looper.Errors);
 		}

@@ -39,8 +39,8 @@ namespace Tests.Jobs
 			return phone.Dialogs.OfType<AlertArguments>().Select(alert => alert.Message).Single();
 		}
 
-		// Menu, Trainers, a trainer, Book, an activity: the trainer's free slots of next week.
-		static TimeslotsPage TrainerSlots(Phone phone, string trainer, string activity)
+		// Menu, Trainers, a trainer, Book, (the member booked for,) an activity: the trainer's free slots of next week.
+		static TimeslotsPage TrainerSlots(Phone phone, string trainer, string activity, string client = null)
 		{
 			phone.OpenMenu();
 			phone.Tap("trainers_id");
@@ -50,11 +50,24 @@ namespace Tests.Jobs
 			phone.Tap("BOOK");
 			Shows<TrainerActivitiesPage>(phone);
 			Assert.True(phone.WaitForText(activity));
+			if (client != null)
+				Choose(phone, "AM", client);
 			phone.Tap(activity);
 			var page = Shows<TimeslotsPage>(phone);
 			phone.Tap("NextPeriod");
 			phone.Settle();
 			return page;
+		}
+
+		// Signed in, then the menu's Trainers list with its trainers.
+		static Phone OnTrainers(RunningServer server)
+		{
+			var phone = HomeJobsTests.SignedIn(server);
+			phone.OpenMenu();
+			phone.Tap("trainers_id");
+			Shows<TrainersPage>(phone);
+			Assert.True(phone.WaitForText("Sam Carter"));
+			return phone;
 		}
 
 		static List<TimeSlot> Slots(Phone phone, TimeslotsPage page) =>
@@ -134,6 +147,39 @@ namespace Tests.Jobs
 			slots = TrainerSlots(phone, "Sam Carter", "Personal Training");
 			Assert.True(phone.WaitFor(() => Slots(phone, slots).Count == 7 * 4 - 1), phone.Screen());
 			Assert.DoesNotContain(Slots(phone, slots), free => free.Since == slot.Since);
+			Assert.Empty(phone.Looper.Errors);
+		}
+
+		[Fact]
+		public void BookATrainerForALinkedMember()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			using var phone = HomeJobsTests.SignedIn(server);
+
+			TrainerSlots(phone, "Sam Carter", "Personal Training", "Sam Morgan");
+			OpenSlot(phone, "09:00 - 10:00");
+			phone.Tap("Book");
+			Assert.Equal(phone.OnMain(() => Texts.BookTimeslotPage.SuccessfullBookingAlert.Text), Alert(phone));
+			var booked = Assert.Single(Records(server, "appointments"));
+			Assert.Equal("[1201]", booked["client_ids"].ToJsonString());
+			Assert.Empty(phone.Looper.Errors);
+		}
+
+		[Fact]
+		public void TheLocationRollerReloadsTrainersAndPackagesForTheClubChosen()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			using var phone = OnTrainers(server);
+			Choose(phone, "CEN", "TORBETOR Harbour");
+			Assert.True(phone.WaitFor(() => phone.Find("Sam Carter") == null && phone.Find("Priya Shah") != null), phone.Screen());
+
+			phone.OpenMenu();
+			phone.Tap("packages_id");
+			phone.Tap("personal_training_id");
+			Shows<ServicePackagesPage>(phone);
+			Assert.True(phone.WaitFor(() => phone.Find("Single PT Hour") != null && phone.Find("Five Hours with Sam") == null), phone.Screen());
+			Choose(phone, "HAR", "TORBETOR Central");
+			Assert.True(phone.WaitFor(() => phone.Find("Single PT Hour") != null && phone.Find("Five Hours with Sam") != null), phone.Screen());
 			Assert.Empty(phone.Looper.Errors);
 		}
 
@@ -234,12 +280,7 @@ namespace Tests.Jobs
 		public void SearchingTrainersListsThoseMatchingAndNoneForNoMatch()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
-			using var phone = HomeJobsTests.SignedIn(server);
-
-			phone.OpenMenu();
-			phone.Tap("trainers_id");
-			Shows<TrainersPage>(phone);
-			Assert.True(phone.WaitForText("Sam Carter"));
+			using var phone = OnTrainers(server);
 
 			phone.Type("Search trainers", "injury");
 			Assert.True(phone.WaitFor(() => phone.Find("Sam Carter") == null));
@@ -296,6 +337,7 @@ namespace Tests.Jobs
 			Assert.True(phone.WaitFor(() => phone.Find("Five Hours with Sam") != null && phone.Find("Single PT Hour") != null));
 			Assert.Null(phone.Find("10 Class Pass"));
 
+			var held = Records(server, "client_service_packages").Length;
 			phone.Tap("Five Hours with Sam");
 			var package = Shows<ProgressiveServicePackagePage>(phone);
 			Assert.True(phone.WaitFor(() => phone.Find("£180.00") != null && phone.Find("Valid for: 10 weeks") != null));
@@ -303,7 +345,7 @@ namespace Tests.Jobs
 
 			// The purchase answers (the payment itself is the shop's): an alert, or a payment page on top.
 			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0 || phone.TopPage != package), phone.Screen());
-			Assert.Equal(2, Records(server, "client_service_packages").Length);
+			Assert.Equal(held, Records(server, "client_service_packages").Length);
 			Assert.Empty(phone.Looper.Errors);
 		}
 
@@ -324,7 +366,7 @@ namespace Tests.Jobs
 		}
 
 		[Fact]
-		public void PauseAndResumeAnInstalmentPackage()
+		public void PauseAChosenPeriodAndResumeAnInstalmentPackage()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
 			using var phone = HomeJobsTests.SignedIn(server);
@@ -340,17 +382,28 @@ namespace Tests.Jobs
 
 			phone.Tap("PAUSE");
 			Assert.True(phone.WaitForText("You may pause this package for a maximum of 4 weeks"));
+			// The period: the second start date offered, for two weeks
+			phone.Tap("Change");
+			var period = Shows<ClientServicePackagePausePage>(phone);
+			var dates = phone.OnMain(() => period.StartDatePicker.Items.ToList());
+			var start = phone.OnMain(() => period.Intent.PossiblePauseDates[1]).ToDateTimeUnspecified();
+			phone.Tap(dates[0]);
+			phone.Answer(dates[1]);
+			phone.Tap("1");
+			phone.Answer("2");
+			phone.Tap("UPDATE");
+			var dayMonthYear = "dd/MM/yy";
+			Assert.True(phone.WaitForText($"From {start.ToString(dayMonthYear, CultureInfo.InvariantCulture)} until {start.AddDays(14).ToString(dayMonthYear, CultureInfo.InvariantCulture)}"), phone.Screen());
+
 			phone.Tap("CONFIRM PAUSE");
 			Assert.StartsWith("Package successfully paused", Alert(phone));
 			var paused = Unlimited();
-			var since = Store.Text(paused, "pause_start_on");
-			Assert.True(DateTime.Parse(since, CultureInfo.InvariantCulture) > DateTime.UtcNow.Date);
-			Assert.Equal(DateTime.Parse(since, CultureInfo.InvariantCulture).AddDays(7).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture), Store.Text(paused, "pause_end_on"));
-			Assert.Equal(1, Store.Number(paused, "pause_allowance_used"));
+			Assert.Equal(start.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture), Store.Text(paused, "pause_start_on"));
+			Assert.Equal(start.AddDays(14).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture), Store.Text(paused, "pause_end_on"));
+			Assert.Equal(2, Store.Number(paused, "pause_allowance_used"));
 			phone.Answer("Ok");
 			Assert.True(phone.WaitFor(() => phone.Find("RESUME") != null));
-			var start = DateTime.Parse(since, CultureInfo.InvariantCulture);
-			Assert.NotNull(phone.Find($"This package will be pause from {start.ToString("dd/MM/yy", CultureInfo.InvariantCulture)} until {start.AddDays(7).ToString("dd/MM/yy", CultureInfo.InvariantCulture)}"));
+			Assert.NotNull(phone.Find($"This package will be pause from {start.ToString(dayMonthYear, CultureInfo.InvariantCulture)} until {start.AddDays(14).ToString(dayMonthYear, CultureInfo.InvariantCulture)}"));
 
 			phone.Tap("RESUME");
 			Assert.Equal("Package successfully resumed", Alert(phone));
