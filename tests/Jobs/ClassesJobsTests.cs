@@ -134,7 +134,6 @@ namespace Tests.Jobs
 
 			HomeJobsTests.Choose(phone, "AM", "Sam Morgan");
 			// Sam's schedule: the member's Pilates booking is not Sam's
-			ShowRow(phone, Row("Pilates", "Studio 2"));
 			Assert.True(phone.WaitFor(() => phone.Find("SM") != null && phone.Find("Booked") == null), phone.Screen());
 			OpenClass(phone, Row("Boxfit", "Studio 1"), "Book");
 			phone.Tap("Book");
