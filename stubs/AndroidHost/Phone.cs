@@ -317,7 +317,10 @@ namespace AndroidHost
 		}
 
 		// The platform's date dialog: open while a date picker (a hidden one too) has the focus.
-		public DatePicker DateDialog => OnMain(() => Every(Shown(App?.MainPage)).OfType<DatePicker>().FirstOrDefault(picker => picker.IsFocused));
+		public DatePicker DateDialog => OnMain(Focused<DatePicker>);
+
+		// The view of the kind that has the focus, on screen or hidden.
+		static T Focused<T>() where T : VisualElement => Every(Shown(App?.MainPage)).OfType<T>().FirstOrDefault(view => view.IsFocused);
 
 		static IEnumerable<object> Every(object node) => node == null ? Enumerable.Empty<object>() : new[] { node }.Concat(Children(node).SelectMany(Every));
 
@@ -334,9 +337,7 @@ namespace AndroidHost
 		}
 
 		// The list dialog of a picker: open while the picker (a hidden one too) has the focus.
-		public Picker PickerDialog => OnMain(OpenPicker);
-
-		static Picker OpenPicker() => Every(Shown(App?.MainPage)).OfType<Picker>().FirstOrDefault(picker => picker.IsFocused);
+		public Picker PickerDialog => OnMain(Focused<Picker>);
 
 		// A link opened from outside the app (a web page, a notification): handed to the running activity as a new intent.
 		public void Link(string url) => OnMain(() => new Instrumentation().CallActivityOnNewIntent(Activity, new Intent(Intent.ActionView).PutExtra("applink", url)));
@@ -434,7 +435,7 @@ namespace AndroidHost
 				}
 			}
 			// An item of the open picker dialog: it becomes the picker's selected item and the dialog closes.
-			if (OpenPicker() is Picker picker && picker.Items.Contains(button))
+			if (Focused<Picker>() is Picker picker && picker.Items.Contains(button))
 			{
 				picker.SelectedIndex = picker.Items.IndexOf(button);
 				picker.Unfocus();
