@@ -157,6 +157,9 @@ namespace AndroidHost
 					line.Append(" #").Append(id);
 			}
 			var words = Text(node);
+			// A button that shows no text or id is named by its style class.
+			if (node is Button { StyleId: null, ClassId: null, AutomationId: null, StyleClass: not null } plain && string.IsNullOrEmpty(words))
+				line.Append(" .").Append(string.Join(" .", plain.StyleClass));
 			if (!string.IsNullOrEmpty(words))
 				line.Append(" \"").Append(words.Replace("\n", " ")).Append('"');
 			if (node is InputView || node is SearchBar)
@@ -217,13 +220,14 @@ namespace AndroidHost
 					yield return descendant;
 		}
 
-		// The element on screen whose text, placeholder or id is the given one; "text#2" is the second of several that show it.
+		// The element on screen whose text, placeholder or id is the given one; "text#2" is the second of several that show it; else the first of that style class.
 		public object Find(string target) => OnMain(() =>
 		{
 			var nth = System.Text.RegularExpressions.Regex.Match(target, @"^(.+)#(\d+)$");
 			var shown = Layers().SelectMany(All).ToList();
 			return shown.FirstOrDefault(node => Shows(node, target))
-				?? (nth.Success ? shown.Where(node => Shows(node, nth.Groups[1].Value)).Skip(int.Parse(nth.Groups[2].Value) - 1).FirstOrDefault() : null);
+				?? (nth.Success ? shown.Where(node => Shows(node, nth.Groups[1].Value)).Skip(int.Parse(nth.Groups[2].Value) - 1).FirstOrDefault() : null)
+				?? shown.FirstOrDefault(node => node is VisualElement { StyleClass: not null } styled && styled.StyleClass.Contains(target));
 		});
 
 		static bool Shows(object node, string target) => Text(node) == target || Placeholder(node) == target ||
@@ -238,11 +242,13 @@ namespace AndroidHost
 			OnMain(() => TapOn(node));
 		}
 
-		// A tap on a view that takes no input (InputTransparent) reaches the nearest view under it that takes taps.
+		// A tap on a view that takes no input (InputTransparent) reaches the nearest view under it that takes taps;
+		// a tap on a video lands on what shows on top of it (its play button, else the video).
 		static void TapOn(object node)
 		{
 			switch (node is VisualElement { InputTransparent: true } ? null : node)
 			{
+				case App.Platform.Forms.SmartVideoView video: TapOn(video.Children.Last(child => child.IsVisible)); return;
 				case Picker picker: picker.Focus(); return;
 				case Button button: button.SendClicked(); return;
 				case ToolbarItem item: item.Activate(); return;

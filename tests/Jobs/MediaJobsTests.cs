@@ -167,7 +167,7 @@ namespace Tests.Jobs
 		}
 
 		[Fact]
-		public void VideoWorkoutOpensItsVideo()
+		public void VideoWorkoutPlaysItsVideoUntilTheVideoIsTapped()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
 			using var phone = HomeJobsTests.SignedIn(server);
@@ -181,6 +181,12 @@ namespace Tests.Jobs
 			Assert.True(phone.WaitForText("Eight rounds of twenty seconds on, ten off."));
 			Assert.NotNull(phone.Find("https://media.example/workouts/tabata-core.mp4"));
 			Assert.True(phone.WaitFor(() => Ticks(server, "View").Count == 1));
+
+			phone.Tap("SmartVideoViewButton");
+			Assert.True(SpinWait.SpinUntil(() => Played().Contains("https://media.example/workouts/tabata-core.mp4"), Phone.Patience));
+			Assert.Null(phone.Find("SmartVideoViewButton"));
+			phone.Tap("https://media.example/workouts/tabata-core.mp4");
+			Assert.True(phone.WaitFor(() => phone.Find("SmartVideoViewButton") != null));
 			Assert.Empty(phone.Looper.Errors);
 		}
 
