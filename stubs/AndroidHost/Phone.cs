@@ -151,14 +151,12 @@ namespace AndroidHost
 			if (node == null || node is VisualElement visual && !visual.IsVisible)
 				return;
 			var line = new StringBuilder(new string(' ', depth * 2)).Append(node.GetType().Name);
-			if (node is Element element)
-			{
-				foreach (var id in new[] { element.StyleId, element.ClassId, element.AutomationId }.Where(i => !string.IsNullOrEmpty(i)).Distinct())
-					line.Append(" #").Append(id);
-			}
+			var ids = node is Element element ? new[] { element.StyleId, element.ClassId, element.AutomationId }.Where(i => !string.IsNullOrEmpty(i)).Distinct().ToList() : new List<string>();
+			foreach (var id in ids)
+				line.Append(" #").Append(id);
 			var words = Text(node);
 			// A button that shows no text or id is named by its style class.
-			if (node is Button { StyleId: null, ClassId: null, AutomationId: null, StyleClass: not null } plain && string.IsNullOrEmpty(words))
+			if (node is Button { StyleClass: not null } plain && ids.Count == 0 && string.IsNullOrEmpty(words))
 				line.Append(" .").Append(string.Join(" .", plain.StyleClass));
 			if (!string.IsNullOrEmpty(words))
 				line.Append(" \"").Append(words.Replace("\n", " ")).Append('"');

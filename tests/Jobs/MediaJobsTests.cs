@@ -183,7 +183,7 @@ namespace Tests.Jobs
 			Assert.True(phone.WaitFor(() => Ticks(server, "View").Count == 1));
 
 			phone.Tap("SmartVideoViewButton");
-			Assert.True(SpinWait.SpinUntil(() => Played().Contains("https://media.example/workouts/tabata-core.mp4"), Phone.Patience));
+			Assert.True(phone.WaitFor(() => Played().Contains("https://media.example/workouts/tabata-core.mp4")));
 			Assert.Null(phone.Find("SmartVideoViewButton"));
 			phone.Tap("https://media.example/workouts/tabata-core.mp4");
 			Assert.True(phone.WaitFor(() => phone.Find("SmartVideoViewButton") != null));
