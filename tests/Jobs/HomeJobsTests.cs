@@ -75,9 +75,9 @@ namespace Tests.Jobs
 		}
 
 		// Whether the server has had the given number of app-open ticks and the phone keeps the account's settings marked as past
-		// its commitments: what a sign-in does last.
+		// its commitments: what a sign-in does last. Read through the connection the app stores them with, so the read never meets its write.
 		internal static bool SignInEnded(Phone phone, RunningServer server, int opens) => Opens(server) >= opens && phone.OnMain(() =>
-			Resolver.Resolve<SqliteStorage>().SynchronousConnection.Table<AutoLoginSettings>().ToList().Any(settings => settings.CommitmentsAndTutorialsShown));
+			Resolver.Resolve<SqliteStorage>().Connection.Table<AutoLoginSettings>().ToListAsync().Result.Any(settings => settings.CommitmentsAndTutorialsShown));
 
 		// A copy of the server's records of a collection.
 		internal static JsonObject[] Records(RunningServer server, string collection)
