@@ -43,6 +43,8 @@ namespace AndroidHost
 			if (music != null)
 				Android.Media.MediaScannerConnection.ScanFile(Android.App.Application.Context, Directory.GetFiles(music), null, null);
 			var looper = Looper.PrepareMainLooper();
+			// a dialog the app before this one opened as it was closing goes with it
+			DismissDialogs();
 			var activity = Wait(looper.Run(() =>
 			{
 				var instrumentation = new Instrumentation();
@@ -467,12 +469,7 @@ namespace AndroidHost
 			{
 				OnMain(() =>
 				{
-					foreach (var dialog in Page.OpenDialogs)
-					{
-						(dialog as AlertArguments)?.SetResult(false);
-						(dialog as ActionSheetArguments)?.SetResult(null);
-						(dialog as PromptArguments)?.SetResult(null);
-					}
+					DismissDialogs();
 					Interlocked.Exchange(ref _media, null)?.TrySetResult(null);
 					new Instrumentation().CallActivityOnPause(Activity);
 					new Instrumentation().CallActivityOnStop(Activity);
@@ -483,6 +480,17 @@ namespace AndroidHost
 			finally
 			{
 				Looper.Quit();
+			}
+		}
+
+		// Closes the dialogs open on screen, as going back does.
+		static void DismissDialogs()
+		{
+			foreach (var dialog in Page.OpenDialogs)
+			{
+				(dialog as AlertArguments)?.SetResult(false);
+				(dialog as ActionSheetArguments)?.SetResult(null);
+				(dialog as PromptArguments)?.SetResult(null);
 			}
 		}
 	}
