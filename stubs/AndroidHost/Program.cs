@@ -26,7 +26,7 @@ namespace AndroidHost
 
 			using (var phone = Phone.Start(api, music: music))
 			{
-				Console.WriteLine("Commands: tap <text or id>[#n], type <id or placeholder> <text>, back, menu, pause, resume, answer <button or item>, toggle <text beside a switch>, date <yyyy-mm-dd>, link <url>, swipe [text or id] [right], pick [file], scan <picture>, show, quit");
+				Console.WriteLine("Commands: tap <text, id or style class>[#n], type <id or placeholder> <text>, back, menu, pause, resume, answer <button or item>, toggle <text beside a switch>, date <yyyy-mm-dd>, link <url>, swipe [text or id] [right], pick [file], scan <picture>, show, quit");
 				while (true)
 				{
 					phone.Settle();
