@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Specialized;
 using Xamarin.Forms;
 
 namespace App.Platform.Forms
@@ -21,7 +22,7 @@ namespace App.Platform.Forms
 
 		public static readonly BindableProperty ItemsSourceProperty =
 			BindableProperty.Create(nameof(ItemsSource), typeof(IList), typeof(CarouselView), null,
-				propertyChanged: (bindable, oldValue, newValue) => ((CarouselView)bindable).OnItemsChanged());
+				propertyChanged: (bindable, oldValue, newValue) => ((CarouselView)bindable).OnItemsSourceChanged(oldValue, newValue));
 
 		public static readonly BindableProperty ItemTemplateProperty =
 			BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate), typeof(CarouselView), null,
@@ -90,6 +91,26 @@ namespace App.Platform.Forms
 			}
 
 			ShowSelectedItem();
+		}
+
+		private void OnItemsSourceChanged(object oldValue, object newValue)
+		{
+			if (oldValue is INotifyCollectionChanged oldItems)
+			{
+				oldItems.CollectionChanged -= OnCollectionChanged;
+			}
+
+			if (newValue is INotifyCollectionChanged newItems)
+			{
+				newItems.CollectionChanged += OnCollectionChanged;
+			}
+
+			OnItemsChanged();
+		}
+
+		private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+		{
+			OnItemsChanged();
 		}
 
 		protected void ShowSelectedItem()
