@@ -148,7 +148,11 @@ namespace App.Platform.Forms
 			
 			if(Device.IsInvokeRequired)
 			{
-				Device.BeginInvokeOnMainThread(updateMainPage);
+				Device.BeginInvokeOnMainThread(() =>
+				{
+					updateMainPage();
+					Resolver.Resolve<IAppLinkService>().OpenLastLink();
+				});
 				return;
 			}
 			else
