@@ -71,7 +71,7 @@ namespace App.Platform.Forms.Pages
                         }
                     }
 
-                    if (result.Status == TaskStatus.Faulted)
+                    if (result.Status == TaskStatus.Faulted || result.Status == TaskStatus.Canceled)
                     {
                         OnPageFailed();
                     }
