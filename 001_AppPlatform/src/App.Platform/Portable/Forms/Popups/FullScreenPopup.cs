@@ -25,6 +25,7 @@ namespace App.Platform.Forms.Popups
 
         public async Task ShowAsync()
         {
+            _isHiding = false;
             Children.Clear();
 
             if (Content != null)
