@@ -200,7 +200,7 @@ namespace App.Platform.Forms
                 }
             }
 
-            if (ThumbnailUrlEnabled)
+            if (ThumbnailUrlEnabled && !WebPlayer.IsVisible)
             {
                 if (!String.IsNullOrEmpty(ThumbnailUrl))
                 {
