@@ -84,7 +84,7 @@ namespace App.Platform.Forms
 
 				(actions.Parent as AbsoluteLayout)?.Children.Remove(actions);
 
-				double actionsWidth = actions.HeightRequest;
+				double actionsWidth = actions.WidthRequest;
 
 				layout.Children.Add(actions, new Rectangle(contents.Width - crossPadding, 0, actionsWidth + crossPadding, 1), AbsoluteLayoutFlags.HeightProportional);
 
