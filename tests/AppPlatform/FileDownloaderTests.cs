@@ -61,7 +61,12 @@ namespace Tests.AppPlatform
 			{
 				HttpListenerContext context;
 				try { context = await listener.GetContextAsync(); } catch { return; }
-				Interlocked.Increment(ref requests);
+				if (Interlocked.Increment(ref requests) == 1 && context.Request.Url.AbsolutePath.StartsWith("/busy"))
+				{
+					context.Response.StatusCode = 503;
+					context.Response.Close();
+					continue;
+				}
 				var body = Enumerable.Range(0, 20000).Select(i => (byte)(context.Request.Url.AbsolutePath.Length + i)).ToArray();
 				context.Response.ContentLength64 = body.Length;
 				context.Response.OutputStream.Write(body, 0, body.Length);
@@ -84,6 +89,17 @@ namespace Tests.AppPlatform
 			Assert.Equal(path, await OnMainThread(() => Resolver.Resolve<FileDownloader>().DownloadFile(url)));
 			Assert.Equal(1, requests);
 			Assert.Equal("", await Resolver.Resolve<FileDownloader>().DownloadFile("ftp://example.org/file"));
+		}
+
+		[Fact]
+		public async Task AServerErrorIsNotKeptAsTheFileButTriedAgain()
+		{
+			var url = prefix + "busy/poster.png";
+
+			var path = await OnMainThread(() => Resolver.Resolve<FileDownloader>().DownloadFile(url));
+
+			Assert.Equal(20000, new FileInfo(path).Length);
+			Assert.Equal(2, requests);
 		}
 
 		[Fact]

@@ -170,7 +170,7 @@ namespace App.Platform.Utils
 				};
 
 				Action<Task<HttpResponseMessage>> onCompletion = (task) => {
-					if (task.Status == TaskStatus.RanToCompletion)
+					if (task.Status == TaskStatus.RanToCompletion && task.Result.IsSuccessStatusCode)
 					{
 						task.Result.Content.ReadAsStreamAsync().ContinueWith(async (contentTask) => {
 							if (task.Status == TaskStatus.RanToCompletion)
@@ -195,7 +195,10 @@ namespace App.Platform.Utils
 								}
 								downloadedFile.Completed = true;
 								await DownloadedFile.Save (downloadedFile);
-								filesInProgress.Remove (url);
+								lock (this)
+								{
+									filesInProgress.Remove (url);
+								}
 								fileTasks [url].SetResult (downloadedFile.Path);
 								PopFileFromQueue ();
 							}
