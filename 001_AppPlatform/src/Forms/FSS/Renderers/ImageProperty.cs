@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Concurrent;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using App.Platform.Ioc;
 using Xamarin.Forms;
@@ -16,19 +18,33 @@ namespace App.Platform.Forms.FSS.Renderers
 
 		protected ConcurrentDictionary<Guid, string> svgImageMap = new ConcurrentDictionary<Guid, string>();
 		protected ConcurrentDictionary<Guid, string> currentSvgDescriptors = new ConcurrentDictionary<Guid, string>();
+		private readonly ConditionalWeakTable<VisualElement, Action> handlerRemovers = new ConditionalWeakTable<VisualElement, Action>();
 		
 		public void Apply(VisualElement element, Aspect aspect, ScaleMode scaleMode, string image, Thickness? padding = null, Color? tintColor = null)
 		{
 			svgImageMap[element.Id] = image;
-			element.MeasureInvalidated += (sender, e) => SetImage(sender as VisualElement, aspect, scaleMode, padding, tintColor);
-			element.PropertyChanged += (sender, e) => SetImage(sender as VisualElement, aspect, scaleMode, padding, tintColor);
-			element.SizeChanged += (sender, e) => SetImage(sender as VisualElement, aspect, scaleMode, padding, tintColor);
+			if (handlerRemovers.TryGetValue(element, out Action previousRemover))
+				previousRemover();
+			EventHandler measureHandler = (sender, e) => SetImage(sender as VisualElement, aspect, scaleMode, padding, tintColor);
+			PropertyChangedEventHandler propertyHandler = (sender, e) => SetImage(sender as VisualElement, aspect, scaleMode, padding, tintColor);
+			EventHandler sizeHandler = (sender, e) => SetImage(sender as VisualElement, aspect, scaleMode, padding, tintColor);
+			element.MeasureInvalidated += measureHandler;
+			element.PropertyChanged += propertyHandler;
+			element.SizeChanged += sizeHandler;
+			handlerRemovers.AddOrUpdate(element, () =>
+			{
+				element.MeasureInvalidated -= measureHandler;
+				element.PropertyChanged -= propertyHandler;
+				element.SizeChanged -= sizeHandler;
+			});
 
 			SetImage(element, aspect, scaleMode, padding, tintColor);
 		}
 
 		public void Reset(VisualElement element)
 		{
+			if (handlerRemovers.TryGetValue(element, out Action remover))
+				remover();
 			if (svgImageMap.ContainsKey(element.Id))
 			{
 				svgImageMap.TryRemove(element.Id, out string _);
