@@ -51,8 +51,8 @@ namespace App.Platform.Forms.FSS.Renderers
 				yscale = rscale;
 			}
 
-			var dx = (float)(target.Info.Width - padding.HorizontalThickness) - svg.CanvasSize.Width * rscale;
-			var dy = (float)(target.Info.Height - padding.VerticalThickness) - svg.CanvasSize.Height * yscale;
+			var dx = (float)padding.Left + ((float)(target.Info.Width - padding.HorizontalThickness) - svg.CanvasSize.Width * rscale) / 2;
+			var dy = (float)padding.Top + ((float)(target.Info.Height - padding.VerticalThickness) - svg.CanvasSize.Height * yscale) / 2;
 
 			canvas.Translate(dx, dy);
 			canvas.Scale(rscale, yscale);
@@ -69,7 +69,13 @@ namespace App.Platform.Forms.FSS.Renderers
 
 			var encoded = target.PeekPixels().Encode(SKEncodedImageFormat.Png, 100);
 
-			return encoded.ToArray();
+			var result = encoded.ToArray();
+			encoded.Dispose();
+			canvas.Dispose();
+			target.Dispose();
+			svg.Picture.Dispose();
+			stream.Dispose();
+			return result;
 		}
 
 		public object Render(byte[] image, Aspect aspect, Size size, Color? tintColor)
@@ -78,7 +84,7 @@ namespace App.Platform.Forms.FSS.Renderers
 
 			double scale = Xamarin.Essentials.DeviceDisplay.MainDisplayInfo.Density;
 
-			SKBitmap bitmap = new SKBitmap((int)(size.Width * scale), (int)(size.Height * scale));
+			using (SKBitmap bitmap = new SKBitmap((int)(size.Width * scale), (int)(size.Height * scale)))
 
 			using (var canvas = new SKCanvas(bitmap))
 			{
@@ -99,8 +105,8 @@ namespace App.Platform.Forms.FSS.Renderers
 					rscale = yscale;
 				}
 
-				var dx = bitmap.Info.Width - target.Width * yscale;
-				var dy = bitmap.Info.Height - target.Height * rscale;
+				var dx = (bitmap.Info.Width - target.Width * yscale) / 2;
+				var dy = (bitmap.Info.Height - target.Height * rscale) / 2;
 
 				canvas.Translate(dx, dy);
 				canvas.Scale(yscale, rscale);
@@ -115,9 +121,11 @@ namespace App.Platform.Forms.FSS.Renderers
 				else
 					canvas.DrawBitmap(target, new SKPoint());
 
-				var encoded = bitmap.PeekPixels().Encode(SKEncodedImageFormat.Png, 100);
-
-				return encoded.ToArray();
+				using (var encoded = bitmap.PeekPixels().Encode(SKEncodedImageFormat.Png, 100))
+				{
+					target.Dispose();
+					return encoded.ToArray();
+				}
 			}
 		}
 
