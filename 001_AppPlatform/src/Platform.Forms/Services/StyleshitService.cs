@@ -84,7 +84,7 @@ namespace App.Platform.Forms
                     {
                         case "Variables":
                             ParseVariables((JObject)value);
-                            return;
+                            break;
                         default:
                             if (jp.Value is JValue)
                             {
