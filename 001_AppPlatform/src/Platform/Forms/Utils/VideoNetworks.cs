@@ -14,10 +14,16 @@ namespace App.Platform.Utils
 
 			if (url.Contains("youtube.com/"))
 			{
-				url = string.Format("http://www.youtube.com/embed/{0}?autoplay=0", url.Split('=').Last());
+				url = string.Format("http://www.youtube.com/embed/{0}?autoplay=0", GetYoutubeVideoId(url));
 			}
 
 			return url;
+		}
+
+		private static string GetYoutubeVideoId(string url)
+		{
+			var v = url.Split('?', '&').FirstOrDefault(p => p.StartsWith("v="));
+			return v != null ? v.Substring(2).Split('#')[0] : url.Split('=').Last();
 		}
 		public static string EmbedVideoCode(string url, float? width = null, float? height = null, bool isLoop = false)
 		{
@@ -33,7 +39,7 @@ namespace App.Platform.Utils
 			if (url.Contains("youtube.com/"))
 			{
 				body = YoutubeEmbedTemplate
-					.Replace("___VIDEO_ID___", url.Split('=').Last());
+					.Replace("___VIDEO_ID___", GetYoutubeVideoId(url));
 			}
 
 			if (width.HasValue && height.HasValue)
