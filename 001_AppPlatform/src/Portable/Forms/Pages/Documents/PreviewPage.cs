@@ -145,6 +145,17 @@ namespace App.Platform.Forms.Pages.Documents
 
             fileDownloadTask.ContinueWith(s =>
             {
+                if (s.IsFaulted || s.IsCanceled)
+                {
+                    Device.BeginInvokeOnMainThread(
+                        () =>
+                        {
+                            TextLabel.Text = s.Exception?.GetBaseException().Message ?? "Download failed.";
+                        }
+                    );
+                    return;
+                }
+
                 LocalFilePath = s.Result;
 
                 Device.BeginInvokeOnMainThread(
