@@ -237,6 +237,10 @@ namespace App.Platform.Forms.Pages.Music
 
             this.SearchBar.TextChanged += async (sender, e) =>
             {
+                if (this.albumsSearchAttached)
+                {
+                    return;
+                }
                 switch(this.SelectedTab)
                 {
                     case SelectedTabEnum.Current:
@@ -519,8 +523,9 @@ namespace App.Platform.Forms.Pages.Music
 
         public async Task<IEnumerable<string>> PickSongs(IEnumerable<string> currentSelectedIds)
         {
+            var ids = currentSelectedIds.ToList();
             this.SelectedSongs.Clear();
-            this.SelectedSongs.AddRange(currentSelectedIds);
+            this.SelectedSongs.AddRange(ids);
             if(SelectedSongs.Count > 0)
             {
                 await LoadCurrent();
