@@ -14,21 +14,21 @@ namespace App.Platform.Forms.Helpers
 
         public static void AddStyleClass(this NavigableElement element, string className)
         {
-            var classes = element.StyleClass.ToList();
+            var classes = (element.StyleClass ?? Enumerable.Empty<string>()).ToList();
             classes.Add(className);
             element.StyleClass = classes;
         }
 
         public static void DeleteStyleClass(this NavigableElement element, string className)
         {
-            var classes = element.StyleClass.ToList();
+            var classes = (element.StyleClass ?? Enumerable.Empty<string>()).ToList();
             classes.RemoveAll(x => x == className);
             element.StyleClass = classes;
         }
 
         public static void ReplaceStyleClass(this NavigableElement element, string removeClassName, string addClassName)
         {
-            var classes = element.StyleClass.ToList();
+            var classes = (element.StyleClass ?? Enumerable.Empty<string>()).ToList();
             classes.RemoveAll(x => x == removeClassName);
             classes.Add(addClassName);
             element.StyleClass = classes;
@@ -36,7 +36,7 @@ namespace App.Platform.Forms.Helpers
 
         public static void ReloadStyleClass(this NavigableElement element)
         {
-            element.StyleClass = element.StyleClass.ToList();
+            element.StyleClass = element.StyleClass?.ToList();
         }
 
         public static void SetStyle(this Span element, string styoeNames, ContentPage page = null)
