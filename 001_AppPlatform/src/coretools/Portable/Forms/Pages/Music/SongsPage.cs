@@ -53,8 +53,8 @@ namespace App.Platform.Forms.Pages.Music
 				}
 			};
 
-			DoneButton.Clicked += (sender, e) => selectionCompletionSource.SetResult(listSource.Where(s => s.Selected).Select(s => s.Song.Id).ToList());
-            CancelButton.Clicked += (sender, e) => selectionCompletionSource.SetResult(null);
+			DoneButton.Clicked += (sender, e) => selectionCompletionSource?.TrySetResult(listSource.Where(s => s.Selected).Select(s => s.Song.Id).ToList());
+            CancelButton.Clicked += (sender, e) => selectionCompletionSource?.TrySetResult(null);
 		}
 
 		protected async Task LoadSongs()
