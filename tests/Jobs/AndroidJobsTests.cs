@@ -314,17 +314,19 @@ namespace Tests.Jobs
 		[Fact]
 		public void TimePickerPutsTheTimeTheUserPicksOnItsElementWithinItsRange()
 		{
-			var picker = new EmbeddedTimePicker { MinimumTime = new TimeSpan(6, 0, 0), MaximumTime = new TimeSpan(22, 0, 0) };
+			var picker = new EmbeddedTimePicker { MinimumTime = new TimeSpan(6, 0, 0), MaximumTime = new TimeSpan(22, 0, 0), Time = new TimeSpan(9, 15, 0) };
 			var renderer = (EmbeddedTimePickerRenderer)Platform.CreateRendererWithContext(picker, Android.App.Application.Context);
 			var wheels = (Android.Widget.TimePicker)renderer.GetChildAt(0);
 			Assert.True(wheels.Is24HourView);
 			Assert.Equal(ViewStates.Gone, wheels.FindViewById(wheels.Resources.GetIdentifier("toggle_mode", "id", "android")).Visibility);
+			Assert.Equal((9, 15), (wheels.Hour, wheels.Minute));
 
 			wheels.Hour = 14;
 			wheels.Minute = 30;
 			Assert.Equal(new TimeSpan(14, 30, 0), picker.Time);
 			wheels.Hour = 23;
 			Assert.Equal(new TimeSpan(22, 0, 0), picker.Time);
+			Assert.Equal((22, 0), (wheels.Hour, wheels.Minute));
 		}
 
 		[Fact]

@@ -29,6 +29,7 @@ namespace App.Platform.Android.CustomRenderers
             if (e.NewElement != null) {
                 TimePicker.SetIs24HourView(Boolean.True);
                 TimePicker.SetOnTimeChangedListener (this);
+                UpdateTime ();
                                 
                 int AndroidSDKInternalResId = this.Resources.GetIdentifier("toggle_mode", "id", "android");
                 var hourMinutePicker = base.FindViewById(AndroidSDKInternalResId);
@@ -44,6 +45,23 @@ namespace App.Platform.Android.CustomRenderers
         protected override void OnElementPropertyChanged (object sender, PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
+
+            if (e.PropertyName == nameof(EmbeddedTimePicker.Time)) {
+                UpdateTime ();
+            }
+        }
+
+        private void UpdateTime ()
+        {
+            if (Element == null || Control == null) return;
+
+            updatingTime = true;
+            try {
+                TimePicker.Hour = Element.Time.Hours;
+                TimePicker.Minute = Element.Time.Minutes;
+            } finally {
+                updatingTime = false;
+            }
         }
         
         public EmbeddedTimePickerRenderer(Context context) : base(context) {}
