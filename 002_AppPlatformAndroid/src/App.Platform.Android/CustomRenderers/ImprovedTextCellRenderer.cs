@@ -12,7 +12,7 @@ namespace App.Platform.Android.CustomRenderers
   {
       protected override global::Android.Views.View GetCellCore(Cell item, global::Android.Views.View convertView, ViewGroup parent, Context context)
       {
-          var cell = base.GetCellCore(item, convertView, parent, context) as ViewGroup;
+          var cell = base.GetCellCore(item, convertView != null && convertView.Visibility == global::Android.Views.ViewStates.Gone ? null : convertView, parent, context) as ViewGroup;
           if (String.IsNullOrEmpty((item as TextCell).Text))
           {
               // Hide a TextCell without text.
