@@ -29,6 +29,7 @@ namespace App.Platform.Android.CustomRenderers
         public event Action Error = () => { };
         
         protected bool looping;
+        protected bool muted;
         protected MediaPlayer mediaPlayer;
         
         public VideoViewRenderer(Context context) : base(context) { }
@@ -71,6 +72,8 @@ namespace App.Platform.Android.CustomRenderers
             
             activity.RequestedOrientation = OrientationUtils.ToNative(Resolver.Resolve<Application>().InterfaceOrientationsForFullscreenVideoPlayback);
             
+            if (mFullscreenContainer != null) return;
+            
             mDecorView = activity.Window.DecorView as global::Android.Widget.FrameLayout;
             mFullscreenContainer = new global::Android.Widget.FrameLayout(activity) {
                 Clickable = true
@@ -108,6 +111,7 @@ namespace App.Platform.Android.CustomRenderers
             activity.RequestedOrientation = OrientationUtils.ToNative(Resolver.Resolve<Application>().SupportedIntefaceOrientations);
             
             mFullscreenContainer.RemoveAllViews();
+            layout.AddView(VideoView, new global::Android.Widget.RelativeLayout.LayoutParams(LayoutParams.MatchParent, LayoutParams.MatchParent));
             mDecorView.RemoveView(mFullscreenContainer);
             mDecorView.SystemUiVisibility = normalSystemUIVisibility;
             mFullscreenContainer = null;
@@ -201,13 +205,13 @@ namespace App.Platform.Android.CustomRenderers
         
         public float Volume             { get => currentVolume; set {
             currentVolume = value;
-            mediaPlayer?.SetVolume(currentVolume, currentVolume);
+            mediaPlayer?.SetVolume(muted ? 0f : currentVolume, muted ? 0f : currentVolume);
         } }
         
         public bool Loop                { get => looping;       set { looping = value; if (mediaPlayer != null) mediaPlayer.Looping = value; } }
-        public bool Muted               { get; set; }
-        public double CurrentTime       { get => mediaPlayer.CurrentPosition; }
-        public double Duration          { get => mediaPlayer.Duration; }
+        public bool Muted               { get => muted;         set { muted = value; mediaPlayer?.SetVolume(muted ? 0f : currentVolume, muted ? 0f : currentVolume); } }
+        public double CurrentTime       { get => mediaPlayer?.CurrentPosition ?? 0; }
+        public double Duration          { get => mediaPlayer?.Duration ?? 0; }
         
         #endregion
     }
