@@ -20,7 +20,7 @@ namespace App.Platform.Android.Forms
 
             this.BaseAssembly = this.AppAssemblies.Where( assembly => assembly.FullName.Contains( BaseAssemblyNameSubstring )
                     && !assembly.FullName.Contains( ".iOS" ) && !assembly.FullName.Contains( ".Android" ) && !assembly.FullName.Contains( ".Platform" ) )
-                .First();
+                .FirstOrDefault();
 
             this.RuntimeAppAssembly = this.AppAssemblies.Where( assembly => assembly.FullName.Contains( ".iOS" ) || assembly.FullName.Contains( ".Android" )
             || ( !assembly.FullName.Contains( BaseAssemblyNameSubstring ) && !assembly.FullName.Contains( ".Platform" ) ) )
