@@ -115,6 +115,11 @@ namespace App.Platform.Android.Forms.FSS.Renderers
 
                     ( nativeElement as ImageRenderer )!.Control.SetImageDrawable( new ColorDrawable( global::Android.Graphics.Color.Transparent ) );
                 }
+
+                if ( nativeElement.GetType().ToString() == "Xamarin.Forms.Platform.Android.FastRenderers.ImageRenderer" )
+                {
+                    ( nativeElement as ImageView )!.SetImageDrawable( new ColorDrawable( global::Android.Graphics.Color.Transparent ) );
+                }
             }
         }
     }
