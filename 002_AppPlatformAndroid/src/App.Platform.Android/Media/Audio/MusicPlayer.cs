@@ -32,6 +32,7 @@ namespace App.Platform.Android.Media.Audio
         {
             internal Dictionary<MediaPlayer, Task> MediaPlayerTasks = new Dictionary<MediaPlayer, Task>();
             internal List<MediaPlayer> MediaPlayers = new List<MediaPlayer>();
+            private HashSet<MediaPlayer> preparedMediaPlayers = new HashSet<MediaPlayer>();
             protected MediaPlayer CurrentMediaPlayer;
 
             public bool Loop { get; set; }
@@ -61,6 +62,7 @@ namespace App.Platform.Android.Media.Audio
 
                 await MediaPlayerTasks[this.CurrentMediaPlayer];
                 this.CurrentMediaPlayer.Prepare();
+                this.preparedMediaPlayers.Add( this.CurrentMediaPlayer );
                 this.CurrentMediaPlayer.SeekTo( 0 );
                 this.CurrentMediaPlayer.Start();
             }
@@ -89,7 +91,10 @@ namespace App.Platform.Android.Media.Audio
             {
                 foreach ( var mediaPlayer in MediaPlayers )
                 {
-                    mediaPlayer.Stop();
+                    if ( this.preparedMediaPlayers.Contains( mediaPlayer ) )
+                    {
+                        mediaPlayer.Stop();
+                    }
                 }
 
                 this.CurrentMediaPlayer = null;
