@@ -28,6 +28,11 @@ namespace Member.Base.Pages.Schedule
         /// </summary>
         private StackLayout DescriptionStack;
 
+        /// <summary>
+        /// Booked spot view currently shown in the description stack.
+        /// </summary>
+        private View _spotView;
+
         /// <inheritdoc/>
         protected Grid _pageLayout;
 
@@ -271,6 +276,12 @@ namespace Member.Base.Pages.Schedule
                 ToolbarStarButton.StyleClass = new[] { Service.Starred ? "ToolbarLayoutButtonFilledToolbarStarButton" : "ToolbarLayoutButtonEmptyToolbarStarButton" };
             }
 
+            if (_spotView != null)
+            {
+                DescriptionStack.Children.Remove(_spotView);
+                _spotView = null;
+            }
+
             if (Model.WithRoomMap && Model.IsJoined)
             {
                 var spotView = new StackLayout
@@ -331,6 +342,7 @@ namespace Member.Base.Pages.Schedule
                 };
 
                 DescriptionStack.Children.Add(spotView);
+                _spotView = spotView;
 
                 // Add action requested event.
                 ActionView.ActionRequested += async (Form form, Action action) =>
