@@ -243,7 +243,7 @@ namespace Member.Base.Pages.Trainers
             var response = await new AppointmentsController().CreateAsync(request);
 
             if (response.StatusCode != StatusCode.Ok) {
-                var error = response.Appointment.Errors.FirstOrDefault();
+                var error = response.Appointment?.Errors?.FirstOrDefault();
 
                 if (error == null)
                 {

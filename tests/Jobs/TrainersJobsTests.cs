@@ -220,6 +220,38 @@ namespace Tests.Jobs
 		}
 
 		[Fact]
+		public void AOneToOneBookingThatCannotReachTheServerSaysItFailed()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			using var phone = HomeJobsTests.SignedIn(server);
+
+			phone.OpenMenu();
+			phone.Tap("classes_id");
+			Assert.True(phone.WaitForText("Gym Induction"));
+			phone.Tap("Gym Induction");
+			Shows<ProgressiveServicePage>(phone);
+			phone.Tap("BookButton");
+			var slots = Shows<TimeslotsPage>(phone);
+			phone.Tap("NextPeriod");
+			Assert.True(phone.WaitFor(() => Slots(phone, slots).Count == 7 * 2));
+			phone.Tap("11:00 - 12:00");
+			Shows<BookTimeslotPage>(phone);
+			Assert.True(phone.WaitForText(phone.OnMain(() => Texts.BookTimeslotPage.BookButtonFindTrainers)));
+			phone.Tap("Book");
+			Assert.True(phone.WaitForText("Jordan Lee"));
+			phone.Tap("Jordan Lee");
+			Shows<ProgressiveBookingTrainerPage>(phone);
+			Assert.True(phone.WaitForText("Indoor Cycling Instructor"));
+			server.Stop();
+			phone.Tap("BOOK");
+
+			Assert.Equal(phone.OnMain(() => Texts.BookTimeslotPage.FailedBookingAlert.Text), Alert(phone));
+			phone.Answer("OK");
+			Shows<ProgressiveBookingTrainerPage>(phone);
+			Assert.Empty(phone.Looper.Errors);
+		}
+
+		[Fact]
 		public void ASlotTakenMeanwhileIsRefusedAsTrainerUnavailableAndLeadsBackToTheTrainers()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
