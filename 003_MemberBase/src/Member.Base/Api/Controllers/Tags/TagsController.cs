@@ -27,8 +27,8 @@ namespace Member.Base.Api.Controllers.Tags
         {
             request = request ?? new Models.Tags.Index.Request();
 
-            var path = $"/api/unified/tags/tags?mobile=true";
-            path += ".json";
+            var path = $"/api/unified/tags/tags";
+            path += ".json?mobile=true";
 
             return await ServiceClient.SendAsync<Models.Tags.Index.Request, Models.Tags.Index.Response>(path, HttpMethod.Get, request);
         }
