@@ -81,7 +81,7 @@ namespace Member.Base.Api.Models.Serialize.Announcement
 		{
 			get
 			{
-				return Timestamp.Value.ToDateTimeUtc();
+				return Timestamp.HasValue ? Timestamp.Value.ToDateTimeUtc() : default(DateTime);
 			}
 			set
 			{

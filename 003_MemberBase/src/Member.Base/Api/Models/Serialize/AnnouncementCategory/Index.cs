@@ -72,7 +72,7 @@ namespace Member.Base.Api.Models.Serialize.AnnouncementCategory
 		{
 			get 
 			{
-				return Timestamp.Value.ToDateTimeUtc();
+				return Timestamp.HasValue ? Timestamp.Value.ToDateTimeUtc() : default(DateTime);
 			}
 			set
 			{
