@@ -108,7 +108,7 @@ namespace Member.Base.Api.Models.Serialize.Excercise
             {
                 if (Rest <= 0)
                 {
-                    return Prepare + Work;
+                    return Math.Max(Sessions, 1) * (Prepare + Math.Max(Cycles, 1) * Work);
                 }
 
                 return Math.Max(Sessions, 1) * (Prepare + Math.Max(Cycles, 1) * (Work + Rest));
