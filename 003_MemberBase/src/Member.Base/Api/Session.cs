@@ -44,7 +44,7 @@ namespace Member.Base.Api
                         : "member_cover_image_placeholder";
             }
 
-            App.Platform.Ioc.Resolver.Resolve<App.Platform.Clock>().TimeZone = club == null ? NodaTime.DateTimeZone.Utc : NodaTime.DateTimeZoneProviders.Tzdb[club.TimeZone];
+            App.Platform.Ioc.Resolver.Resolve<App.Platform.Clock>().TimeZone = this.CurrentClub == null ? NodaTime.DateTimeZone.Utc : NodaTime.DateTimeZoneProviders.Tzdb[this.CurrentClub.TimeZone];
 
             this.ProductTypes = productTypes != null ? new List<Request.UnifiedFiltersHash.TypeEnum>(productTypes.Select(p =>
             {
