@@ -87,6 +87,8 @@ namespace Member.Base.Cells
                 ClassId = "Title"
             };
 
+            readonly ContentView _border;
+
             public ClubDirectoryItemView(int index, int count)
             {
                 ClassId = $"Item Position{index % count}";
@@ -94,7 +96,7 @@ namespace Member.Base.Cells
                 Grid.SetRow(this, 0);
                 Grid.SetColumn(this, index);
 
-                var border = new ContentView
+                var border = _border = new ContentView
                 {
                     StyleClass = new[] { "ClubDirectoryCellItemBorder" },
                     ClassId = "Border",
@@ -114,13 +116,9 @@ namespace Member.Base.Cells
 
                 HeightRequest = height;
 
-                Children.Add(new ContentView
-                {
-                    StyleClass = new[] { "ClubDirectoryCellItemBorder" },
-                    ClassId = "Border",
-                    Content = BackImage,
-                    Margin = new Thickness(0, 0, 0, 30)
-                }, new Rectangle(0, 0, 1, 1), AbsoluteLayoutFlags.All);
+                _border.Margin = new Thickness(0, 0, 0, 30);
+                SetLayoutBounds(_border, new Rectangle(0, 0, 1, 1));
+                SetLayoutFlags(_border, AbsoluteLayoutFlags.All);
 
                 SetLayoutBounds(Title, new Rectangle(.5, 1, -1, 20));
                 SetLayoutFlags(Title, AbsoluteLayoutFlags.PositionProportional);
