@@ -82,8 +82,17 @@ namespace Member.Base.Cells
                 datePicker.Focus();
             };
 
+            datePicker.DateSelected += (sender, e) =>
+            {
+                Date = LocalDateTime.FromDateTime(e.NewDate).Date;
+            };
+
             datePicker.Unfocused += (sender, e) =>
             {
+                if (!Date.HasValue)
+                {
+                    return;
+                }
                 var dateTime = LocalDateTime.FromDateTime(datePicker.Date);
                 Date = dateTime.Date;
             };
