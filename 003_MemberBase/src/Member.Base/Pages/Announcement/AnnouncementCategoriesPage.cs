@@ -67,7 +67,7 @@ namespace Member.Base.Pages.Announcement
 
         protected virtual List<Api.Models.Serialize.AnnouncementCategory.Index> DoLocalFiltering()
         {
-            return this.AnnouncementCategories;
+            return this.AnnouncementCategories ?? new List<Api.Models.Serialize.AnnouncementCategory.Index>();
         }
 
         protected virtual Api.Models.AnnouncementCategories.Index.Request PrepareRequest()

@@ -132,7 +132,7 @@ namespace Member.Base.Pages.Announcement
 
         protected virtual List<Api.Models.Serialize.Announcement.Index> DoLocalFiltering()
         {
-            return this.Announcements
+            return (this.Announcements ?? new List<Api.Models.Serialize.Announcement.Index>())
                 .Where(x => (x.SubTitle == this.SubTitle || this.SubTitle == null))
                 .Where(x =>{
                     return ReadFilterStatus==ReadFilterStatusValues.All ? true : (ReadFilterStatus==ReadFilterStatusValues.Read ? x.Opened : !x.Opened);
