@@ -166,8 +166,11 @@ namespace Member.Base.Pages.Scan
                 return;
             }
 
-            ScannerView.IsScanning = false;
-            ViewfinderOverlay.IsVisible = false;
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                ScannerView.IsScanning = false;
+                ViewfinderOverlay.IsVisible = false;
+            });
 
             var request = new Request()
             {
