@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using App.Platform.Forms;
 using App.Platform.Ioc;
 using FFImageLoading.Forms;
@@ -79,6 +80,8 @@ namespace Member.Base.Pages.ServicePackage
             Device.BeginInvokeOnMainThread(() =>
             {
                 if (!(Content is RelativeLayout parentLayout)) return;
+                foreach (var existingVideo in parentLayout.Children.OfType<SmartVideoView>().ToList())
+                    parentLayout.Children.Remove(existingVideo);
                 parentLayout.Children.Add(
                     new SmartVideoView
                     {
