@@ -112,11 +112,11 @@ namespace Member.Base.Models.Settings
             await sqlite.CreateTableAsync<AutoLoginSettings>();
         }
 
-        public static async void Store(AutoLoginSettings instance)
+        public static void Store(AutoLoginSettings instance)
         {
-            var sqlite = Resolver.Resolve<SqliteStorage>().Connection;
+            var sqlite = Resolver.Resolve<SqliteStorage>().SynchronousConnection;
 
-            await sqlite.InsertOrReplaceAsync(instance);
+            sqlite.InsertOrReplace(instance);
         }
 
         string Set(object value)
