@@ -20,7 +20,7 @@ namespace Member.Base.Models.Settings
 
                     break;
                 }
-                catch (Exception)
+                catch (SQLiteException ex) when (ex.Result == SQLite3.Result.Busy)
                 {
                     await Task.Delay(50);
                 }
