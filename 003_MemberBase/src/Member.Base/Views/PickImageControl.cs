@@ -112,7 +112,7 @@ namespace Member.Base.Views
                     }))
                     .Values.Any(v => v != PermissionStatus.Granted);
 
-                if (!permissionsSucess)
+                if (!permissionsSucess && action != Localization.FeedbackPage.BottomMenu.Remove)
                 {
                     return;
                 }
