@@ -97,7 +97,7 @@ namespace Member.Base.Pages.Services {
                     ActivityCategoryId = ActivityCategory?.Id,
                     ServiceCategoryId = Ioc.Resolver.Resolve<IRuntimeSettingsService>().ServiceCategories.Current?.Id,
                     Fulltext = SearchBar.Text,
-                    LocationId = Ioc.Resolver.Resolve<IRuntimeSettingsService>().Locations.Current.RealId
+                    LocationId = Ioc.Resolver.Resolve<IRuntimeSettingsService>().Locations.Current?.RealId
                 },
                 UnifiedSorting = new Request.UnifiedSortingHash {
                     Name = true
