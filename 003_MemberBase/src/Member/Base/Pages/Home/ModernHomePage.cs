@@ -284,29 +284,35 @@ namespace Member.Base.Pages.Home
                 User = Model
             };
 
-            var response =
-                await new ProfileController()
-                    .UpdateAsync(request);
-
-            if (response.User == null)
+            try
             {
-                return;
-            }
+                var response =
+                    await new ProfileController()
+                        .UpdateAsync(request);
 
-            if (Model.CoverPhoto == null)
+                if (response?.User == null)
+                {
+                    return;
+                }
+
+                if (Model.CoverPhoto == null)
+                {
+                    response.User.CoverPhoto = null;
+                }
+
+                if (Model.Image == null)
+                {
+                    response.User.Image = null;
+                }
+
+                Model = response.User;
+
+                ProfileImage.BindingContext = Model;
+                CoverImage.BindingContext = Model;
+            }
+            catch (Exception)
             {
-                response.User.CoverPhoto = null;
             }
-
-            if (Model.Image == null)
-            {
-                response.User.Image = null;
-            }
-
-            Model = response.User;
-
-            ProfileImage.BindingContext = Model;
-            CoverImage.BindingContext = Model;
         }
 
         protected override async Task LoadPageAsync()

@@ -294,26 +294,32 @@ namespace Member.Base.Pages.Home
 		protected async void Save()
 		{
 			var request = new Api.Models.Profile.Update.Request { User = Model };
-			var response = await new ProfileController().UpdateAsync(request);
-
-			if (response.User == null)
+			try
 			{
-				return;
-			}
+				var response = await new ProfileController().UpdateAsync(request);
 
-			if (Model.CoverPhoto == null)
-			{
-				response.User.CoverPhoto = null;
-			}
+				if (response?.User == null)
+				{
+					return;
+				}
 
-			if (Model.Image == null)
-			{
-			    response.User.Image = null;
+				if (Model.CoverPhoto == null)
+				{
+					response.User.CoverPhoto = null;
+				}
+
+				if (Model.Image == null)
+				{
+				    response.User.Image = null;
+				}
+				
+				Model = response.User;
+				ProfileImage.BindingContext = Model;
+				CoverImage.BindingContext = Model;
 			}
-			
-			Model = response.User;
-			ProfileImage.BindingContext = Model;
-			CoverImage.BindingContext = Model;
+			catch (Exception)
+			{
+			}
 		}
 		
 		protected override async Task LoadPageAsync()
