@@ -32,7 +32,7 @@ namespace Member.Base.Pages.ServicePackage
 			StartDatePicker.SelectedIndex = Intent.PossiblePauseDates.IndexOf(Intent.PauseStartOn.Value);
 
 			LengthInWeeksPicker.ItemsSource = Enumerable.Range(1, Math.Max((int)(Intent.ServicePackage.PauseAllowanceLimit - Intent.PauseAllowanceUsed).Value, 0)).ToList();
-			LengthInWeeksPicker.SelectedIndex = Intent.PauseEndOn.Value.WeekOfWeekYear - Intent.PauseStartOn.Value.WeekOfWeekYear - 1;
+			LengthInWeeksPicker.SelectedIndex = Period.Between(Intent.PauseStartOn.Value, Intent.PauseEndOn.Value, PeriodUnits.Days).Days / 7 - 1;
 		}
 
 		protected override void SetupLayout()
