@@ -120,6 +120,26 @@ namespace Tests.Jobs
 		}
 
 		[Fact]
+		public void TemporaryPasswordStaysToChangeWhileTheServerCannotBeReached()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			using var phone = SignIn(server, "newcomer@example.org", "tmp-4711");
+
+			Assert.True(phone.WaitFor(() => phone.TopPage is ChangeTemporaryPasswordCommitmentPage));
+			phone.Type("Enter your current password", "tmp-4711");
+			phone.Type("Enter a new password", "fresh-start");
+			phone.Type("Re-enter the new password", "fresh-start");
+			server.Stop();
+			phone.Tap("Accept");
+			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
+			Assert.Equal("Something went wrong. Please try again.", AlertText(phone));
+			phone.Answer("OK");
+
+			Assert.IsType<ChangeTemporaryPasswordCommitmentPage>(phone.TopPage);
+			Assert.Equal("tmp-4711", Store.Text(Member(server, 1207), "password"));
+		}
+
+		[Fact]
 		public void HomeClubPickedFromTheClubsBecomesTheMembersHomeLocation()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");

@@ -125,6 +125,12 @@ namespace Member.Base.Pages.Settings
                 return;
             }
 
+            if (response?.StatusCode != StatusCode.OK)
+            {
+                await DisplayAlert(Localization.SettingsEditBillingAddressPage.Error, Localization.SettingsEditBillingAddressPage.UnknownError, Localization.SettingsEditBillingAddressPage.Ok);
+                return;
+            }
+
             await DisplayAlert(Localization.SettingsEditBillingAddressPage.Success, Localization.SettingsChangePasswordPage.SuccessMessage, Localization.SettingsEditBillingAddressPage.Ok);
         }
     }

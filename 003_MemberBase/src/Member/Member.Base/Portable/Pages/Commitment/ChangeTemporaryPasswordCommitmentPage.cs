@@ -1,6 +1,7 @@
 namespace Member.Base.Pages.Commitment
 {
 	using App.Platform;
+	using App.Platform.Api;
 	using Ioc = App.Platform.Ioc;
 	using App.Platform.Providers;
 	using Member.Base.Api.Controllers;
@@ -142,6 +143,10 @@ namespace Member.Base.Pages.Commitment
 						}
 					}
 					await this.DisplayAlert(this.Localization.CommitmentPage.Error, message, this.Localization.CommitmentPage.Ok);
+				}
+				else if (response?.StatusCode != StatusCode.OK)
+				{
+					await this.DisplayAlert(this.Localization.CommitmentPage.Error, this.Localization.CommitmentPage.UnknownError, this.Localization.CommitmentPage.Ok);
 				}
 				else
 				{
