@@ -234,8 +234,6 @@ namespace Member.Base.Pages.Workouts
 				WebView.HeightRequest = ((Content.Width - (Content as StackLayout).Padding.Left - (Content as StackLayout).Padding.Right)) / 16.0 * 9.0;
 				topGrid.HeightRequest = WebView.HeightRequest;
 			};
-
-			(Content as StackLayout).Children.Add(BottomLayout);
 		}
 		
 		protected async override Task LoadPageAsync()
