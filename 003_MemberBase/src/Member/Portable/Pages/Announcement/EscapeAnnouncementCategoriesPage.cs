@@ -61,15 +61,32 @@ namespace Member.Base.Pages.Announcement
                 Content = CollectionView,
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
+        }
+
+        private async void OnApplicationOrientationChanged()
+        {
+            if (ScrollView.IsVisible) {
+                await Task.Delay(250);
+                CollectionView.Children.Clear();
+                OnPageLoaded();
+            }
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
 
             var application = Resolver.Resolve<App.Platform.Forms.Application>();
-            application.OrientationChanged += async () => {
-                if (ScrollView.IsVisible) {
-                    await Task.Delay(250);
-                    CollectionView.Children.Clear();
-                    OnPageLoaded();
-                }
-            };
+            application.OrientationChanged -= OnApplicationOrientationChanged;
+            application.OrientationChanged += OnApplicationOrientationChanged;
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+
+            var application = Resolver.Resolve<App.Platform.Forms.Application>();
+            application.OrientationChanged -= OnApplicationOrientationChanged;
         }
 
         protected virtual Size CalculateCellSize(double cellPadding)
