@@ -12,7 +12,7 @@ using Member.Base.Pages.Shop;
 namespace Member.Base.Api.Models.Serialize.ContentProviderProduct
 {
     [DataContract]
-    public class Index
+    public class Index : INotifyPropertyChanged
     {
         [DataMember(Name = "id")]
         public long Id { get; set; }
@@ -61,6 +61,7 @@ namespace Member.Base.Api.Models.Serialize.ContentProviderProduct
                 _quantity = value;
                 if (value <= 0) BaseShopPage.ShopIntent.Goods.Remove(this);
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Quantity)));
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(TotalPrice)));
             }
         }
 
