@@ -355,6 +355,23 @@ namespace Tests.Jobs
 		}
 
 		[Fact]
+		public void RefusedSpotCheckLeavesTheClassReadyForItsNextAction()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			using var phone = OnTimetable(server, "Classes");
+			OpenClass(phone, Row("Spin Class", "Spin room"), "Book");
+
+			// Booked from another phone while this one showed the class: the spot check refuses a second booking.
+			Book(server, Spin, 1);
+			phone.Tap("Book");
+			Alert(phone);
+			phone.Answer("OK");
+
+			Assert.True(phone.WaitFor(() => phone.Find("ActionButton") != null), phone.Screen());
+			Assert.Empty(phone.Looper.Errors);
+		}
+
+		[Fact]
 		public void ClassFilledWhileTheMemberLookedPutsThemOnTheWaitingList()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");

@@ -214,6 +214,13 @@ namespace Member.Base.Views
             catch (System.Exception e)
             {
                 Resolver.Resolve<ILoggingServiceProvider>().Error(e.Message, e, log);
+                ActionView.Locked = false;
+                ActionView.UpdateView(occurrence);
+                await parentPage.DisplayAlert(
+                                              _localization.OccurrencePage.Warning,
+                                              _localization.OccurrencePage.UnknownErrorMessage,
+                                              _localization.OccurrencePage.Ok
+                                             );
             }
         }
 

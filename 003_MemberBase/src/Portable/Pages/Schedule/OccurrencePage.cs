@@ -234,6 +234,8 @@ namespace Member.Base.Pages.Schedule
                             if(!precheck.Success)
                             {
                                 await OccurrencesControllerHelpers.DisplayAlertForErrorsInOccurenceResult(this, precheck);
+                                this.ActionView.Locked = false;
+                                this.UpdateView();
                                 return;
                             }
 
@@ -350,6 +352,12 @@ namespace Member.Base.Pages.Schedule
             catch(Exception e)
             {
                 Resolver.Resolve<ILoggingServiceProvider>().Error(e.Message, e);
+                this.ActionView.Locked = false;
+                this.UpdateView();
+                await this.DisplayAlert(
+                    this.Localization.OccurrencePage.Warning,
+                    this.Localization.OccurrencePage.UnknownErrorMessage,
+                    this.Localization.OccurrencePage.Ok);
             }
         }
 
