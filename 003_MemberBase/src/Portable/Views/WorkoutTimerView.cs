@@ -104,7 +104,7 @@ namespace Member.Base.Views
                 var angle = 360f / count;
                 var gap = 1.5f;
                 var start = -90 + i * angle;
-                if (start <= progress && start + angle > progress)
+                if (start <= progress && (start + angle > progress || i == count - 1))
                 {
                     var middle = start + gap + (((progress - start) / angle) * (angle - 2 * gap));
                     path.AddArc(oval, start + gap, middle - start - gap);

@@ -141,7 +141,7 @@ namespace Member.Base.Pages.Workouts
                 var padding = 1.5f;
                 var start = -90f + i * degree;
 
-                if (start <= progress && start + degree > progress)
+                if (start <= progress && (start + degree > progress || i == divides - 1))
                 {
                     var prog = start + padding + ((progress - start) / degree * (degree - padding * 2));
                     circle.AddArc(rect, start + padding, prog - start - padding);
