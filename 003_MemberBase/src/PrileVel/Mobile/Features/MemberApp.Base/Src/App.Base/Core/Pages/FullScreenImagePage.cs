@@ -68,6 +68,8 @@ namespace Member.Base.Pages
           _imagepopup.Scale = newScale;
         else if (newScale >= 3)
           _imagepopup.Scale = 3;
+        else
+          _imagepopup.Scale = 1;
       };
 
       _imagepopup.GestureRecognizers.Add(pinch);
