@@ -104,6 +104,14 @@ namespace Member.Base.Pages
 
 		protected TaskCompletionSource<bool> taskSource = new TaskCompletionSource<bool>();
 
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+
+            if (Parent == null)
+                taskSource?.TrySetResult(true);
+        }
+
         public async Task<bool> WaitForResult()
         {
             return await taskSource.Task;
