@@ -113,6 +113,23 @@ namespace Tests.Jobs
 		}
 
 		[Fact]
+		public void ExerciseWithNoRestRunsEachOfItsCycles()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			lock (server.Store.Sync)
+				((server.Store.Find("workouts", 1)["excercises"] as JsonArray)[0] as JsonObject)["cycles"] = 2;
+			using var phone = HomeJobsTests.SignedIn(server);
+
+			OpenQuickBurn(phone);
+			phone.Tap("Start");
+			Assert.True(phone.WaitForText("Workout complete", TimeSpan.FromSeconds(15)));
+
+			Assert.Equal(3, Played().Count(sound => sound.EndsWith("Sounds/Start.mp3")));
+			Assert.Equal("Time remaining: 00:00", Text(phone, "TimeRemaining"));
+			Assert.Empty(phone.Looper.Errors);
+		}
+
+		[Fact]
 		public void PausedWorkoutHoldsItsClockUntilResumed()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");

@@ -76,9 +76,11 @@ namespace Member.Base
             stateMachine.AddTransition("work", () => 
                 timer > 0 
                     ? "work" 
-                    : Exercise.Rest <= 0
-                        ? "done"
-                        : "rest" 
+                    : Exercise.Rest > 0
+                        ? "rest"
+                        : cycle >= Exercise.Cycles
+                            ? session >= Exercise.Sessions ? "done" : "prepare"
+                            : RepeatWork()
                 );
 
             stateMachine.AddTransition("rest", () => 
@@ -98,13 +100,7 @@ namespace Member.Base
                 OnPrepare(session, cycle);
             });
 
-            stateMachine.OnEnter("work", () =>
-            {
-                ++cycle;
-                timer = Exercise.Work;
-                ticker = OnWorkTick;
-                OnWork(session, cycle);
-            });
+            stateMachine.OnEnter("work", EnterWork);
 
             stateMachine.OnEnter("rest", () =>
             {
@@ -121,6 +117,21 @@ namespace Member.Base
             });
 
             Tick();
+        }
+
+        void EnterWork()
+        {
+            ++cycle;
+            timer = Exercise.Work;
+            ticker = OnWorkTick;
+            OnWork(session, cycle);
+        }
+
+        // With no rest, work follows work: the state stays "work", so the next cycle is entered here.
+        string RepeatWork()
+        {
+            EnterWork();
+            return "work";
         }
     }
 }
