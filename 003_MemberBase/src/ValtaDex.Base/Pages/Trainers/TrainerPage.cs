@@ -178,6 +178,11 @@ namespace Member.Base.Pages.Trainers
 
         protected override void OnPageLoaded()
         {
+            if (Model == null)
+            {
+                OnPageFailed();
+                return;
+            }
             NameLabel.Text = Model.Name;
             BiographyTitleLabel.IsVisible = !string.IsNullOrEmpty(Model.Bio);
             BiographyLabel.IsVisible = !string.IsNullOrEmpty(Model.Bio);
