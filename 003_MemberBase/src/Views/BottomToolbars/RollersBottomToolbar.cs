@@ -80,6 +80,7 @@ namespace Member.Base.Views.BottomToolbars
 					locations.Current = locations.All?.FirstOrDefault(location => location.Id == App.Platform.Ioc.Resolver.Resolve<IRuntimeSettingsService>().Session.CurrentUser.HomeLocationId)
 				                        ?? locations.All?.FirstOrDefault()
 				                        ?? locations.NullLocation;
+					result.SelectedValue = locations.Current;
 				}
 
                 if (!isLocked)
@@ -316,9 +317,9 @@ namespace Member.Base.Views.BottomToolbars
                     picker.Unfocused += (sender, e) =>
                     {
                         var sv = item.SelectedValue;
-                        if (picker.SelectedIndex >= 0 && picker.SelectedIndex < item.ItemsSource.Count)
+                        if (picker.SelectedIndex >= 0 && picker.SelectedIndex < item.ItemsSource.Count(x => x != null))
                         {
-                            item.SelectedValue = item.ItemsSource[picker.SelectedIndex];
+                            item.SelectedValue = item.ItemsSource.Where(x => x != null).ElementAt(picker.SelectedIndex);
                             button.Text = item.LabelSelector?.Invoke(item.SelectedValue);
                             if (item.SelectedValue != sv)
                                 item.UpdateAction(item.SelectedValue);
