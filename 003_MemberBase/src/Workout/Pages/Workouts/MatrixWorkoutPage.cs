@@ -334,7 +334,7 @@ namespace Member.Base.Pages.Workouts
             SubtitleLabel.Text = Intent.SubTitle;
             DescriptionLabel.Text = Intent.Description;
             BackgroundImageControl.Source = Intent.LandingImageSource;
-            TotalTimeLabel.Text = Duration.FromSeconds(Intent.TotalTime ?? 0).ToString("mm:ss", Localization.Culture);
+            TotalTimeLabel.Text = Duration.FromSeconds(Intent.TotalTime ?? 0).ToString("MM:ss", Localization.Culture);
             
             workoutPlayer = new WorkoutPlayer(null);
             SubscribeToWorkoutPlayerEvents(workoutPlayer);
@@ -426,7 +426,7 @@ namespace Member.Base.Pages.Workouts
                 CurrentExerciseLabel.Text = workoutPlayer.Workout.Excercises[index].Name;
                 ExerciseCountLabel.Text = (index + 1).ToString() + "/" + workoutPlayer.Workout.Excercises.Count.ToString() + " " + Localization.WorkoutPage.Exercises;
 
-                TimeRemainingLabel.Text = string.Format(Localization.WorkoutPage.TimeRemainingPattern, Duration.FromSeconds(workoutPlayer.TimeRemaining).ToString("mm:ss", Localization.Culture));
+                TimeRemainingLabel.Text = string.Format(Localization.WorkoutPage.TimeRemainingPattern, Duration.FromSeconds(workoutPlayer.TimeRemaining).ToString("MM:ss", Localization.Culture));
 
                 PrevExerciseButton.IsEnabled = index > 0;
                 NextExerciseButton.IsEnabled = (index + 1) < workoutPlayer.Workout.Excercises.Count;
@@ -505,7 +505,7 @@ namespace Member.Base.Pages.Workouts
             var d = Duration.FromSeconds(seconds);
             TimerLabel.Text = d.ToString("mm:ss", Localization.Culture);
 
-            TimeRemainingLabel.Text = string.Format(Localization.WorkoutPage.TimeRemainingPattern, Duration.FromSeconds(workoutPlayer.TimeRemaining).ToString("mm:ss", Localization.Culture));
+            TimeRemainingLabel.Text = string.Format(Localization.WorkoutPage.TimeRemainingPattern, Duration.FromSeconds(workoutPlayer.TimeRemaining).ToString("MM:ss", Localization.Culture));
             UpdateOctagonProgressbar((double)(Model.TotalTime - workoutPlayer.TimeRemaining).Value / Model.TotalTime.Value);
 
             d = Duration.FromSeconds(workoutPlayer.TimeRemaining);

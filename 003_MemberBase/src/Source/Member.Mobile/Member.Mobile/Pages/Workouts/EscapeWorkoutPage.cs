@@ -434,7 +434,7 @@ namespace Member.Base.Pages.Workouts
                    NextExerciseLabel.Text = "";
                    if (Model != null)
                    {
-                       TimeRemainingLabel.Text = string.Format(Localization.WorkoutPage.TimeRemainingPattern, Duration.FromSeconds((Model.TotalTime ?? 0)).ToString("mm:ss", Localization.Culture));
+                       TimeRemainingLabel.Text = string.Format(Localization.WorkoutPage.TimeRemainingPattern, Duration.FromSeconds((Model.TotalTime ?? 0)).ToString("MM:ss", Localization.Culture));
                    }
                };
 
@@ -469,7 +469,7 @@ namespace Member.Base.Pages.Workouts
                     }
                     NotesLabel.Text = excerciseChanged.Note;
                     CurrentExerciseLabel.Text = excerciseChanged.Name;
-                    TimeRemainingLabel.Text = string.Format(Localization.WorkoutPage.TimeRemainingPattern, Duration.FromSeconds(workoutPlayer.TimeRemaining).ToString("mm:ss", Localization.Culture));
+                    TimeRemainingLabel.Text = string.Format(Localization.WorkoutPage.TimeRemainingPattern, Duration.FromSeconds(workoutPlayer.TimeRemaining).ToString("MM:ss", Localization.Culture));
                     PrevExerciseButton.IsEnabled = index > 0;
                     NextExerciseButton.IsEnabled = index + 1 < workoutPlayer.Workout.Excercises.Count;
                     if(index+1 < workoutPlayer.Workout.Excercises.Count)
@@ -590,7 +590,7 @@ namespace Member.Base.Pages.Workouts
         {
             var time = Duration.FromSeconds(seconds);
             TimerLabel.Text = time.ToString("mm:ss", Localization.Culture);
-            TimeRemainingLabel.Text = string.Format(Localization.WorkoutPage.TimeRemainingPattern, Duration.FromSeconds(workoutPlayer.TimeRemaining).ToString("mm:ss", Localization.Culture));
+            TimeRemainingLabel.Text = string.Format(Localization.WorkoutPage.TimeRemainingPattern, Duration.FromSeconds(workoutPlayer.TimeRemaining).ToString("MM:ss", Localization.Culture));
             UpdateOctagonProgressbar(((double)(Model.TotalTime - workoutPlayer.TimeRemaining)) / Model.TotalTime.Value);
         }
 

@@ -215,7 +215,7 @@ namespace Member.Base.Pages.Workouts
             GrayscaleBackgroundImage.Source = Workout.LandingImageSource;
 
             TotalTimeLabel.Text =
-                Duration.FromSeconds(Workout.TotalTime ?? 0).ToString("mm:ss", Localization.Culture);
+                Duration.FromSeconds(Workout.TotalTime ?? 0).ToString("MM:ss", Localization.Culture);
 
             if (await Workout.ContentDownloaded() == false)
             {
