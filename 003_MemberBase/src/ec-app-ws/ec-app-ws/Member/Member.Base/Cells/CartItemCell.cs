@@ -6,6 +6,7 @@ namespace Member.Base.Cells
     using App.Platform.Ioc;
     using FFImageLoading.Forms;
     using Member.Base.Api.Models.Serialize.ContentProviderProduct;
+    using System.ComponentModel;
     using Xamarin.Forms;
 
     public class CartItemCell : App.Platform.Forms.ViewCell
@@ -179,26 +180,40 @@ namespace Member.Base.Cells
         private Label _editQuantity;
         private View _editView;
         private Label _totalPrice;
+        private Index _cartItem;
         protected override void OnModelUpdated(object model)
         {
             base.OnModelUpdated(model);
+            if (this._cartItem != null)
+            {
+                this._cartItem.PropertyChanged -= this.OnCartItemPropertyChanged;
+            }
             var cartItem = model as Index;
+            this._cartItem = cartItem;
             if (cartItem != null)
             {
-                cartItem.PropertyChanged += (sender, e) =>
-                {
-                    if (e.PropertyName == nameof(cartItem.IsEditMode))
-                    {
-                        this._regularView.IsVisible = !cartItem.IsEditMode;
-                        this._editView.IsVisible = cartItem.IsEditMode;
-                    }
+                cartItem.PropertyChanged += this.OnCartItemPropertyChanged;
+            }
+        }
 
-                    if (e.PropertyName == nameof(cartItem.Quantity))
-                    {
-                        this._quantity.Text = this._editQuantity.Text = cartItem.Quantity.ToString();
-                        this._totalPrice.Text = cartItem.TotalPrice;
-                    }
-                };
+        private void OnCartItemPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            var cartItem = this._cartItem;
+            if (cartItem == null || !ReferenceEquals(sender, cartItem))
+            {
+                return;
+            }
+
+            if (e.PropertyName == nameof(cartItem.IsEditMode))
+            {
+                this._regularView.IsVisible = !cartItem.IsEditMode;
+                this._editView.IsVisible = cartItem.IsEditMode;
+            }
+
+            if (e.PropertyName == nameof(cartItem.Quantity))
+            {
+                this._quantity.Text = this._editQuantity.Text = cartItem.Quantity.ToString();
+                this._totalPrice.Text = cartItem.TotalPrice;
             }
         }
 
