@@ -11,7 +11,7 @@ using Xamarin.Forms;
 
 namespace App.Platform.Forms
 {
-    public class StyleshitService
+    public class StylesheetService
     {
         readonly String root = "Stylesheets";
 
@@ -33,7 +33,7 @@ namespace App.Platform.Forms
 
         public void AddGlobalStyle()
         {
-            LoadResouces();
+            LoadResources();
 
             _xmlns = "http://xamarin.com/schemas/2014/forms";
             _x = "http://schemas.microsoft.com/winfx/2009/xaml";
@@ -332,9 +332,8 @@ namespace App.Platform.Forms
                     Directory.CreateDirectory(Path.GetDirectoryName(path));
                 }
 
-                var var = kp.Value;
-                var.Add(new XAttribute(_x + "Class", _namespace + "." + name));
-                var.Save(path);
+                kp.Value.Add(new XAttribute(_x + "Class", _namespace + "." + name));
+                kp.Value.Save(path);
 
                 var contents = $@"namespace {_namespace}
 {{
@@ -351,7 +350,7 @@ namespace App.Platform.Forms
             }
         }
 
-        void LoadResouces()
+        void LoadResources()
         {
             var domain = Ioc.Resolver.Resolve<AppDomain>();
 
