@@ -78,7 +78,7 @@ namespace Member.Base
                 using (var reader = new StreamReader(resourceStream))
                 {
                     JsonConvert.PopulateObject(reader.ReadToEnd(), this);
-                    Application.Instanse.SetResource("FlowDirection",
+                    Application.Instance.SetResource("FlowDirection",
                         code == "AR" ? FlowDirection.RightToLeft : FlowDirection.MatchParent);
                     return true;
                 }

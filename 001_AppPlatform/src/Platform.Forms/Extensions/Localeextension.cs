@@ -51,7 +51,7 @@ namespace App.Platform.Forms
                     value = parts[1];
                 }
 
-                var custom = Application.Instanse.GetResource<object>(value.ToString());
+                var custom = Application.Instance.GetResource<object>(value.ToString());
                 if (custom != null)
                 {
                     value = custom;

@@ -20,7 +20,7 @@ namespace App.Platform.Forms
         {
             _enableStylesheet = true;
 
-            var detail = Application.Instanse?.MainPage as MasterDetailPage;
+            var detail = Application.Instance?.MainPage as MasterDetailPage;
             var navPage = detail?.Detail as Pages.NavigationPage;
             if (navPage != null)
             {

@@ -123,18 +123,18 @@ namespace App.Platform.Android.CustomRenderers {
         public Action<float> SetCurrentPercent;
 
         public AndroidControlPanel(Context context) : base(context) {
-            Inin();
+            Init();
         }
 
         public AndroidControlPanel(Context context, global::Android.Util.IAttributeSet attrs) : base(context, attrs) {
-            Inin();
+            Init();
         }
 
         public AndroidControlPanel(Context context, global::Android.Util.IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) {
-            Inin();
+            Init();
         }
 
-        private void Inin() {
+        private void Init() {
             var root = ((LayoutInflater) Context.GetSystemService("layout_inflater")).Inflate(Resource.Layout.control_panel_layout, this, false);
             
             AddView(root);

@@ -24,17 +24,17 @@ namespace App.Platform.Android.Effects
         {
             try
             {
-                float sclae = global::Android.App.Application.Context.Resources.DisplayMetrics.Density;
+                float scale = global::Android.App.Application.Context.Resources.DisplayMetrics.Density;
                 var effect = ( App.Platform.Forms.Effects.BorderEffect ) Element.Effects.FirstOrDefault( e => e is App.Platform.Forms.Effects.BorderEffect );
-                FormsColor bground = ( ( VisualElement ) Element ).BackgroundColor;
+                FormsColor background = ( ( VisualElement ) Element ).BackgroundColor;
 
                 if ( effect != null )
                 {
                     var gradientDrawable = new ADrawables.GradientDrawable();
 
                     gradientDrawable.SetShape( ADrawables.ShapeType.Rectangle );
-                    gradientDrawable.SetColor( bground.ToAndroid() );
-                    gradientDrawable.SetCornerRadius( effect.BorderRadius * sclae );
+                    gradientDrawable.SetColor( background.ToAndroid() );
+                    gradientDrawable.SetCornerRadius( effect.BorderRadius * scale );
                     gradientDrawable.SetStroke( ( int ) effect.BorderWidth, effect.BorderColor.ToAndroid() );
 
                     if ( Control != null )

@@ -1005,7 +1005,7 @@ namespace Member.Base.Services.AppLinkService
         {
             if (Model != null)
             {
-                var mdp      = Application.Instanse.MainPage as MasterDetailPage;
+                var mdp      = Application.Instance.MainPage as MasterDetailPage;
                 var navPage  = mdp?.Detail as Xamarin.Forms.NavigationPage;
                 
                 if (navPage != null)

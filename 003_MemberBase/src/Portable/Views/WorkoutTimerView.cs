@@ -62,8 +62,8 @@ namespace Member.Base.Views
             var canvas = args.Surface.Canvas;
             canvas.Clear();
 
-            var color1 = App.Platform.Forms.Application.Instanse.GetResource<Color>("ColorsBrasaliaLightGrayD8").ToSKColor();
-            var color2 = App.Platform.Forms.Application.Instanse.GetResource<Color>("ColorsBrasaliaGray32").ToSKColor();
+            var color1 = App.Platform.Forms.Application.Instance.GetResource<Color>("ColorsBrasaliaLightGrayD8").ToSKColor();
+            var color2 = App.Platform.Forms.Application.Instance.GetResource<Color>("ColorsBrasaliaGray32").ToSKColor();
 
             using (var paint = new SKPaint
             {

@@ -380,8 +380,8 @@ namespace App.Platform.Forms.FSS
 
                     var resolver = Ioc.Resolver.Resolve<Ioc.Contracts.IResolver>();
                     var domain = resolver.Resolve<AppDomain>();
-                    var appAssmbly = domain.AppAssembly;
-                    var baseAssmbly = domain.BaseAssembly;
+                    var appAssembly = domain.AppAssembly;
+                    var baseAssembly = domain.BaseAssembly;
 
                     var resources = resolver.Resolve<IResourceMaterializer>();
 
@@ -389,9 +389,9 @@ namespace App.Platform.Forms.FSS
                     image.HeightRequest = HeightRequest ?? image.HeightRequest;
                     ApplyImageToElement(image, Image, image.Aspect, TintColor);
 
-                    if (!TrySetPngImageSource(image, resources, appAssmbly))
+                    if (!TrySetPngImageSource(image, resources, appAssembly))
                     {
-                        if (!TrySetPngImageSource(image, resources, baseAssmbly))
+                        if (!TrySetPngImageSource(image, resources, baseAssembly))
                         {
                             image.Source = Image ?? image.Source;
                         }

@@ -77,7 +77,7 @@ namespace App.Platform.Forms
 			
 		}
 
-		public static Application Instanse => (Application)Current;
+		public static Application Instance => (Application)Current;
 	
 		public virtual bool GlobalStylesEnabled { get; set; } = false;
 

@@ -190,7 +190,7 @@ namespace App.Platform.Utils
 								}
 								catch (Exception)
 								{
-									RestartDonwload (url);
+									RestartDownload (url);
 									return;
 								}
 								downloadedFile.Completed = true;
@@ -206,7 +206,7 @@ namespace App.Platform.Utils
 					}
 					else
 					{
-						RestartDonwload (url);
+						RestartDownload (url);
 					}
 				};
 
@@ -223,11 +223,11 @@ namespace App.Platform.Utils
 
 			} catch (Exception)
 			{
-				RestartDonwload (url);
+				RestartDownload (url);
 			}
 		}
 
-		protected async void RestartDonwload (string url)
+		protected async void RestartDownload (string url)
 		{
 			lock (this)
 			{

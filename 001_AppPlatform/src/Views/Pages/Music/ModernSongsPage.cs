@@ -23,7 +23,7 @@ namespace App.Platform.Forms.Pages.Music
         protected Label TitleLabel;
         protected Label ArtistLabel;
         protected ImageButton SelectionButton;
-        private SongWtihSelectedStatus songWtihSelectedStatus;
+        private SongWithSelectedStatus songWithSelectedStatus;
         private ModernSongsPage rootSongsPage;
 
         public ModernSongCell(ModernSongsPage page)
@@ -71,20 +71,20 @@ namespace App.Platform.Forms.Pages.Music
             Command selectCommand = new Command(
                 (object sender) =>
                 {
-                    if (this.Model is SongWtihSelectedStatus)
+                    if (this.Model is SongWithSelectedStatus)
                     {
-                        this.songWtihSelectedStatus.Selected = !this.songWtihSelectedStatus.Selected;
-                        if (this.songWtihSelectedStatus.Selected)
+                        this.songWithSelectedStatus.Selected = !this.songWithSelectedStatus.Selected;
+                        if (this.songWithSelectedStatus.Selected)
                         {
                             NavigableElementHelper.SetStyleClass(this.SelectionButton, new string[]{"ModernSongCellSelectedButtonSelection"});
                             this.ClassId = "Selected";
-                            this.rootSongsPage.SelectedSongs.Add(this.songWtihSelectedStatus.Song.Id);
+                            this.rootSongsPage.SelectedSongs.Add(this.songWithSelectedStatus.Song.Id);
                         }
                         else
                         {
                             NavigableElementHelper.SetStyleClass(this.SelectionButton, new string[]{"ModernSongCellButtonSelection"});
                             this.ClassId = "";
-                            this.rootSongsPage.SelectedSongs.Remove(this.songWtihSelectedStatus.Song.Id);
+                            this.rootSongsPage.SelectedSongs.Remove(this.songWithSelectedStatus.Song.Id);
                         }
                     }
                     else if (this.Model is Artist)
@@ -129,14 +129,14 @@ namespace App.Platform.Forms.Pages.Music
         {
             base.OnModelUpdated(model);
 
-            if(model is SongWtihSelectedStatus)
+            if(model is SongWithSelectedStatus)
             {
-                this.songWtihSelectedStatus = model as SongWtihSelectedStatus;
-                this.TitleLabel.Text = this.songWtihSelectedStatus.Song.Title.ToUpper();
-                this.ArtistLabel.Text =  this.songWtihSelectedStatus.Song.Artist.ToUpper();
+                this.songWithSelectedStatus = model as SongWithSelectedStatus;
+                this.TitleLabel.Text = this.songWithSelectedStatus.Song.Title.ToUpper();
+                this.ArtistLabel.Text =  this.songWithSelectedStatus.Song.Artist.ToUpper();
                 this.SelectionButton.IsVisible = true;
-                this.ClassId = this.songWtihSelectedStatus.Selected ? "Selected" : "";
-                NavigableElementHelper.SetStyleClass(this.SelectionButton, new string[]{this.songWtihSelectedStatus.Selected ? "ModernSongCellSelectedButtonSelection" : "ModernSongCellButtonSelection"});
+                this.ClassId = this.songWithSelectedStatus.Selected ? "Selected" : "";
+                NavigableElementHelper.SetStyleClass(this.SelectionButton, new string[]{this.songWithSelectedStatus.Selected ? "ModernSongCellSelectedButtonSelection" : "ModernSongCellButtonSelection"});
             }
             else if(model is Artist)
             {
@@ -417,7 +417,7 @@ namespace App.Platform.Forms.Pages.Music
                 .Where((song) => this.SearchFilter(song.Title))
                 .Select((song) =>
                 {
-                    return new SongWtihSelectedStatus()
+                    return new SongWithSelectedStatus()
                     {
                         Song = song,
                         Selected = true
@@ -455,7 +455,7 @@ namespace App.Platform.Forms.Pages.Music
                 .Where((song) => this.SearchFilter(song.Title))
                 .Select((song) =>
                 {
-                    return new SongWtihSelectedStatus()
+                    return new SongWithSelectedStatus()
                     {
                         Song = song,
                         Selected = this.rootSongsPage.SelectedSongs.Contains(song.Id)
@@ -592,7 +592,7 @@ namespace App.Platform.Forms.Pages.Music
         }
     }
 
-    class SongWtihSelectedStatus
+    class SongWithSelectedStatus
     {
         public Song Song {get;set;}
 

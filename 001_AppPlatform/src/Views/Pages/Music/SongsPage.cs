@@ -14,7 +14,7 @@ namespace App.Platform.Forms.Pages.Music
         protected Label ArtistLabel;
         protected Button SelectionButton;
 
-        internal SongWtihSelectedStatus songWtihSelectedStatus;
+        internal SongWithSelectedStatus songWithSelectedStatus;
     
         public SongCell()
         {
@@ -57,16 +57,16 @@ namespace App.Platform.Forms.Pages.Music
         protected override void OnModelUpdated(object model)
         {
             base.OnModelUpdated(model);
-            this.songWtihSelectedStatus = model as SongWtihSelectedStatus;
-            this.TitleLabel.Text = this.songWtihSelectedStatus.Song.Title;
-            this.ArtistLabel.Text = this.songWtihSelectedStatus.Song.Artist;
-            this.ClassId = this.songWtihSelectedStatus.Selected ? "Selected" : "";
+            this.songWithSelectedStatus = model as SongWithSelectedStatus;
+            this.TitleLabel.Text = this.songWithSelectedStatus.Song.Title;
+            this.ArtistLabel.Text = this.songWithSelectedStatus.Song.Artist;
+            this.ClassId = this.songWithSelectedStatus.Selected ? "Selected" : "";
         }
 
         void OnSelectionTap(object sender)
         {
-            this.songWtihSelectedStatus.Selected = !this.songWtihSelectedStatus.Selected;
-            this.ClassId = this.songWtihSelectedStatus.Selected ? "Selected" : "";
+            this.songWithSelectedStatus.Selected = !this.songWithSelectedStatus.Selected;
+            this.ClassId = this.songWithSelectedStatus.Selected ? "Selected" : "";
         }
     }
 }

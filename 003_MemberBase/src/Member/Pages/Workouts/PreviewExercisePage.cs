@@ -166,7 +166,7 @@ namespace Member.Base.Pages.Workouts
 				IsVisible = false,
 				HeightRequest = 61,
 				TranslationY = 1,
-				BackgroundColor = App.Platform.Forms.Application.Instanse.GetResource<Color>("ColorsBrasaliaMain"),
+				BackgroundColor = App.Platform.Forms.Application.Instance.GetResource<Color>("ColorsBrasaliaMain"),
 				VerticalOptions = LayoutOptions.EndAndExpand,
 				HorizontalOptions = LayoutOptions.FillAndExpand,
 				ColumnDefinitions = new ColumnDefinitionCollection()

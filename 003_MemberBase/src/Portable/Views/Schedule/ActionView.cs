@@ -240,7 +240,7 @@ namespace Member.Base.Views.Schedule
 
                 if (requestResult.Values.Any(x => x != PermissionStatus.Granted)) return;
 
-                var page = App.Platform.Forms.Application.Instanse.MainPage;
+                var page = App.Platform.Forms.Application.Instance.MainPage;
                 var localization = Resolver.Resolve<Localization>();
 
                 Calendar selectedCalendar = null;

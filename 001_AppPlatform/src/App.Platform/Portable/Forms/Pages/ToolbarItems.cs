@@ -18,7 +18,7 @@ namespace App.Platform.Forms.Pages
             {
                 foreach (View child2 in this.Children)
                 {
-                    if (Application.Instanse.GetResource<FlowDirection>("FlowDirection") == FlowDirection.RightToLeft)
+                    if (Application.Instance.GetResource<FlowDirection>("FlowDirection") == FlowDirection.RightToLeft)
                     {
                         child2.TranslationX = -16;
                     }

@@ -39,11 +39,11 @@ namespace App.Platform.Forms.Helpers
             element.StyleClass = element.StyleClass?.ToList();
         }
 
-        public static void SetStyle(this Span element, string styoeNames, ContentPage page = null)
+        public static void SetStyle(this Span element, string styleNames, ContentPage page = null)
         {
             if (page == null)
             {
-                if (Application.Instanse.TopPage is ContentPage p)
+                if (Application.Instance.TopPage is ContentPage p)
                 {
                     page = p;
                 }
@@ -53,7 +53,7 @@ namespace App.Platform.Forms.Helpers
                 }
             }
 
-            page.Resources.TryGetValue(styoeNames, out var newResource);
+            page.Resources.TryGetValue(styleNames, out var newResource);
 
             if (newResource is Style style)
             {
@@ -61,7 +61,7 @@ namespace App.Platform.Forms.Helpers
             }
             else
             {
-                element.Style = Application.Instanse.GetResource<Style>(styoeNames);
+                element.Style = Application.Instance.GetResource<Style>(styleNames);
             }
         }
     }

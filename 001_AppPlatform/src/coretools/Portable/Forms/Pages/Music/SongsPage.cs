@@ -19,7 +19,7 @@ namespace App.Platform.Forms.Pages.Music
 		protected App.Platform.Forms.Controls.ListView SongsList;
 		protected List<Song> ExistingSongs;
         protected List<string> selectedSongs = new List<string>();
-        internal List<SongWtihSelectedStatus> listSource;
+        internal List<SongWithSelectedStatus> listSource;
 		
 		protected TaskCompletionSource<IEnumerable<string>> selectionCompletionSource;
 
@@ -68,7 +68,7 @@ namespace App.Platform.Forms.Pages.Music
 
 		protected void UpdateSongsList()
         {
-           listSource = ExistingSongs.Select(song => new SongWtihSelectedStatus() { Song = song, Selected = selectedSongs.Contains(song.Id) }).ToList();
+           listSource = ExistingSongs.Select(song => new SongWithSelectedStatus() { Song = song, Selected = selectedSongs.Contains(song.Id) }).ToList();
             listSource.Sort((a, b) =>
             {
                 if(a.Selected)
