@@ -155,9 +155,9 @@ namespace Member.Base.Cells
 
             this.ServiceTitleLabel.Text = this.ServiceTitleLabel.Text;
 
-            var dolce = data.ServiceGroupSize - data.AttendedClientsCount;
+            var placesLeft = data.ServiceGroupSize - data.AttendedClientsCount;
 
-            if (dolce == 0)
+            if (placesLeft == 0)
             {
                 if (data.IsJoined)
                 {
@@ -172,7 +172,7 @@ namespace Member.Base.Cells
             {
                 this.SpacesLabel.Text = Resolver.Resolve<Localization>().Booked;
             }
-            else if (dolce == 1)
+            else if (placesLeft == 1)
             {
                 this.SpacesLabel.Text = String.Format(Resolver.Resolve<Localization>().OccurrenceEmptySpacePattern,
                                                       1);
@@ -181,7 +181,7 @@ namespace Member.Base.Cells
             {
                 this.SpacesLabel.Text =
                     String.Format(Resolver.Resolve<Localization>().OccurrenceEmptySpacesPattern,
-                                  dolce);
+                                  placesLeft);
             }
 
             var background = "OccurrenceCellBackground";

@@ -49,12 +49,12 @@ namespace Member.Base.ViewModels.Cells
         /// <summary>
         /// Initializes a new instance of the <see cref="SelectOptionCellViewModel"/> class.
         /// </summary>
-        /// <param name="seledtedItem">The seledted item.</param>
+        /// <param name="selectedItem">The selected item.</param>
         /// <param name="callback">The callback.</param>
-        public SelectOptionCellViewModel(object seledtedItem = null, System.Action<object> callback = null)
+        public SelectOptionCellViewModel(object selectedItem = null, System.Action<object> callback = null)
         {
             _callback = callback;
-            _selectedItem = seledtedItem;
+            _selectedItem = selectedItem;
         }
     }
 }

@@ -84,6 +84,6 @@ namespace Member.Base.Views.BottomToolbars
 		/// Sets the update action.
 		/// </summary>
 		/// <value>The set update action.</value>
-		public Action<T> SetUpadateAction { set => UpdateAction = v => value.Invoke(v as T); }
+		public Action<T> SetUpdateAction { set => UpdateAction = v => value.Invoke(v as T); }
 	}
 }

@@ -96,7 +96,7 @@ namespace Member.Base.Views.BottomToolbars
                             l.Insert(0, locations.NullLocation);
                         result.SetItemsSource = l;
                         result.SetNameSelector = v => v?.Name;
-                        result.SetUpadateAction = v =>
+                        result.SetUpdateAction = v =>
                         {
                             locations.Current = v;
                             onUpdate?.Invoke();
@@ -173,7 +173,7 @@ namespace Member.Base.Views.BottomToolbars
                 SetItemsSource = App.Platform.Ioc.Resolver.Resolve<IRuntimeSettingsService>().LinkedClients.All,
                 SetNameSelector = v => v?.Name,
                 SetLabelSelector = v => v?.Initials,
-                SetUpadateAction = v =>
+                SetUpdateAction = v =>
                 {
                     App.Platform.Ioc.Resolver.Resolve<IRuntimeSettingsService>().LinkedClients.Current = v;
                     onUpdate?.Invoke();
@@ -198,7 +198,7 @@ namespace Member.Base.Views.BottomToolbars
                 SetItemsSource = App.Platform.Ioc.Resolver.Resolve<IRuntimeSettingsService>().Tags.All,
                 SetNameSelector = v => v?.Name,
                 SetLabelSelector = v => v?.Name,
-                SetUpadateAction = v =>
+                SetUpdateAction = v =>
                 {
                     App.Platform.Ioc.Resolver.Resolve<IRuntimeSettingsService>().Tags.Current = v;
                     onUpdate?.Invoke();
@@ -227,7 +227,7 @@ namespace Member.Base.Views.BottomToolbars
                 SetItemsSource = valuesGetter?.Invoke() ?? new List<T>(),
                 SetNameSelector = v => v?.ToString() ?? App.Platform.Ioc.Resolver.Resolve<Localization>().WorkoutPage.AllOptions,
                 SetLabelSelector = v => v?.ToString()?.ToUpper() ?? nullValueAlias,
-                SetUpadateAction = v => onUpdate?.Invoke(v)
+                SetUpdateAction = v => onUpdate?.Invoke(v)
             });
             return this;
         }
@@ -247,7 +247,7 @@ namespace Member.Base.Views.BottomToolbars
                 SetItemsSource = App.Platform.Ioc.Resolver.Resolve<IRuntimeSettingsService>().Locations.Regions,
                 SetNameSelector = v => v?.Name,
                 SetLabelSelector = v => v?.Name?.ToUpper(),
-                SetUpadateAction = v =>
+                SetUpdateAction = v =>
                 {
                     onUpdate?.Invoke(v);
                 }

@@ -58,15 +58,15 @@ namespace Member.Base.Pages.Settings
 
         protected override async System.Threading.Tasks.Task LoadPageAsync()
         {
-            var noriResp = await new NotificationSettingsSetsController().PersonalAsync();
+            var notificationsResponse = await new NotificationSettingsSetsController().PersonalAsync();
             var profileResp = await new ProfileController().ShowAsync();
-            if (noriResp.StatusCode != StatusCode.OK ||
+            if (notificationsResponse.StatusCode != StatusCode.OK ||
                 profileResp.StatusCode != StatusCode.OK)
             {
                 OnPageFailed();
                 return;
             }
-            NotificationsSet = noriResp.NotificationSettingsSet;
+            NotificationsSet = notificationsResponse.NotificationSettingsSet;
 
             var data = FilterVisibleSettings(NotificationsSet.NotificationSettings);
             if (NotificationsSet.GlobalNotificationsEnabledByLeadClient == true)
@@ -81,7 +81,7 @@ namespace Member.Base.Pages.Settings
 
             var sources = new List<object>(data);
 
-            var userTokenSourceFactory = SettingsPermissionsPage.Item.BuildTokeSourceFactory();
+            var userTokenSourceFactory = SettingsPermissionsPage.Item.BuildTokenSourceFactory();
             // client linked users
             var profile = profileResp.User;
             sources.AddRange(profile.LinkedClients?.Select(c =>
@@ -221,8 +221,8 @@ namespace Member.Base.Pages.Settings
         {
             public Item(string title, long userId, long clientId,
                         List<long> bookFor, List<long> emailRedirectionFor,
-                        Func<CancellationTokenSource> refreshTokeSource)
-                : base(title, userId, clientId, bookFor, emailRedirectionFor, refreshTokeSource) {}
+                        Func<CancellationTokenSource> refreshTokenSource)
+                : base(title, userId, clientId, bookFor, emailRedirectionFor, refreshTokenSource) {}
 
             protected override List<long> ControlList => _emailRedirectionFor;
 

@@ -31,7 +31,7 @@ namespace Member.Base.Pages.Menu
 				PageItemWithServiceCategories<ServicesPage>(Section.Classes, Localization.ServicesPage.Title),
 				PageItemWithServiceCategories<ServicePackagesPage>(Section.Products, Localization.ServicePackagesPage.Title),
 				new PageItem<ClientServicePackagesPage>(null) { Title = Localization.ClientServicePackagesPage.Title },
-				SetupShoptem(),
+				SetupShopItem(),
 				SetupMyDevelopmentItem(),
 				new PageItem<FeedbackPage>(null) { Title = Localization.FeedbackPage.Title },
 			}.Where(item => item != null).ToList();

@@ -42,7 +42,7 @@ namespace Member.Base.Pages.Settings
         {
             var userProfile = ( await new Controller().ShowAsync( null ) )?.User;
             var items = new List<object>();
-            var tokenSourceFactory = Item.BuildTokeSourceFactory();
+            var tokenSourceFactory = Item.BuildTokenSourceFactory();
             
             items.Add( string.Format(Localization.SettingsPermissionsPage.WhoCanBookForPattern, Localization.SettingsPermissionsPage.I) );
             foreach( Client client in userProfile.LinkedClients )
@@ -50,7 +50,7 @@ namespace Member.Base.Pages.Settings
                 items.Insert(userProfile.LinkedClients.IndexOf( client ) + 1, new Item( client.Name, userProfile.Id, client.Id,
                     userProfile.HashedPermissions.BookFor, userProfile.HashedPermissions.EmailRedirectionFor, tokenSourceFactory ) );
                 
-                var tokenSourceTwo = Item.BuildTokeSourceFactory();
+                var tokenSourceTwo = Item.BuildTokenSourceFactory();
                 items.Add( string.Format(Localization.SettingsPermissionsPage.WhoCanBookForPattern, client.Name) );
                 items.Add( new Item( Localization.SettingsPermissionsPage.Me, client.Id, userProfile.Id,
                     client.HashedPermissions.BookFor, client.HashedPermissions.EmailRedirectionFor, tokenSourceTwo ) );

@@ -45,18 +45,18 @@ namespace Member.Base.Pages.Settings
             private readonly long _clientId;
             protected readonly List<long> _bookFor;
             protected readonly List<long> _emailRedirectionFor;
-            private readonly Func<CancellationTokenSource> _refreshTokeSource;
+            private readonly Func<CancellationTokenSource> _refreshTokenSource;
 
             protected virtual List<long> ControlList => _bookFor;
 
-            public Item(string title, long userId, long clientId, List<long> bookFor, List<long> emailRedirectionFor, Func<CancellationTokenSource> refreshTokeSource)
+            public Item(string title, long userId, long clientId, List<long> bookFor, List<long> emailRedirectionFor, Func<CancellationTokenSource> refreshTokenSource)
             {
                 Title = title;
                 _userId = userId;
                 _clientId = clientId;
                 _bookFor = bookFor;
                 _emailRedirectionFor = emailRedirectionFor;
-                _refreshTokeSource = refreshTokeSource;
+                _refreshTokenSource = refreshTokenSource;
                 _isEnabled = ControlList.Contains(clientId);
             }
 
@@ -81,7 +81,7 @@ namespace Member.Base.Pages.Settings
                     if(value)
                         ControlList.Add(_clientId);
 
-                    var tokenSource = _refreshTokeSource();
+                    var tokenSource = _refreshTokenSource();
                     var token = tokenSource.Token;
                     Task.Run( async () =>
                     {
@@ -92,7 +92,7 @@ namespace Member.Base.Pages.Settings
                 }
             }
 
-            public static Func<CancellationTokenSource> BuildTokeSourceFactory()
+            public static Func<CancellationTokenSource> BuildTokenSourceFactory()
             {
                 CancellationTokenSource tokenSource = null;
                 return () =>

@@ -167,7 +167,7 @@ namespace Member.Base.Pages.Menu
                 PageItemWithServiceCategories<ServicesPage>(MobileApplicationSection.Section.Classes, Localization.ServicesPage.Title, false),
                 SetupClubDirectory(),
                 packagesItem,
-                SetupShoptem(),
+                SetupShopItem(),
                 SetupMyDevelopmentItem(),
                 new PageItem<FeedbackPage>(null) { Title = Localization.FeedbackPage.Title },
             }.Where(x => x is not null).ToList();

@@ -5,11 +5,11 @@ namespace Member.Base.Api.Controllers.Schedule
 {
   public class AppointmentsController : App.Platform.Api.Controller
   {
-    public async System.Threading.Tasks.Task<Member.Base.Api.Models.Appointments.TimeSlots.Response> TimeSlotsAsync(Member.Base.Api.Models.Appointments.TimeSlots.Request request = null, long? appoimnentId = null)
+    public async System.Threading.Tasks.Task<Member.Base.Api.Models.Appointments.TimeSlots.Response> TimeSlotsAsync(Member.Base.Api.Models.Appointments.TimeSlots.Request request = null, long? appointmentId = null)
     {
 
             request = request ?? new Member.Base.Api.Models.Appointments.TimeSlots.Request();
-          var uri = appoimnentId != null ? "/api/unified/schedule/appointments/" + string.Format("{0}", appoimnentId) + "/time_slots" : "/api/unified/schedule/appointments/:appointment_id/time_slots";
+          var uri = appointmentId != null ? "/api/unified/schedule/appointments/" + string.Format("{0}", appointmentId) + "/time_slots" : "/api/unified/schedule/appointments/:appointment_id/time_slots";
       uri +=".json";
 
       return await this.ServiceClient.SendAsync<Member.Base.Api.Models.Appointments.TimeSlots.Request, Member.Base.Api.Models.Appointments.TimeSlots.Response>(uri, System.Net.Http.HttpMethod.Get, request);

@@ -161,7 +161,7 @@ namespace Member.Base.Pages.Menu
 			};
 		}
 
-		protected SubmenuItem SetupShoptem()
+		protected SubmenuItem SetupShopItem()
 		{
 			var shop = new SubmenuItem
 			{
