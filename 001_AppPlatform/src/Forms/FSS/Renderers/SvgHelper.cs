@@ -36,26 +36,26 @@ namespace App.Platform.Forms.FSS.Renderers
 			SKSvg svg = new SKSvg();
 			svg.Load(stream);
 
-			float rscale = (float)(target.Info.Width - padding.HorizontalThickness) / svg.CanvasSize.Width;
+			float xscale = (float)(target.Info.Width - padding.HorizontalThickness) / svg.CanvasSize.Width;
 			float yscale = (float)(target.Info.Height - padding.VerticalThickness) / svg.CanvasSize.Height;
 
 			if (aspect == Aspect.AspectFill)
 			{
-				rscale = (float)Math.Max(rscale, yscale);
-				yscale = rscale;
+				xscale = Math.Max(xscale, yscale);
+				yscale = xscale;
 			}
 
 			if (aspect == Aspect.AspectFit)
 			{
-				rscale = (float)Math.Min(rscale, yscale);
-				yscale = rscale;
+				xscale = Math.Min(xscale, yscale);
+				yscale = xscale;
 			}
 
-			var dx = (float)padding.Left + ((float)(target.Info.Width - padding.HorizontalThickness) - svg.CanvasSize.Width * rscale) / 2;
+			var dx = (float)padding.Left + ((float)(target.Info.Width - padding.HorizontalThickness) - svg.CanvasSize.Width * xscale) / 2;
 			var dy = (float)padding.Top + ((float)(target.Info.Height - padding.VerticalThickness) - svg.CanvasSize.Height * yscale) / 2;
 
 			canvas.Translate(dx, dy);
-			canvas.Scale(rscale, yscale);
+			canvas.Scale(xscale, yscale);
 
 			if (tintColor != null)
 				using (SKPaint paint = new SKPaint())
@@ -90,26 +90,26 @@ namespace App.Platform.Forms.FSS.Renderers
 			{
 				canvas.Clear();
 
-				float yscale = (float)bitmap.Info.Width / (float)target.Width;
-				float rscale = (float)bitmap.Info.Height / (float)target.Height;
+				float xscale = (float)bitmap.Info.Width / (float)target.Width;
+				float yscale = (float)bitmap.Info.Height / (float)target.Height;
 
 				if (aspect == Aspect.AspectFill)
 				{
-					yscale = (float)Math.Max(yscale, rscale);
-					rscale = yscale;
+					xscale = Math.Max(xscale, yscale);
+					yscale = xscale;
 				}
 
 				if (aspect == Aspect.AspectFit)
 				{
-					yscale = (float)Math.Min(yscale, rscale);
-					rscale = yscale;
+					xscale = Math.Min(xscale, yscale);
+					yscale = xscale;
 				}
 
-				var dx = (bitmap.Info.Width - target.Width * yscale) / 2;
-				var dy = (bitmap.Info.Height - target.Height * rscale) / 2;
+				var dx = (bitmap.Info.Width - target.Width * xscale) / 2;
+				var dy = (bitmap.Info.Height - target.Height * yscale) / 2;
 
 				canvas.Translate(dx, dy);
-				canvas.Scale(yscale, rscale);
+				canvas.Scale(xscale, yscale);
 
 				if (tintColor != null)
 					using (var paint = new SKPaint())
