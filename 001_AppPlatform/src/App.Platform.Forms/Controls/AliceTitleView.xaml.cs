@@ -42,7 +42,7 @@ namespace App.Platform.Forms.Controls
 			Children.Add(_title);
 			Children.Add(_subTitle, 0, 1);
 
-			BackgroundColor = ((Color) Color.White).MultiplyAlpha(0.5);
+			BackgroundColor = Color.White.MultiplyAlpha(0.5);
 			ClipLayout.SetCornerRadius(this, 25);
 		}
 

@@ -49,8 +49,7 @@ namespace App.Platform.Forms
                 }
                 if (VideoView.IsVisible)
                 {
-                    var percent = (float)(VideoView.Playback.CurrentTime / VideoView.Playback.Duration * 100d / 100d);
-                    return percent;
+                    return (float)(VideoView.Playback.CurrentTime / VideoView.Playback.Duration);
                 }
 
                 return 0f;
@@ -67,8 +66,7 @@ namespace App.Platform.Forms
                 }
                 if (VideoView.IsVisible)
                 {
-                    var percent = (float)VideoView.Playback.CurrentTime;
-                    return percent;
+                    return (float)VideoView.Playback.CurrentTime;
                 }
 
                 return 0f;

@@ -16,9 +16,7 @@ namespace Member.Base.Pages.Auth
 
         public async Task<Response> WaitForResult()
         {
-            var result = await taskSource.Task;
-
-            return result;
+            return await taskSource.Task;
         }
 
         protected Image BlurredBackgroundImage { get; set; }

@@ -28,8 +28,8 @@ namespace Member.Base.Pages.Workouts
 		public EmbeddedVideoWebView WebView;
 		public Image ImagePreview;
 		public const int NUMBER_OF_LABELS = 6;
-		public Label[] TitleLabels = new Label[6];
-		public Label[] ValueLabels = new Label[6];
+		public Label[] TitleLabels = new Label[NUMBER_OF_LABELS];
+		public Label[] ValueLabels = new Label[NUMBER_OF_LABELS];
 		public StackLayout LabelsLayout;
 		public Label NameLabel;
 		public Label SubtitleLabel { get; set; }

@@ -121,8 +121,8 @@ namespace Member.Base.Pages.Workouts
 
             const int bar = 60;
 
-            var paint = new SkiaSharp.SKPaint { Style = SkiaSharp.SKPaintStyle.Stroke, Color = Color.FromRgba(40, 40, 40, 128).ToSKColor(), StrokeWidth = 60, IsAntialias = true  };
-            var paint2 = new SkiaSharp.SKPaint { Style = SkiaSharp.SKPaintStyle.Stroke, Color = Color.FromRgba(255, 255, 255, 90).ToSKColor(), StrokeWidth = 60, IsAntialias = true  };
+            var paint = new SkiaSharp.SKPaint { Style = SkiaSharp.SKPaintStyle.Stroke, Color = Color.FromRgba(40, 40, 40, 128).ToSKColor(), StrokeWidth = bar, IsAntialias = true  };
+            var paint2 = new SkiaSharp.SKPaint { Style = SkiaSharp.SKPaintStyle.Stroke, Color = Color.FromRgba(255, 255, 255, 90).ToSKColor(), StrokeWidth = bar, IsAntialias = true  };
             var circle = new SkiaSharp.SKPath();
 
             var cx = info.Width / 2;

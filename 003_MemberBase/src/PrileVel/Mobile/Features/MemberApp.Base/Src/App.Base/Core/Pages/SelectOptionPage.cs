@@ -39,12 +39,7 @@ namespace Member.Base.Pages
         {
             base.UpdateView();
 
-            ListView.ItemTemplate = new DataTemplate(() =>
-            {
-                var cell = new OptionCell(TitlePropertyName, DescriptionPropertyName);
-
-                return cell;
-            });
+            ListView.ItemTemplate = new DataTemplate(() => new OptionCell(TitlePropertyName, DescriptionPropertyName));
 
             ReloadListView();
         }
