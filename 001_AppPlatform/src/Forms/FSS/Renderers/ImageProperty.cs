@@ -25,17 +25,16 @@ namespace App.Platform.Forms.FSS.Renderers
 			svgImageMap[element.Id] = image;
 			if (handlerRemovers.TryGetValue(element, out Action previousRemover))
 				previousRemover();
-			EventHandler measureHandler = (sender, e) => SetImage(sender as VisualElement, aspect, scaleMode, padding, tintColor);
+			EventHandler handler = (sender, e) => SetImage(sender as VisualElement, aspect, scaleMode, padding, tintColor);
 			PropertyChangedEventHandler propertyHandler = (sender, e) => SetImage(sender as VisualElement, aspect, scaleMode, padding, tintColor);
-			EventHandler sizeHandler = (sender, e) => SetImage(sender as VisualElement, aspect, scaleMode, padding, tintColor);
-			element.MeasureInvalidated += measureHandler;
+			element.MeasureInvalidated += handler;
 			element.PropertyChanged += propertyHandler;
-			element.SizeChanged += sizeHandler;
+			element.SizeChanged += handler;
 			handlerRemovers.AddOrUpdate(element, () =>
 			{
-				element.MeasureInvalidated -= measureHandler;
+				element.MeasureInvalidated -= handler;
 				element.PropertyChanged -= propertyHandler;
-				element.SizeChanged -= sizeHandler;
+				element.SizeChanged -= handler;
 			});
 
 			SetImage(element, aspect, scaleMode, padding, tintColor);
