@@ -304,11 +304,15 @@ namespace Member.Base.Pages.Settings
                 catch { }
                 await DisplayAlert(Localization.SettingsEditBillingAddressPage.Error, errorText, Localization.SettingsEditBillingAddressPage.Ok);
             }
+            else if (response?.User == null)
+            {
+                await DisplayAlert(Localization.SettingsEditBillingAddressPage.Error, Localization.SettingsEditBillingAddressPage.UnknownError, Localization.SettingsEditBillingAddressPage.Ok);
+            }
             else
             {
                 var app = Resolver.Resolve<App.Platform.Forms.Application>() as Application;
                 Task proceedLoginTask = Task.FromResult(true);
-                bool needRefresh = (Localization.CurrentLanguageCode?.ToUpper() != Model.Locale?.ToUpper());
+                bool needRefresh = !isSameAsSelected && (Localization.CurrentLanguageCode?.ToUpper() != Model.Locale?.ToUpper());
                 if (needRefresh)
                 {
                     Localization.CurrentLanguageCode = Model.Locale;
