@@ -448,6 +448,10 @@ namespace Member.Base.Pages.Commitment
                     {
                         AcceptEula();
                     }
+                    else
+                    {
+                        isQuestionnairePassed = false;
+                    }
 
                     return;
                 }
