@@ -427,13 +427,13 @@ namespace Member.Base.Pages.Schedule
             return false;
         }
 
-        protected async Task UpdateTableViewFromTaskResult()
+        protected async Task UpdateTableViewFromTaskResult(Member.Base.Api.Models.Occurrences.Index.Response filtered = null)
         {
             try
             {
                 var requestMessage = await PrepareRequestMessageAsync();
 
-                var response = await new OccurrencesController().IndexAsync(requestMessage);
+                var response = filtered ?? await new OccurrencesController().IndexAsync(requestMessage);
 
                 if (response.Occurrences?.Count > 0)
                 {

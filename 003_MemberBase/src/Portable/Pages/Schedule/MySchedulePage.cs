@@ -112,7 +112,7 @@ namespace Member.Base.Pages.Schedule
                 response.Occurrences = all;
             }
 
-            await this.UpdateTableViewFromTaskResult();
+            await this.UpdateTableViewFromTaskResult(response);
         }
 
 
