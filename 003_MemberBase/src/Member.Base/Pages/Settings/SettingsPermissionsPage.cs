@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -38,7 +39,7 @@ namespace Member.Base.Pages.Settings
             }
         }
 
-        public class Item
+        public class Item : INotifyPropertyChanged
         {
             private bool _isEnabled;
             private readonly long _userId;
@@ -59,6 +60,8 @@ namespace Member.Base.Pages.Settings
                 _refreshTokenSource = refreshTokenSource;
                 _isEnabled = ControlList.Contains(clientId);
             }
+
+            public event PropertyChangedEventHandler PropertyChanged;
 
             public string Title { get; }
 
@@ -105,7 +108,7 @@ namespace Member.Base.Pages.Settings
 
             private async Task MakeUpdateRequest()
             {
-                await new Controller().PermissionsAsync( new Request
+                var response = await new Controller().PermissionsAsync( new Request
                 {
                     User = new Request.UserHash
                     {
@@ -120,6 +123,22 @@ namespace Member.Base.Pages.Settings
                         }
                     }
                 } );
+
+                if( response.StatusCode != App.Platform.Api.StatusCode.OK )
+                {
+                    Device.BeginInvokeOnMainThread( async () =>
+                    {
+                        _isEnabled = !_isEnabled;
+                        ControlList.Remove( _clientId );
+                        if( _isEnabled )
+                            ControlList.Add( _clientId );
+                        PropertyChanged?.Invoke( this, new PropertyChangedEventArgs( nameof( IsEnabled ) ) );
+
+                        var localization = Resolver.Resolve<Localization>();
+                        await Application.Current.MainPage.DisplayAlert( localization.SettingsEditBillingAddressPage.Error, localization.SettingsEditBillingAddressPage.UnknownError, localization.SettingsEditBillingAddressPage.Ok );
+                    } );
+                    return;
+                }
 
                 var application = Resolver.Resolve<App.Platform.Forms.Application>() as Application;
                 await application.ProceedBackgroundLogin( Resolver.Resolve<IRuntimeSettingsService>().Session.CurrentUser.Id, false );
