@@ -138,14 +138,21 @@ namespace Member.Base.Pages.Feedback
 					message,
 					this.Localization.SettingsEditBillingAddressPage.Ok);
 			}
+			else if (response?.StatusCode != StatusCode.OK)
+			{
+				await this.DisplayAlert(
+					this.Localization.SettingsEditBillingAddressPage.Error,
+					this.Localization.SettingsEditBillingAddressPage.UnknownError,
+					this.Localization.SettingsEditBillingAddressPage.Ok);
+			}
 			else
 			{
 				await this.DisplayAlert(
 					this.Localization.SettingsEditBillingAddressPage.Success,
 					this.Localization.FeedbackPage.SuccessMessage,
 					this.Localization.SettingsEditBillingAddressPage.Ok);
+				this.TextArea.Text = "";
 			}
-			this.TextArea.Text = "";
 		}
 
 		protected virtual async void SelectAttachment()
