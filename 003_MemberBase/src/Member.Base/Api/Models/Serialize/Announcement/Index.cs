@@ -85,7 +85,7 @@ namespace Member.Base.Api.Models.Serialize.Announcement
 			}
 			set
 			{
-				Timestamp = (NodaTime.Instant?)Instant.FromDateTimeUtc(value);
+				Timestamp = (NodaTime.Instant?)Instant.FromDateTimeUtc(DateTime.SpecifyKind(value, DateTimeKind.Utc));
 			}
 		}
 
@@ -95,7 +95,7 @@ namespace Member.Base.Api.Models.Serialize.Announcement
 
 			await databaseConnection.RunInTransactionAsync(c => {
 
-				c.Execute(@"delete from Announcement_AnnouncementCategoryTagJoin where AnnouncementCategoryId == ? and TagId == ?", announcementCategoryId, tagId);
+				c.Execute(@"delete from Announcement_AnnouncementCategoryTagJoin where AnnouncementCategoryId IS ? and TagId IS ?", announcementCategoryId, tagId);
 
 				foreach (var announcement in announcements)
 				{
@@ -118,7 +118,7 @@ namespace Member.Base.Api.Models.Serialize.Announcement
 			var announcements = await databaseConnection.QueryAsync<Index>(@"
 				select * from Announcement_Index a inner join
 				Announcement_AnnouncementCategoryTagJoin act on a.Id == act.AnnoucementId 
-				where act.AnnouncementCategoryId == COALESCE(?, act.AnnouncementCategoryId) and act.TagId == COALESCE(?, act.TagId)
+				where act.AnnouncementCategoryId IS COALESCE(?, act.AnnouncementCategoryId) and act.TagId IS COALESCE(?, act.TagId)
 				", announcementCategoryId, tagId);
 
 			return announcements;
@@ -133,7 +133,7 @@ namespace Member.Base.Api.Models.Serialize.Announcement
 				var announcements = databaseConnection.Query<Index>(@"
 				select * from Announcement_Index a inner join
 				Announcement_AnnouncementCategoryTagJoin act on a.Id == act.AnnoucementId 
-				where act.AnnouncementCategoryId == COALESCE(?, act.AnnouncementCategoryId) and act.TagId == COALESCE(?, act.TagId)
+				where act.AnnouncementCategoryId IS COALESCE(?, act.AnnouncementCategoryId) and act.TagId IS COALESCE(?, act.TagId)
 				", announcementCategoryId, tagId);
 
 				return announcements;
@@ -249,7 +249,7 @@ namespace Member.Base.Api.Models.Serialize.Announcement
 			{
 				var fileDownloader = Resolver.Resolve<App.Platform.Utils.FileDownloader>();
 
-				return fileDownloader.Files.ContainsKey(MediaFileUrl);
+				return MediaFileUrl != null && fileDownloader.Files.ContainsKey(MediaFileUrl);
 			}
 		}
 

@@ -76,7 +76,7 @@ namespace Member.Base.Api.Models.Serialize.AnnouncementCategory
 			}
 			set
 			{
-				Timestamp = (NodaTime.Instant?) Instant.FromDateTimeUtc(value);
+				Timestamp = (NodaTime.Instant?) Instant.FromDateTimeUtc(DateTime.SpecifyKind(value, DateTimeKind.Utc));
 			}
 		}
 
