@@ -183,6 +183,40 @@ namespace Tests.Jobs
 		}
 
 		[Fact]
+		public void QuestionnaireAnswersRefusedByTheServerCanBeSentAgain()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			using var phone = SignIn(server, "questions@example.org");
+
+			Assert.True(phone.WaitFor(() => phone.TopPage is QuestionnaireCommitmentPage));
+			phone.Tap("CONTINUE");
+			Assert.True(phone.WaitForText("Question 1 of 2"));
+			phone.Tap("Get fitter");
+			phone.Tap("NEXT");
+			Assert.True(phone.WaitForText("Question 2 of 2"));
+			phone.Tap("3");
+			phone.Tap("FINISH");
+			Assert.True(phone.WaitForText("Thank you!"));
+			JsonObject session;
+			lock (server.Store.Sync)
+			{
+				session = server.Store.Records("sessions").Single();
+				server.Store.Remove("sessions", session);
+			}
+			phone.Tap("CLOSE");
+			phone.Settle();
+			phone.WaitFor(() => false, TimeSpan.FromMilliseconds(500));
+			Assert.IsType<QuestionnaireCommitmentPage>(phone.TopPage);
+
+			server.Store.Add("sessions", session);
+			phone.Tap("CLOSE");
+			Assert.True(phone.WaitFor(() => AtHome(phone)));
+			Assert.False(Pending(server, 1209));
+			lock (server.Store.Sync)
+				Assert.Single(server.Store.Records("benchmarks"));
+		}
+
+		[Fact]
 		public void ImageSlidesOfferTheirButtonsOnTheLastSlide()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
@@ -291,6 +325,33 @@ namespace Tests.Jobs
 		}
 
 		[Fact]
+		public void ProfileSavedWithTheLanguageUnchangedStaysAndASaveThatFailsSaysSo()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			lock (server.Store.Sync)
+				server.Store.Find("members", 1)["locale"] = "en-GB";
+			using var phone = HomeJobsTests.SignedIn(server);
+			phone.OpenMenu();
+			phone.Tap("Settings");
+			phone.Tap("PROFILE");
+			Assert.True(phone.WaitFor(() => phone.TopPage is SettingsProfilePage && phone.Find("Alex Morgan") != null));
+			var opens = Opens(server);
+
+			phone.Tap("Save");
+			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
+			Assert.Equal("Your profile has been updated.", AlertText(phone));
+			phone.Answer("OK");
+			Assert.False(phone.WaitFor(() => !(phone.TopPage is SettingsProfilePage), TimeSpan.FromSeconds(2)));
+			Assert.Equal(opens, Opens(server));
+			Assert.Equal("en-GB", Store.Text(Member(server, 1), "locale"));
+
+			server.Stop();
+			phone.Tap("Save");
+			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
+			Assert.Equal("Something went wrong. Please try again.", AlertText(phone));
+		}
+
+		[Fact]
 		public async System.Threading.Tasks.Task PhotoPickedOnHomeBecomesTheAvatarOnTheServer()
 		{
 			var photo = Path.Combine(Path.GetTempPath(), "member-photo-" + Environment.ProcessId + ".png");
@@ -385,6 +446,25 @@ namespace Tests.Jobs
 			Assert.True(Wait(phone, () => Opens(server), count => count > opens) > opens);
 			Assert.Empty(Member(server, 1202)["hashed_permissions"]["book_for"].AsArray());
 			Assert.Empty(phone.Looper.Errors);
+		}
+
+		[Fact]
+		public void PermissionThatCannotReachTheServerSwitchesBackAndSaysSo()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			using var phone = HomeJobsTests.SignedIn(server);
+			phone.OpenMenu();
+			phone.Tap("Settings");
+			phone.Tap("PERMISSIONS");
+			Assert.True(phone.WaitFor(() => phone.TopPage is SettingsPermissionsPage && phone.Find("Who I can book for") != null));
+
+			server.Stop();
+			phone.Toggle("Jo Morgan");
+			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
+			Assert.Equal("Something went wrong. Please try again.", AlertText(phone));
+			phone.Answer("OK");
+			Assert.False(phone.OnMain(() => SwitchBeside(phone, "Jo Morgan").IsToggled));
+			Assert.Equal(new[] { "1201" }, Member(server, 1)["hashed_permissions"]["book_for"].AsArray().Select(Store.Wire));
 		}
 
 		[Fact]

@@ -220,9 +220,25 @@ namespace Tests.Jobs
 			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
 			Assert.Equal("This file can't be attached.", AlertText(phone));
 			phone.Answer("OK");
+			Assert.Equal("See the attached notes.", phone.OnMain(() => ((FeedbackPage)phone.TopPage).TextArea.Text));
 
 			lock (server.Store.Sync)
 				Assert.Empty(server.Store.Records("feedbacks"));
+		}
+
+		[Fact]
+		public void AMessageThatCannotReachTheServerSaysSoAndIsKept()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			using var phone = AtFeedback(server);
+
+			phone.Type("Write your message here", "The sauna door sticks.");
+			server.Stop();
+			phone.Tap("Send");
+			Assert.True(phone.WaitFor(() => phone.Dialogs.Count > 0));
+			Assert.Equal("Something went wrong. Please try again.", AlertText(phone));
+			phone.Answer("OK");
+			Assert.Equal("The sauna door sticks.", phone.OnMain(() => ((FeedbackPage)phone.TopPage).TextArea.Text));
 		}
 
 		[Fact]

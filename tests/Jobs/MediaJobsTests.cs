@@ -256,6 +256,35 @@ namespace Tests.Jobs
 		}
 
 		[Fact]
+		public void AnnouncementsOfACategoryWithNoTagPickedAreListedOfflineFromTheirLastLoad()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			using var phone = HomeJobsTests.SignedIn(server);
+			// the command AnnouncementSubtitlesPage runs: the category's announcements, no tag picked
+			Action open = () => phone.OnMain(() => new NavigationCommand<Member.Base.Api.Models.Serialize.AnnouncementCategory.Index, AnnouncementsPage>(phone.TopPage.Navigation)
+				.Execute(new Member.Base.Api.Models.Serialize.AnnouncementCategory.Index { Id = 1 }));
+			phone.OnMain(() => App.Platform.Ioc.Resolver.Resolve<Member.Base.Api.Configuration>().AllowOfflineMode = true);
+
+			OpenMyProgress(phone, "news_id");
+			Assert.True(phone.WaitForText("At the club"));
+			for (var load = 0; load < 2; load++)
+			{
+				open();
+				Assert.True(phone.WaitFor(() => phone.TopPage is AnnouncementsPage && phone.Find("New spin bikes") != null));
+				phone.Back();
+				Assert.True(phone.WaitFor(() => !(phone.TopPage is AnnouncementsPage)));
+			}
+			server.Stop();
+			open();
+			Assert.True(phone.WaitFor(() => phone.TopPage is AnnouncementsPage && phone.Find("New spin bikes") != null), phone.Screen());
+			Assert.NotNull(phone.Find("Members' barbecue"));
+			Assert.Null(phone.Find("New spin bikes#2"));
+
+			OpenMyProgress(phone, "news_id");
+			Assert.True(phone.WaitFor(() => phone.TopPage is AnnouncementCategoriesPage && phone.Find("At the club") != null), phone.Screen());
+		}
+
+		[Fact]
 		public void SearchWithNoMatchListsNoAnnouncements()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
