@@ -154,11 +154,10 @@ namespace Tests.Jobs
 			Assert.False(Pending(server, 1208));
 		}
 
-		[Fact]
-		public void QuestionnaireAnswersAreKeptAsABenchmark()
+		// Signed in as the member with the questionnaire, its questions answered: its last page, before CLOSE.
+		static Phone AtTheQuestionnairesEnd(RunningServer server)
 		{
-			using var server = Server.Start("http://127.0.0.1:0");
-			using var phone = SignIn(server, "questions@example.org");
+			var phone = SignIn(server, "questions@example.org");
 
 			Assert.True(phone.WaitFor(() => phone.TopPage is QuestionnaireCommitmentPage));
 			phone.Tap("CONTINUE");
@@ -170,6 +169,14 @@ namespace Tests.Jobs
 			phone.Tap("3");
 			phone.Tap("FINISH");
 			Assert.True(phone.WaitForText("Thank you!"));
+			return phone;
+		}
+
+		[Fact]
+		public void QuestionnaireAnswersAreKeptAsABenchmark()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			using var phone = AtTheQuestionnairesEnd(server);
 			phone.Tap("CLOSE");
 
 			Assert.True(phone.WaitFor(() => AtHome(phone)));
@@ -186,17 +193,7 @@ namespace Tests.Jobs
 		public void QuestionnaireAnswersRefusedByTheServerCanBeSentAgain()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
-			using var phone = SignIn(server, "questions@example.org");
-
-			Assert.True(phone.WaitFor(() => phone.TopPage is QuestionnaireCommitmentPage));
-			phone.Tap("CONTINUE");
-			Assert.True(phone.WaitForText("Question 1 of 2"));
-			phone.Tap("Get fitter");
-			phone.Tap("NEXT");
-			Assert.True(phone.WaitForText("Question 2 of 2"));
-			phone.Tap("3");
-			phone.Tap("FINISH");
-			Assert.True(phone.WaitForText("Thank you!"));
+			using var phone = AtTheQuestionnairesEnd(server);
 			JsonObject session;
 			lock (server.Store.Sync)
 			{
@@ -427,15 +424,22 @@ namespace Tests.Jobs
 			Assert.Equal(1200, Wait(phone, () => Store.Number(Member(server, 1), "default_location_id"), id => id == 1200));
 		}
 
-		[Fact]
-		public void PermissionToBookForALinkedClientIsSavedForTheMember()
+		// Signed in, then the menu's Settings and its PERMISSIONS page.
+		static Phone AtPermissions(RunningServer server)
 		{
-			using var server = Server.Start("http://127.0.0.1:0");
-			using var phone = HomeJobsTests.SignedIn(server);
+			var phone = HomeJobsTests.SignedIn(server);
 			phone.OpenMenu();
 			phone.Tap("Settings");
 			phone.Tap("PERMISSIONS");
 			Assert.True(phone.WaitFor(() => phone.TopPage is SettingsPermissionsPage && phone.Find("Who I can book for") != null));
+			return phone;
+		}
+
+		[Fact]
+		public void PermissionToBookForALinkedClientIsSavedForTheMember()
+		{
+			using var server = Server.Start("http://127.0.0.1:0");
+			using var phone = AtPermissions(server);
 			var opens = Opens(server);
 
 			phone.Toggle("Jo Morgan");
@@ -452,11 +456,7 @@ namespace Tests.Jobs
 		public void PermissionThatCannotReachTheServerSwitchesBackAndSaysSo()
 		{
 			using var server = Server.Start("http://127.0.0.1:0");
-			using var phone = HomeJobsTests.SignedIn(server);
-			phone.OpenMenu();
-			phone.Tap("Settings");
-			phone.Tap("PERMISSIONS");
-			Assert.True(phone.WaitFor(() => phone.TopPage is SettingsPermissionsPage && phone.Find("Who I can book for") != null));
+			using var phone = AtPermissions(server);
 
 			server.Stop();
 			phone.Toggle("Jo Morgan");
